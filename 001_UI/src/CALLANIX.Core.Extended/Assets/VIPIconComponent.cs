@@ -1,0 +1,21 @@
+using Kraken.Core.Assets.FontData;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Graphics.Sprites.Effects;
+using System;
+
+namespace CALLANIX.Modules.UI.TopBar.Components.XP.VIP
+{
+    [ObjectTag("VIPIcon")]
+    public class VIPIcon : CustomObject
+    {
+        public VIPIcon(ParsedPackage package) : base(package, true, false)
+        {
+        }
+
+        public override void Update(TimeSpan timeSinceLastUpdate)
+        {
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Kraken.Core.Assets.FontData;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Graphics.Sprites.Effects;
+using System;
+
+namespace CALLANIX.Modules.UI.TopBar.Components.XP.XPPlus
+{
+    [ObjectTag("XPPlusIcon")]
+    public class XPPlusIcon : CustomObject
+    {
+        public XPPlusIcon(ParsedPackage package) : base(package, true, false)
+        {
+            
+        }
+
+        public override void Update(TimeSpan timeSinceLastUpdate)
+        {
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Com.Adjust.Sdk;
+using Core.Data.GameEvents;
+using Core.Interfaces.Core.GameEvents;
+
+namespace AdjustAnalytics.Android
+{
+	public class AdjustServiceAndroid : IPlayerEventHandler
+	{
+		public void Process(PlayerEvent eventData) 
+		{
+			switch (eventData.EventType)
+			{
+				case PlayerEvent.Type.GameIntroStarted:
+					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Game_Started));
+					break;
+				
+				case PlayerEvent.Type.FreeCreditClaimed:
+					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Free_Credit_Claimed));
+					break;
+				
+				case PlayerEvent.Type.FirstPurchaseCompleted:
+					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.First_Purchase));
+					break;
+				
+				case PlayerEvent.Type.Purchase:
+					var purchase = (CALLANIX.Modules.Store.Data.PurchaseCompletionData) eventData.Data;
+					if (purchase != null) SendPurchaseEvent(purchase);
+					break;
+				
+				case PlayerEvent.Type.TicketClaimed:
+					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Ticket_Claimed));
+					break;
+				
+				case PlayerEvent.Type.KeyClaimed:
+					var trackEvent = new AdjustEvent(AdjustEventKey.Key_Claimed);
+					if (int.TryParse(eventData.Data.ToString(), out var amountOfEvents))
+					{
+						for (var i = 0; i < amountOfEvents; i++)
+						{
+							Adjust.TrackEvent(trackEvent);
+						}
+					}
+					break;
+			}
+		}  
+        
+		private void SendPurchaseEvent(CALLANIX.Modules.Store.Data.PurchaseCompletionData purchase)
+		{
+			var trackEvent = new AdjustEvent(AdjustEventKey.Purchase);
+
+			var localisedCurrencyPrice = purchase.LocalisedPrice;
+			const string pattern = @"[ ](?=[ ])|[^,.0-9 ]+";
+			var replacement = "";
+			var options = RegexOptions.Multiline;
+
+			double.TryParse(
+				new Regex(pattern, options).Replace(localisedCurrencyPrice, replacement),
+				NumberStyles.Float,
+				CultureInfo.CurrentCulture,
+				out var parsedPrice
+			);
+					
+			trackEvent.SetRevenue(parsedPrice,  purchase.CurrencyCode);
+					
+			trackEvent.SetOrderId(purchase.PurchaseToken);
+					
+			Adjust.TrackEvent(trackEvent);
+		}
+	}
+}

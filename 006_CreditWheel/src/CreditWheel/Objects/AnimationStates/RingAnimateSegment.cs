@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+
+using Kraken.Core.GameLogic;
+
+using Core.Interfaces.Core;
+using Core.Interfaces.Core.Listeners;
+using Core.Interfaces.UI.CreditWheel.Components;
+
+namespace CreditWheel.Objects.AnimationStates
+{
+    /// <summary>
+    /// Sets video to play for a given segment
+    /// </summary>
+    [ObjectTag("RingAnimateSegment")]
+    public sealed class RingAnimateSegment : CustomObject, IRingAnimationState, ICompletionListener
+    {
+        #region Fields
+
+        /// <summary>
+        /// Container for segment completion listeners
+        /// </summary>
+        private readonly List<ICompletionListener> _Listeners =
+            new List<ICompletionListener>();
+
+        /// <summary>
+        /// Whether or not this state is active
+        /// </summary>
+        private bool _Active;
+
+        /// <summary>
+        /// Reference to the ring being animated
+        /// </summary>
+        private ICreditWheelRing _Ring;
+
+        #endregion /Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RingAnimateSegment"/> class.
+        /// </summary>
+        /// <param name="package">Package data for the instance</param>
+        public RingAnimateSegment(Kraken.Core.Assets.PackageData.ParsedPackage package)
+            : base(package, updatable: true, unique: true)
+        { }
+
+        #endregion /Constructors
+
+        #region IRingAnimationState Members
+
+        /// <summary>
+        /// Performs all required setup actions for this state
+        /// </summary>
+        /// <param name="ring">Ring this state applies to</param>
+        public void OnEnter(ICreditWheelRing ring)
+        {
+            _Ring = ring;
+            _Active = true;
+            _Ring.OnRingLanded();
+            _Ring.SegmentAnimation.RegisterListener(this);
+            _Ring.SegmentAnimation.StartAnimation(ring.TargetSegment);
+        }
+
+        /// <summary>
+        /// Updates the state
+        /// </summary>
+        /// <param name="timeSinceLastUpdate">Game time since last update</param>
+        public override void Update(System.TimeSpan timeSinceLastUpdate)
+        { }
+
+        /// <summary>
+        /// Callback for <see cref="ICompletionListener"/>
+        /// </summary>
+        public void OnComplete()
+        {
+            TriggerListeners();
+        }
+
+        /// <summary>
+        /// Performs all required cleanup actions for this state
+        /// </summary>
+        public void OnExit()
+        {
+            _Ring.SegmentAnimation.DeregisterListener(this);
+            _Active = false;
+        }
+
+        #endregion /IRingAnimationState Members
+
+        #region Private
+
+        /// <summary>
+        /// Triggers any registered listener
+        /// </summary>
+        private void TriggerListeners()
+        {
+            for (int index = _Listeners.Count - 1; index >= 0; index--)
+            {
+                _Listeners[index].OnComplete();
+            }
+        }
+
+        #endregion /Private
+
+        #region INotifier<ICompletionListener> Members
+
+        /// <summary>
+        /// Adds a new <see cref="ICompletionListener"/> to the list to recieve event notifications
+        /// </summary>
+        /// <param name="listener"><see cref="ICompletionListener"/> instance to add</param>
+        public void RegisterListener(ICompletionListener listener)
+        {
+            if (!_Listeners.Contains(listener))
+            {
+                _Listeners.Add(listener);
+            }
+        }
+
+        /// <summary>
+        /// Removes a <see cref="ICompletionListener"/> from the list to receive notifications
+        /// </summary>
+        /// <param name="listener"><see cref="ICompletionListener"/> instance to remove</param>
+        public void DeregisterListener(ICompletionListener listener)
+        {
+            if (_Listeners.Contains(listener))
+            {
+                _Listeners.Remove(listener);
+            }
+        }
+
+        #endregion /INotifier<ICompletionListener> Members
+
+        #region CustomObject Overrides
+
+        /// <summary>
+        /// Determines if this instance can have it's Update method called in the PlayerProgressionUpdate stage.
+        /// </summary>
+        /// <returns><c>true</c> if this instance can be updated; otherwise, <c>false</c>.</returns>
+        public override bool CanUpdate()
+        {
+            return base.CanUpdate() && _Active;
+        }
+
+        #endregion /CustomObject Overrides
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using Core.Interfaces.Heist.UI;
+using Core.Interfaces.Heist.UI.Configure;
+using Core.Interfaces.Heist.UI.Skill;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+
+namespace HeistCore.UI.Configure.Components
+{
+    [ObjectTag("HFUISkillBarConfig")]
+    public class HFUISkillBarConfig : CustomObject, IHFUIComponentConfig
+    {
+        //
+        // Fields
+        //
+        private readonly bool _Active;
+        private readonly bool _Visible;
+        private readonly string _Label;
+
+        /// <summary>
+        ///     Create the configuration.
+        /// </summary>
+        public HFUISkillBarConfig(ParsedPackage package)
+            : base(package)
+        {
+            _Active = GetValue<bool>("Active");
+            _Visible = GetValue<bool>("Visible");
+            _Label = GetValue<string>("Label");
+        }
+
+        /// <summary>
+        ///     This configuration is for IHFUISkillBar.
+        /// </summary>
+        public Type ComponentType()
+        {
+            return typeof(IHFUISkillBar);
+        }
+
+        public void Config(IHFUIComponent componenet, Action configurationApplied = null)
+        {
+            var attemptsBar = (IHFUISkillBar)componenet;
+
+            attemptsBar.Active = _Active;
+            attemptsBar.Visible = _Visible;
+            attemptsBar.SetText(_Label);
+
+            configurationApplied?.Invoke();
+        }
+
+        /// <summary>
+        ///     Not used.
+        /// </summary>
+        public override void Update(TimeSpan timeSinceLastUpdate) { }
+    }
+}

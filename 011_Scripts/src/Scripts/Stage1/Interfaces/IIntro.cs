@@ -1,0 +1,9 @@
+using System;
+
+namespace HF05.Stage1.Interfaces
+{
+    interface IIntro
+    {
+        void Start(Action onComplete);
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using HeistCore.States;
+using HF08.Scenes;
+using HF08.Stage2.Data;
+using HF08.Stage2.Interfaces;
+
+namespace HF08.Stage1.States
+{
+    public class HF08RealPlayStart : HeistState
+    {
+        public HF08RealPlayStart() : base("HF08Intro")
+        {
+        }
+
+        private readonly Random _Rnd = new Random(Environment.TickCount);
+
+        protected override void OnEnter()
+        {
+            base.OnEnter();
+
+            var model = GetModel<HF08Model>();
+            var counts = new Dictionary<TramHeistData.ValueTier, int>
+            {
+                {TramHeistData.ValueTier.LOW, model.LowTierSwagItems},
+                {TramHeistData.ValueTier.HIGH, model.HighTierSwagItems}
+            };
+            var scene = GetScene<HF08Scene3>();
+            List<ITramCollectible> allCollectibles = scene.AllCollectibles;
+            var activeCollectibles = new List<ITramCollectible>();
+            foreach (TramHeistData.ValueTier tier in Enum.GetValues(typeof(TramHeistData.ValueTier)))
+            {
+                counts.TryGetValue(tier, out int tierCount);
+                for (var i = 0; i < tierCount; i++)
+                {
+                    var valid = allCollectibles.Where(c => c.Tier == tier && !activeCollectibles.Contains(c)).ToList();
+                    ITramCollectible toActivate = valid[_Rnd.Next(0, valid.Count)];
+                    activeCollectibles.Add(toActivate);
+                }
+            }
+
+            scene.CollectiblesInPlay = activeCollectibles;
+
+            EndState = true;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace HF10.Stage1.Interfaces
+{
+    public interface IClothesListener
+    {
+        void Collected(IClothes clothes);
+    }
+}

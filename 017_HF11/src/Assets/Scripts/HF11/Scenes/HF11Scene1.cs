@@ -1,0 +1,28 @@
+namespace HF11.Scenes
+{
+    using Core.Interfaces.Core;
+    using Kraken.Core.Layout;
+    using System;
+    using System.Linq;
+
+    public class HF11Scene1 : Scene, IResettable
+    {
+        public HF11Scene1()
+            : base("HF11Scene1", true)
+        {
+        }
+
+        public override void Update(TimeSpan timeSinceLastUpdate)
+        {
+            // Do nothing
+        }
+
+        public void Reset()
+        {
+            foreach (IResettable item in base.GetObjectsFromScene<Kraken.Core.GameLogic.GameObject>().OfType<IResettable>())
+            {
+                item.Reset();
+            }
+        }
+    }
+}

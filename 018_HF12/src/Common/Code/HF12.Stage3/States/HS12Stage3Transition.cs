@@ -1,0 +1,59 @@
+using Core.Common.Helper;
+using Core.Interfaces.Transitions;
+using HF12.Scenes;
+using HF12.Stage1.Objects;
+using HeistCore;
+using HeistCore.States;
+using Kraken.Core.Interfaces;
+using OpenTK;
+
+namespace HF12.Stage3.States
+{
+    public class HS12Stage3Transition : HeistState, ITransitionListener
+    {
+        private ITransition _Transition;
+        private HF12Scene2 _FromScene;
+        private HF12Scene3 _ToScene;
+        private HF12MusicCollection _MusicCollection;
+
+        public HS12Stage3Transition() : base("HS12Stage3Transition")
+        {
+        }
+
+        protected override void OnEnter()
+        {
+            base.OnEnter();
+            HF12TransitionScene scene = GetScene<HF12TransitionScene>();
+            _Transition = scene.Get<ITransition>();
+            _FromScene = GetScene<HF12Scene2>();
+            _ToScene = GetScene<HF12Scene3>();
+            _MusicCollection = GetScene<HF12Scene1>().Get<HF12MusicCollection>();
+
+            _Transition.RegisterListener(this);
+            _Transition.Visible = true;
+            _Transition.Start();
+            _MusicCollection.PlayNext();
+        }
+
+        protected override void OnExit()
+        {
+            base.OnExit();
+            _Transition.Visible = false;
+            _Transition.DeregisterListener(this);
+        }
+
+        public void OnScreenCovered(ITransition transition)
+        {
+            _FromScene.Visible = false;
+            _ToScene.Visible = true;
+            HeistUI.SetConfiguration("HF12UIConfig-Stage3");
+            HeistAnchor.SetResolutionOffset(-180f);
+        }
+
+        public void OnTransitionComplete(ITransition transition)
+        {
+            _Transition.Visible = false;
+            EndState = true;
+        }
+    }
+}

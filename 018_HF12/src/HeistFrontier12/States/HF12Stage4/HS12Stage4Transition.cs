@@ -1,0 +1,104 @@
+using Core.Common.Attributes.Heist;
+using Core.Common.Helper;
+using Core.Interfaces.Core.Animations;
+using Core.Interfaces.Heist.UI.Attempts;
+using Core.Interfaces.Heist.UI.MessageBox;
+using HeistCore;
+using HeistCore.States;
+using HF12.Scenes;
+using HF12.Stage4.Interfaces;
+using HF12.Stage4.Objects;
+using Kraken.Core.Events;
+using Kraken.Core.GameLogic;
+using OpenTK.Graphics;
+using OpenTK.Math;
+
+
+namespace HF12.Stage4.States
+{
+    public class HS12Stage4Transition : HeistState, IChaseImageTransitionListener
+	{
+		#region Members
+
+		private HF12Scene3 _FromScene;
+		private HF12Scene4 _ToScene;
+		private HF12TransitionScene _TransScene;
+		private IChaseImageTransition _ImageTransition;
+		private HF12Model _Model;
+        
+		#endregion
+
+		#region Properties
+
+
+		#endregion
+
+		public HS12Stage4Transition() : base("HS12Stage4Transition")
+		{
+
+		}
+
+		protected override void OnEnter()
+		{
+			base.OnEnter();
+
+			_TransScene = GetScene<HF12TransitionScene>();
+			_FromScene = GetScene<HF12Scene3>();
+			_ToScene = GetScene<HF12Scene4>();
+			_Model = GetModel<HF12Model>();
+
+			_ImageTransition = _TransScene.Get<IChaseImageTransition>();
+            _ImageTransition.RegisterListener(this);
+
+			_TransScene.Visible = true;
+			_ImageTransition.Start();
+		}
+
+		protected override void OnExit()
+		{
+			base.OnExit();
+
+			_TransScene.Visible = false;
+
+			_ImageTransition.DeregisterListener(this);
+		}
+
+		public void OnEnterScreenCover(IChaseImageTransition transition)
+		{
+			HeistUI.SetConfiguration("HF12UIConfig-Transition");
+		}
+
+		public void OnExitScreenCover(IChaseImageTransition transition)
+		{
+			HeistAnchor.SetResolutionOffset(-360f);
+			HeistUI.SetConfiguration("HF12UIConfig-Stage4");
+            var attemptsBar = GetUIComponent<IHFUIAttemptsBar>();
+            attemptsBar.SetAttempts(0, _Model.TotalRamsToAttempt);
+
+			_FromScene.Visible = false;
+			_ToScene.Visible = true;
+
+			var scrollingSprites = _ToScene.GetAll<HF12ScrollingSprites>();
+
+			foreach (var spr in scrollingSprites)
+			{
+				spr.SetActive(true);
+			}
+            
+            var copCar = _ToScene.Get<ICopCar>();
+            copCar.SetActive(true);
+
+            var robberVan = _ToScene.Get<IRobberVan>();
+            robberVan.SetActive(true);
+
+            var button = _ToScene.Get<IAccelerateButton>();
+            button.SetActive(false);
+		}
+
+		public void OnTransitionComplete(IChaseImageTransition transition)
+		{
+			_TransScene.Visible = false;
+			EndState = true;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace HF12.Stage1.Interfaces
+{
+    public interface IMusicCollection
+    {
+        void PlayNext();
+        void StopMusic();
+    }
+}

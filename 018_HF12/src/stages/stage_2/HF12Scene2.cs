@@ -1,0 +1,34 @@
+using System;
+using System.Linq;
+using Core.Interfaces.Core;
+using HF12.Stage2.Interfaces;
+using Kraken;
+using Kraken.Containers;
+using Kraken.Core;
+using Kraken.Core.Audio;
+using Kraken.Core.Cameras.ViewPort;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Viewport;
+using Kraken.Core.Layout;
+using Kraken.Core.Round;
+
+
+namespace HF12.Scenes
+{
+    public class HF12Scene2 : Scene, IResettable
+    {
+        public HF12Scene2() : base("HF12Scene2")
+        {
+        }
+
+        public override void Update(TimeSpan timeSinceLastUpdate)
+        {
+        }
+
+        public void Reset()
+        {
+            foreach (var resettable in GetObjectsFromScene<GameObject>().OfType<IResettable>())
+                resettable.Reset();
+        }
+    }
+}

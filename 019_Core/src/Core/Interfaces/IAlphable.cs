@@ -1,0 +1,7 @@
+namespace Kraken.Core.Interfaces
+{
+    public interface IAlphable : IDisposable
+    {
+        float Alpha { set; get; }
+    }
+}

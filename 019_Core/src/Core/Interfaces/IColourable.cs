@@ -1,0 +1,9 @@
+using Kraken.Core.Graphics;
+
+namespace Kraken.Core.Interfaces
+{
+    public interface IColourable : IDisposable
+    {
+        Colour Colour { set; get; }
+    }
+}

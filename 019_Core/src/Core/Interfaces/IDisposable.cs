@@ -1,0 +1,7 @@
+namespace Kraken.Core.Interfaces
+{
+    public interface IDisposable : System.IDisposable
+    {
+        bool IsDisposed();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Kraken.Core.Interfaces
+{
+    public interface INameable: IDisposable
+    {
+        string Name { set; get; }
+    }
+}

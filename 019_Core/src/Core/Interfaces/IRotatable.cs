@@ -1,0 +1,9 @@
+namespace Kraken.Core.Interfaces
+{
+    public interface IRotatable : IDisposable
+    {
+        float Rotation { get; set; }
+
+        void Rotate(float rotation);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Kraken.Core.GameModel.Wins
+{
+	public class ScatterWin : BaseWin
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace PlayerJourney.Popup
+{
+    public interface IPlayerJourneyPageListener
+    {
+        void OnPlayerJourneyPageInView(int pageIndex);
+    }
+}

@@ -1,0 +1,9 @@
+using OpenTK;
+
+namespace PlayerJourney.Popup
+{
+    public interface IPlayerJourneySwipeListener
+    {
+        void OnPageSwipedDetected(Vector2 direction);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Towns.Listeners
+{
+    public interface ILightPatternListener
+    {
+        void OnPatternComplete();
+    }
+}

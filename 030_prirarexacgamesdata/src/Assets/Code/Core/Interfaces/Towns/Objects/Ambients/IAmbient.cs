@@ -1,0 +1,10 @@
+using Kraken.Core.Interfaces;
+
+namespace Core.Interfaces.Towns.Objects.Ambients
+{
+    public interface IAmbient : IVisible, IDisposable
+    {
+        void Activate();
+        IAmbient Clone();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Core.Interfaces.Towns.Objects.Ambients
+{
+    public interface IAmbientSpawner
+    {
+        List<IAmbient> SpawnAmbients();
+    }
+}

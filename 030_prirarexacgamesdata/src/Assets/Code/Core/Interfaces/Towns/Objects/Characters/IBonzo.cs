@@ -1,0 +1,10 @@
+using Core.Interfaces.Core.Input;
+using Kraken.Core.Interfaces;
+
+namespace Core.Interfaces.Towns.Objects.Characters
+{
+    public interface IBonzo : IEnable, INameable, IDisposable
+    {
+        void SetRobber(IRobber robber);
+    }
+}

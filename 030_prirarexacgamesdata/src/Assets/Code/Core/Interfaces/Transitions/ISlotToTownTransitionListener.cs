@@ -1,0 +1,8 @@
+namespace Core.Interfaces.Transitions
+{
+    public interface ISlotToTownTransitionListener
+    {
+        void OnSlotToTownTransitionFailed(ISlotToTownTransition transition);
+        void OnSlotToTownTransitionComplete(ISlotToTownTransition transition);
+    }
+}

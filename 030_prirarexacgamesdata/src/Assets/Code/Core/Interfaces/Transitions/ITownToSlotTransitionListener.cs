@@ -1,0 +1,8 @@
+namespace Core.Interfaces.Transitions
+{
+    public interface ITownToSlotTransitionListener
+    {
+        void OnTownToSlotTransitionFailed(ITownToSlotTransition transition);
+        void OnTownToSlotTransitionComplete(ITownToSlotTransition transition);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Interfaces.Transitions
+{
+    public interface ITownToWorldMapTransitionListener
+    {
+        void OnTownToWorldMapTransitionFailed(ITownToWorldMapTransition transition);
+        void OnTownToWorldMapTransitionComplete(ITownToWorldMapTransition transition);
+    }
+}

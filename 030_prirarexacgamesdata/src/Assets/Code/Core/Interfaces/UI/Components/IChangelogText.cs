@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Components
+{
+    public interface IChangelogText
+    {
+        void SetVersionNumber(string versionNumber);
+    }
+}

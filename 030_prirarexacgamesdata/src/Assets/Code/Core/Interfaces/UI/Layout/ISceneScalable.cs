@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Layout
+{
+    public interface ISceneScalable
+    {
+        void ApplyScale(float scale);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Listeners
+{
+    public interface IHighlightListener
+    {
+        void OnWheelCovered();
+    }
+}

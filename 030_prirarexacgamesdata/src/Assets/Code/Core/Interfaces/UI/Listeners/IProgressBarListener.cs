@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Listeners
+{
+    public interface IProgressBarListener
+    {
+        void OnProgressBarUpdated(float progress);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Listeners
+{
+    public interface ISpinButtonListener
+    {
+        void OnSpinTriggered(bool autoplaysTriggered);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Interfaces.UI.Listeners
+{
+    public interface IStakeChangeListener
+    {
+        void OnIncreaseStake();
+        void OnDecreaseStake();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Popups
+{
+    public interface IHighRollerPopupListener
+    {
+        void OnHighRollerPopupDismissed(IHighRollerPopup popup, bool travelConfirmed, string destination);
+    }
+}

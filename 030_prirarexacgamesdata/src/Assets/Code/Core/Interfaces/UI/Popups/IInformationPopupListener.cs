@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Popups
+{
+    public interface IInformationPopupListener
+    {
+        void OnDismissed(IInformationPopup popup);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Core.Mediator
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class MediatedService : Attribute
+    {
+    }
+}

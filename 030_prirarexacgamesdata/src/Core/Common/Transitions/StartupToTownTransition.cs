@@ -1,0 +1,430 @@
+namespace Core.Common.Transitions
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+	using Assets;
+	using Core.Common.Objects.Data;
+	using Core.Data;
+	using Core.Data.Assets.Configs;
+	using Core.Data.PlayerJourney;
+	using Core.Data.Server;
+	using Core.Data.Server.Town;
+	using Core.Data.Server.User;
+	using Core.Data.Server.Wrappers;
+	using Core.Interfaces;
+	using Core.Interfaces.Core;
+	using Core.Interfaces.Core.Data;
+	using Core.Interfaces.Core.GameEvents;
+	using Core.Interfaces.GameStructure;
+	using Core.Interfaces.HighRoller;
+	using Core.Interfaces.Platform.Services;
+	using Core.Interfaces.Server;
+	using Core.Interfaces.Server.Content;
+	using Core.Interfaces.Towns.Instance;
+	using Core.Interfaces.Transitions;
+	using Core.Interfaces.UI;
+	using Core.Interfaces.UI.Components;
+	using Core.Interfaces.UI.Services;
+	using Core.Resources;
+	using Core.Structure;
+	using Core.Structure.Data;
+	using Data.GameEvents;
+	using Kraken.Core.Graphics.Sprites;
+	using Kraken.Core.Input;
+	using Kraken.Core.Language;
+
+	/// <summary>
+	/// Startup to town transition process
+	/// </summary>
+	public sealed class StartupToTownTransition : IStartupToTownTransition
+	{
+		#region Members
+		/// <summary>
+		/// The download progress total
+		/// </summary>
+		private float _DownloadProgressTotal = 0.5f;
+
+		/// <summary>
+		/// The load progress total
+		/// </summary>
+		private float _LoadProgressTotal = 0.5f;
+
+		/// <summary>
+		/// The mediator
+		/// </summary>
+		private IMediator _Mediator;
+
+		/// <summary>
+		/// The list of listeners for the transition
+		/// </summary>
+		private readonly List<IStartupToTownTransitionListener> _Listeners = new List<IStartupToTownTransitionListener>();
+
+		/// <summary>
+		/// The loading transition
+		/// </summary>
+		private ILoadingTransition _LoadingTransition;
+
+		/// <summary>
+		/// The town data used to prepare town once assets are loaded
+		/// </summary>
+		private TownData _TownData;
+
+		/// <summary>
+		/// The user credit data used to prepare town once assets are loaded
+		/// </summary>
+		private UserCreditData _UserCreditData;
+
+		/// <summary>
+		/// The user progression data used to prepare town once assets are loaded
+		/// </summary>
+		private UserProgressionData _UserProgressionData;
+
+		/// <summary>
+		/// Flag to mark if remote content has started loaded and is considered initialised
+		/// </summary>
+		private bool _ContentInitialised;
+
+		/// <summary>
+		/// Flag to mark if the highroller service is initialised
+		/// </summary>
+		private bool _HighRollerInitialised;
+
+		/// <summary>
+		/// Flag to mark if town is preparing (loading and downloading) is complete
+		/// </summary>
+		private bool _PreparingTown;
+
+		/// <summary>
+		/// Flag to mark if AssetsLoaded has completed
+		/// </summary>
+		private bool _AssetsLoaded;
+
+		/// <summary>
+		/// The town identifier
+		/// </summary>
+		private string _TownId;
+
+		/// <summary>
+		/// Total progress of the loading
+		/// </summary>
+		private float _TotalProgress;
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Starts the specified mediator.
+		/// </summary>
+		/// <param name="mediator">The mediator.</param>
+		/// <param name="townId">The town identifier.</param>
+		public void Start(IMediator mediator, string townId)
+		{
+			this._Mediator = mediator;
+			this._TownId = townId;
+
+			InputManager.ToggleInputLock(true);
+
+			this._LoadingTransition = this._Mediator.Create<ILoadingTransition>();
+			this._TotalProgress = 0.0f;
+			this._LoadingTransition.SetLoadProgress(this._TotalProgress);
+			this._LoadingTransition.RegisterListener(this);
+			this._LoadingTransition.Start(mediator);
+
+			var versionField = this._LoadingTransition.Get<TextPrinter>($"{this._LoadingTransition.Name}-AppVersionText");
+			if (versionField != null)
+			{
+				var versionHandler = this._Mediator.GetService<IVersionHandler>();
+				var version = $"{versionHandler.GetVersion()}-{versionHandler.GetServer()}";
+				versionField.Text = string.Format(LanguageManager.GetString("AppVersionSplash"), version);
+				versionField.Visible = true;
+			}
+
+			this._Mediator.GetService<IServer>().Content.Initialise(() =>
+			{
+				this._ContentInitialised = true;
+				this.StartLoadingAssets();
+			});
+		}
+
+		/// <summary>
+		/// Called when loading transition starts complete.
+		/// </summary>
+		/// <param name="transition">The loading transition.</param>
+		public void OnLoadStartComplete(ILoadingTransition transition)
+		{
+			this._Mediator.GetService<IServer>().Town.GetFullTownData(this._TownId, this.OnTownDataReceived);
+		}
+
+		/// <summary>
+		/// Called when loading transition completes
+		/// </summary>
+		/// <param name="transition">The loading transition.</param>
+		public void OnTransitionComplete(ILoadingTransition transition)
+		{
+			this.Dispose();
+
+			for (var i = this._Listeners.Count - 1; i >= 0; --i)
+			{
+				this._Listeners[i].OnStartupToTownTransitionComplete(this);
+			}
+		}
+
+		/// <summary>
+		/// Called when town data is received.
+		/// </summary>
+		/// <param name="townData">The townData model.</param>
+		private void OnTownDataReceived(TownData townData)
+		{
+			this._TownData = townData;
+
+			this._Mediator.GetService<IServer>().User.GetUserCredit(this.OnUserCreditReceived, true);
+		}
+
+		/// <summary>
+		/// Called when User credit is received.
+		/// </summary>
+		/// <param name="data">The data.</param>
+		private void OnUserCreditReceived(UserCreditData data)
+		{
+			this._UserCreditData = data;
+
+			this._Mediator.GetService<IServer>().User.GetUserProgression(this.OnUserProgressionReceived, true);
+		}
+
+		/// <summary>
+		/// Called when user progression is received.
+		/// </summary>
+		/// <param name="data">The data.</param>
+		private void OnUserProgressionReceived(UserProgressionData data)
+		{
+			this._UserProgressionData = data;
+
+			this.StartLoadingAssets();
+		}
+
+		/// <summary>
+		/// Starts loading assets for this slot.
+		/// </summary>
+		private void StartLoadingAssets()
+		{
+			if (!this._ContentInitialised || this._UserProgressionData == null)
+			{
+				return;
+			}
+
+			this._Mediator.GetService<IHighRollerService>().Initialise(this._Mediator.GetService<IServer>(), () =>
+			{
+				this._HighRollerInitialised = true;
+				this.PrepareTown();
+			});
+
+			var loader = this._Mediator.GetService<IServer>().Content;
+
+			var packDetails = new []
+			{
+				new Tuple<string, string>("Content/Graphics/TownCore.pack", "TownCore"), // opening town pack download
+				new Tuple<string, string>("Content/XML/XTownCore.pack", "XTownCore"), // opening town pack load
+				new Tuple<string, string>("Content/Graphics/" + this._TownId + ".pack", this._TownId), // opening town pack download
+				new Tuple<string, string>("Content/Audio/A" + this._TownId + ".pack", "A" + this._TownId), // opening town pack download
+				new Tuple<string, string>("Content/XML/X" + this._TownId + ".pack", "X" + this._TownId), // opening town pack load
+				new Tuple<string, string>("Content/XML/XAppWide.pack", "XAppWide"),
+				new Tuple<string, string>("Content/Audio/AAppWide.pack", "AAppWide"),
+				new Tuple<string, string>("Content/Graphics/GameWide.pack", "GameWide"),
+				new Tuple<string, string>("Content/Graphics/Transitions.pack", "Transitions"),
+				new Tuple<string, string>("Content/XML/XTransitions.pack", "XTransitions"),
+				new Tuple<string, string>("Content/Graphics/TopBar.pack", "TopBar"),
+				new Tuple<string, string>("Content/XML/XTopBar.pack", "XTopBar"),
+				new Tuple<string, string>("Content/Audio/ATopBar.pack", "ATopBar"),
+				new Tuple<string, string>("Content/Graphics/SlotSpecific.pack", "SlotSpecific"),
+				new Tuple<string, string>("Content/Audio/APopups.pack", "APopups"),
+				new Tuple<string, string>("Content/Audio/AWheel.pack", "AWheel"),
+				new Tuple<string, string>("Content/Graphics/Popups.pack", "Popups"),
+				new Tuple<string, string>("Content/Graphics/Wheel.pack", "Wheel"),
+				new Tuple<string, string>("Content/XML/XWheel.pack", "XWheel"),
+				new Tuple<string, string>("Content/XML/XPopups.pack", "XPopups"),
+				new Tuple<string, string>("Content/Graphics/Social.pack", "Social"),
+				new Tuple<string, string>("Content/XML/XSocial.pack", "XSocial"),
+				new Tuple<string, string>("Content/Graphics/Store.pack", "Store"),
+				new Tuple<string, string>("Content/XML/XStore.pack", "XStore"),
+				new Tuple<string, string>("Content/Audio/AStore.pack", "AStore"),
+				new Tuple<string, string>("Content/Graphics/PlayerJourney.pack", "PlayerJourney"),
+				new Tuple<string, string>("Content/XML/XPlayerJourney.pack", "XPlayerJourney"),
+				new Tuple<string, string>("Content/Graphics/HighRollerPopup.pack", "HighRollerPopup"),
+				new Tuple<string, string>("Content/XML/XHighRollerPopup.pack", "XHighRollerPopup"),
+				new Tuple<string, string>("Content/Graphics/InsufficientFundsPopup.pack", "InsufficientFundsPopup"),
+				new Tuple<string, string>("Content/XML/XInsufficientFundsPopup.pack", "XInsufficientFundsPopup"),
+			};
+
+			var playerJourneyRecord = this._Mediator.GetService<IPlayerJourneyRecord>();
+			var playerJourneyPacks = new List<Tuple<string, string>>();
+
+			if (!playerJourneyRecord.IsComplete(PlayerJourneyStep.TOWN))
+			{
+				playerJourneyPacks.Add(new Tuple<string, string>("Content/Graphics/PlayerJourneyPagesTown.pack",
+					"PlayerJourneyPagesTown"));
+			}
+
+			if (!playerJourneyRecord.IsComplete(PlayerJourneyStep.XPPLUS))
+			{
+				playerJourneyPacks.Add(new Tuple<string, string>("Content/Graphics/PlayerJourneyPagesXPPlus.pack",
+					"PlayerJourneyPageXPPlus"));
+			}
+
+			if (!playerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER) && this._TownData.HighRoller)
+			{
+				playerJourneyPacks.Add(new Tuple<string, string>(
+					"Content/Graphics/PlayerJourneyPagesHighRoller.pack",
+					"PlayerJourneyPageHighRoller"));
+			}
+
+			var version = this._Mediator.GetService<IVersionHandler>().GetVersion();
+			var serialisedVersion = new Version(version).SerialiseVersion();
+
+			var downloadTracker = new DownloadTracker(loader);
+			downloadTracker.AddPack(packDetails.Select(s => new Tuple<string, string, int>(s.Item1, s.Item2, serialisedVersion)).ToArray());
+			downloadTracker.AddPack(playerJourneyPacks.Select(s => new Tuple<string, string, int>(s.Item1, s.Item2, serialisedVersion)).ToArray());
+			downloadTracker.OnDownloadProgress += this.OnDownloadProgress;
+			downloadTracker.OnDownloadComplete += () =>
+			{
+				var remoteLoader = new RemoteLoadingTracker(loader, false);
+				remoteLoader.AddPacks(packDetails);
+				foreach (var playerJourneyPack in playerJourneyPacks)
+				{
+					remoteLoader.AddPacks(new[] { playerJourneyPack });
+				}
+
+				remoteLoader.OnLoad(this.OnLoadProgress);
+				remoteLoader.OnComplete(this.OnLoadingComplete);
+				remoteLoader.Run();
+			};
+			downloadTracker.Run();
+		}
+
+		/// <summary>
+		/// Handles progression of downloading the loaded assets
+		/// </summary>
+		/// <param name="progress">Download progress</param>
+		private void OnDownloadProgress(float progress)
+		{
+			this._TotalProgress = progress * this._DownloadProgressTotal;
+			this._LoadingTransition.SetLoadProgress(this._TotalProgress);
+		}
+
+		/// <summary>
+		/// Handles progression of loading the loaded assets
+		/// </summary>
+		/// <param name="name">Name of item loaded</param>
+		/// <param name="progress">Loading progress</param>
+		private void OnLoadProgress(string name, float progress)
+		{
+			this._TotalProgress = progress * this._LoadProgressTotal + this._DownloadProgressTotal;
+			this._LoadingTransition.SetLoadProgress(this._TotalProgress);
+		}
+
+		/// <summary>
+		/// Called when on loading complete.
+		/// </summary>
+		private void OnLoadingComplete()
+		{
+			this._AssetsLoaded = true;
+			this.PrepareTown();
+		}
+
+		/// <summary>
+		/// Prepares the town.
+		/// </summary>
+		private void PrepareTown()
+		{
+			if (!this._HighRollerInitialised || !this._AssetsLoaded || this._PreparingTown)
+			{
+				return;
+			}
+
+			this._PreparingTown = true;
+			
+			var gameUI = this._Mediator.GetService<IGameUI>();
+			gameUI.Load();
+
+			var xp = gameUI.Get<IXpComponent>();
+			var prestige = this._UserProgressionData.PrestigeLevel > 0 || this._UserProgressionData.PrestigeXPTotal > 0;
+			if (prestige != xp.IsPrestiged)
+			{
+				xp.SetPrestige(prestige);
+			}
+
+			var creditWheelService = this._Mediator.GetService<ICreditWheelService>();
+			creditWheelService.SetMediator(this._Mediator);
+			creditWheelService.Initialise();
+
+			this._Mediator.GetService<ITownInstance>().SetData(this._TownData, this._UserProgressionData);
+
+			gameUI.Get<IXpComponent>().ResetBar(this._UserProgressionData);
+			gameUI.Get<IXpComponent>().SetDisplayLevel(this._UserProgressionData, false);
+
+			gameUI.Get<IKeysComponent>().SetKeys(this._UserCreditData.Keys, TimeSpan.Zero, false);
+			gameUI.Get<ICreditComponent>().SetCredit(this._UserCreditData.Coins, TimeSpan.Zero, false);
+
+			gameUI.ApplyConfiguration(this._TownData.HighRoller ? UIConfigNames.TownIdleHighRoller : UIConfigNames.TownIdle);
+			gameUI.Visible = true;
+
+			this._LoadingTransition.Close();
+
+			this._Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.LOCATION_CHANGED, new PlayerLocationData(GameArea.TOWN, this._TownId));
+
+			GlobalCore.Mediator.GetService<IRatingService>().IncrementLaunches();
+		}
+		#endregion
+
+		#region IDisposable
+		/// <summary>
+		/// Dispose of all transition elements.
+		/// </summary>
+		public void Dispose()
+		{
+			this._LoadingTransition?.DeregisterListener(this);
+			this._LoadingTransition?.Dispose();
+
+			this._LoadingTransition = null;
+
+			InputManager.ToggleInputLock(false);
+		}
+		#endregion
+
+		#region INotifier
+		/// <summary>
+		/// Add a listener to the transition's notifications
+		/// </summary>
+		/// <param name="listener">An instance of <see cref="IStartupToTownTransitionListener"/>.</param>
+		public void RegisterListener(IStartupToTownTransitionListener listener)
+		{
+			if (!this._Listeners.Contains(listener))
+			{
+				this._Listeners.Add(listener);
+			}
+		}
+
+		/// <summary>
+		/// Remove a listener from the transition's notifications
+		/// </summary>
+		/// <param name="listener">An instance of <see cref="IStartupToTownTransitionListener"/>.</param>
+		public void DeregisterListener(IStartupToTownTransitionListener listener)
+		{
+			if (this._Listeners.Contains(listener))
+			{
+				this._Listeners.Remove(listener);
+			}
+		}
+
+		#endregion
+
+		public void OnServerFailed(IServer server, int failCode, string payload)
+		{
+			this.Dispose();
+			for (int i = this._Listeners.Count -1; i >= 0; i--)
+			{
+				this._Listeners[i].OnStartupToTownTransitionFailed(this);
+			}
+		}
+	}
+}

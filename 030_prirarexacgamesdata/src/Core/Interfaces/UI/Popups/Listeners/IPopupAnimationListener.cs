@@ -1,0 +1,7 @@
+namespace Core.Interfaces.UI.Popups.Listeners
+{
+    public interface IPopupAnimationListener
+    {
+        void OnAnimationComplete();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Interfaces.UI.Popups.Listeners
+{
+    public interface IPopupAnimatorListener
+    {
+        void OnAnimationComplete();
+        void OnAnimationStart();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Core.Common.Objects.Animations
+{
+    public class BoundaryGlint
+    {
+    }
+}

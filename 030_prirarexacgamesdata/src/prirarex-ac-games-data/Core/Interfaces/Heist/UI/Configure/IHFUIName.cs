@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Heist.UI.Configure
+{
+    public interface IHFUIName
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Heist.UI.CountDown
+{
+    public interface IHFUICountDownListener
+    {
+        void CountDownComplete();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Heist.UI.Skip
+{
+    public interface IHFUISkipListener
+    {
+        void Skipped();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.HighRoller
+{
+    public interface IHighRollerServiceListener
+    {
+        void OnHighRollerStatusUpdated(bool isHighRoller);
+    }
+}

@@ -1,0 +1,9 @@
+using Kraken.Core;
+
+namespace Core.Interfaces.Interaction
+{
+    public interface IHitbox
+    {
+        Rect HitBox { get; }
+    }
+}

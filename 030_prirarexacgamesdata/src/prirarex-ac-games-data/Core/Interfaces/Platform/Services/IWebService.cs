@@ -1,0 +1,9 @@
+using System;
+
+namespace Core.Interfaces.Platform.Services
+{
+    public interface IWebService
+    {
+        void OpenUrlInExternalBrowser(Uri address);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Server
+{
+    public interface IServerInitialisedListener : IServerListener
+    {
+        void OnServerInitialised(IServer server);
+    }
+}

@@ -1,0 +1,9 @@
+using Core.Data.Server.Store;
+
+namespace Core.Interfaces.Server.Store
+{
+    public interface IServerStoreDataListener : IServerStoreListener
+    {
+        void OnStoreDataUpdated(StoreServerData storeData);
+    }
+}

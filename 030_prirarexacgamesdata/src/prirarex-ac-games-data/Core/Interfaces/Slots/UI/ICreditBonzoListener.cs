@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Slots.UI
+{
+    public interface ICreditBonzoListener
+    {
+        void OnBonzoTransitionIn();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Slots.Web
+{
+    public interface ISlotInput
+    {
+        bool InputEnabled { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Slots.Web
+{
+    public interface ISlotListener
+    {
+        void OnErrorOccured();
+    }
+}

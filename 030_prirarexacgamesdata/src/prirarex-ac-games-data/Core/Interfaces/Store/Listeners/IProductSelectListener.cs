@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Store.Listeners
+{
+    public interface IProductSelectListener
+    {
+        void OnProductSelected(string id);
+    }
+}

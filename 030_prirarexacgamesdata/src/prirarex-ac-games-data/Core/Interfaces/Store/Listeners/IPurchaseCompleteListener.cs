@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Store.Listeners
+{
+    public interface IPurchaseCompleteListener
+    {
+        void OnPurchaseComplete(bool success);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Interfaces.Store.Listeners
+{
+    public interface IStoreCompleteListener
+    {
+        void OnStoreComplete();
+    }
+}

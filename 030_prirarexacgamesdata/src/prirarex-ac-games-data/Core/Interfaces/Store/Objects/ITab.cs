@@ -1,0 +1,9 @@
+using Core.Interfaces.UI.Components;
+
+namespace Core.Interfaces.Store.Objects
+{
+    public interface ITab : IUIButton
+    {
+        void SetActive(bool toActive);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Core.Interfaces.UI.Components;
+
+namespace Social.Interfaces.Objects
+{
+    public interface IButtonPanel : IUIComponent
+    {
+        void SetButtons(List<ISocialButton> buttons);
+    }
+}

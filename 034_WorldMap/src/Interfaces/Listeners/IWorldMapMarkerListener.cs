@@ -1,0 +1,7 @@
+namespace WorldMap.Interfaces.Listeners
+{
+    public interface IWorldMapMarkerListener
+    {
+        void MarkerSpawned(IWorldMapMarker marker);
+    }
+}

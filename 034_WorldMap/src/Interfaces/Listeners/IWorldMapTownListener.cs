@@ -1,0 +1,7 @@
+namespace WorldMap.Interfaces.Listeners
+{
+	public interface IWorldMapTownListener
+	{
+		void OnTownSelect(string townId);
+	}
+}
