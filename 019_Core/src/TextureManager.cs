@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Kraken.Core.Graphics;
-using Kraken.Core.Utility;
 
 namespace Kraken.Core.Assets {
     /// <summary>

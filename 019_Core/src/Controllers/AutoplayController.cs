@@ -1,7 +1,7 @@
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
 using Kraken.Core.Platform;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 using System;
 
 namespace Kraken.Core.SlotTemplate.Controllers
@@ -165,9 +165,9 @@ namespace Kraken.Core.SlotTemplate.Controllers
                 possibleGames = MaxAutoplayGames - _GamesAddedToAutoPlay;
             }
 
-            currentBankDiff = possibleGames*stakeValue;
+            currentBankDiff = (Currency)possibleGames*stakeValue;
 
-            return Math.Max((int) currentBankDiff, 0);
+            return (Currency)Math.Max((int) currentBankDiff, 0);
         }
 
         public int AvailableGames(Currency? knownCredit = null)
@@ -185,7 +185,7 @@ namespace Kraken.Core.SlotTemplate.Controllers
             var bank = PalGateway.ActivePal.GetCreditBank(false);
             var stakevalue = _RetrieveCurrentStakeValue();
 
-            return (bank - ((int)_GamesAddedToAutoPlay * stakevalue)) < stakevalue;
+            return (bank - ((Currency)_GamesAddedToAutoPlay * stakevalue)) < stakevalue;
         }
 
         public override void Dispose()

@@ -4,7 +4,6 @@ using Kraken.Core.ErrorManagement;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
-using Kraken.Core.Maths;
 
 namespace Kraken.Core.Debugging
 {

@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Platform.Analytics;
-using Describe = Kraken.Core.Debugging.Describe;
+using Describe = Kraken.Core.ErrorManagement.Describe;
 
 namespace Kraken.Core.ErrorManagement
 {

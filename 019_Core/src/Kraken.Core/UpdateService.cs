@@ -5,6 +5,7 @@ using System.Linq;
 using Kraken.Core.Debugging;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Interfaces;
+using Kraken.Core.GameLogic;
 
 namespace Kraken.Core
 {

@@ -1,11 +1,10 @@
 using System;
 using Kraken.Core.Input;
 using Kraken.Core.SlotTemplate.Constants;
-using Kraken.Core.SlotTemplate.Game;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.Platform;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 using Kraken.Core.SlotTemplate.Stats;
 
 namespace Kraken.Core.SlotTemplate.Controllers.Logging

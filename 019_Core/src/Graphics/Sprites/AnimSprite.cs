@@ -8,7 +8,7 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.GameLogic;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics.Sprites
 {
@@ -459,7 +459,7 @@ namespace Kraken.Core.Graphics.Sprites
 				}
 
 				//Clamp should be last to make sure that the number is in range for frame actions below, as well as assuring that the frame is never out of bounds
-				int currentFrame = (int)UsefulThings.UsefulThings.Clamp(_CurrentFrame, _LowerFrameBound, _UpperFrameBound);
+				int currentFrame = (int)UsefulThings.Clamp(_CurrentFrame, _LowerFrameBound, _UpperFrameBound);
 
 				//Do Frame Actions
 				if (oldFrame != currentFrame)
@@ -651,7 +651,7 @@ namespace Kraken.Core.Graphics.Sprites
 		protected virtual void SetCurrentFrame(double frame)
 		{
 			// The clamp is for SetAnimationFrameBounds() because the frame might be out of bounds due to the new bounds
-			_CurrentFrame = UsefulThings.UsefulThings.Clamp(frame, LowerFrameBound, UpperFrameBound);
+			_CurrentFrame = UsefulThings.Clamp(frame, LowerFrameBound, UpperFrameBound);
 			SetFrame((int)_CurrentFrame);
 		}
 

@@ -5,7 +5,7 @@ using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Interfaces;
 using OpenTK;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics.Sprites
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using OpenTK;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Interfaces;
@@ -12,7 +12,7 @@ using Kraken.Core.Layout;
 
 namespace Kraken.Core.Debugging
 {
-    class DebugMenu : LifecycleBase
+    class DebugMenu : Kraken.Core.Object
     {
         const float BACKGROUND_ALPHA = 0.4f;
         const float BUTTON_ALPHA = 0.6f;
@@ -46,7 +46,7 @@ namespace Kraken.Core.Debugging
             {
                 if (_EventHooked)
                     return;
-                EventsService.HookEvent(Input.MouseMoved, MouseMove);
+                EventsService.HookEvent(Defined.Input.MouseMoved, MouseMove);
                 _VectorSet = false;
                 _EventHooked = true;
             };
@@ -54,7 +54,7 @@ namespace Kraken.Core.Debugging
             {
                 if (!_EventHooked)
                     return;
-                EventsService.UnHookEvent(Input.MouseMoved, MouseMove);
+                EventsService.UnHookEvent(Defined.Input.MouseMoved, MouseMove);
                 _EventHooked = false;
             };
             WidthCheck(_TitlePrinter.Width);

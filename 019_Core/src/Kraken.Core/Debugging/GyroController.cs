@@ -4,7 +4,7 @@ using OpenTK;
 using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Interfaces;
@@ -50,17 +50,17 @@ namespace Kraken.Core.Debugging
             CreateBackground();
             CreateButtons();
             
-            if (!EventsService.IsEventRegistered(Input.Mobile.GravitySensorChange))
+            if (!EventsService.IsEventRegistered(Defined.Input.Mobile.GravitySensorChange))
             {
-                EventsService.DefineEvent(Input.Mobile.GravitySensorChange, EventsService.EventType.ENGINE);    
+                EventsService.DefineEvent(Defined.Input.Mobile.GravitySensorChange, EventsService.EventType.ENGINE);    
             }
-            EventsService.HookEvent(Input.MouseReleased, MouseRelease);
+            EventsService.HookEvent(Defined.Input.MouseReleased, MouseRelease);
             this.Visible = false;
         }
 
         public override void Dispose()
         {
-            EventsService.UnHookEvent(Input.MouseReleased, MouseRelease);
+            EventsService.UnHookEvent(Defined.Input.MouseReleased, MouseRelease);
             base.Dispose();
             _Background.Dispose();
             _Background = null;
@@ -96,10 +96,10 @@ namespace Kraken.Core.Debugging
             this._MenuContainer.Y = GraphicsManager.GetWindow(_WinID).GetTargetSize().Height / 4f;
             if (vis)
             {
-                EventsService.HookEvent(Input.MouseMoved, MouseMove);
+                EventsService.HookEvent(Defined.Input.MouseMoved, MouseMove);
             }else
             {
-                EventsService.UnHookEvent(Input.MouseMoved,MouseMove);
+                EventsService.UnHookEvent(Defined.Input.MouseMoved,MouseMove);
             }
 
             _Background.Visible = vis;
@@ -137,7 +137,7 @@ namespace Kraken.Core.Debugging
 
         void CreateButtons()
         {
-            AtlasReference txtBtn = TextureManager.GetDebugFontAddress();
+            string txtBtn = TextureManager.GetDebugFontAddress();
             float txtScaleX = 1f;
             float txtScaleY = 1f;
             _DragBtn = new TextButton(Z+1, txtBtn, new Sprite(TextureManager.GetTransparentPixel()){Width = 60, Height=15})
@@ -273,7 +273,7 @@ namespace Kraken.Core.Debugging
             float y = dialPos.Y/GYRO_Y_SCALE_FACTOR;
             float z = 9.81f;
             float[] gyroData = new float[3]{x,y,z};
-            EventsService.TriggerEvent(Input.Mobile.GravitySensorChange, gyroData);
+            EventsService.TriggerEvent(Defined.Input.Mobile.GravitySensorChange, gyroData);
         }
 
         void MouseRelease(object data)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
 using OpenTK;
@@ -19,9 +19,9 @@ namespace Kraken.Core.Debugging
 
         public static void Init()
         {
-            EventsService.HookEvent(Input.MousePressed, GrabMouseEvent);
-            EventsService.HookEvent(Input.MouseMoved, MoveMouseEvent);
-            EventsService.HookEvent(Input.MouseReleased, ReleaseMouseEvent);
+            EventsService.HookEvent(Defined.Input.MousePressed, GrabMouseEvent);
+            EventsService.HookEvent(Defined.Input.MouseMoved, MoveMouseEvent);
+            EventsService.HookEvent(Defined.Input.MouseReleased, ReleaseMouseEvent);
         }
 
         static void MoveMouseEvent(object data)

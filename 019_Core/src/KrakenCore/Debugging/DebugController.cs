@@ -349,8 +349,8 @@ namespace Kraken.Core.Debugging
                 if(!PalGateway.ActivePal.IsInGame())
                 {
                     PalGateway.ActivePal.StartGame();
-                    PalGateway.ActivePal.NormalBankWin(_AddCreditAmount, true);
-                    PalGateway.ActivePal.EndGame();
+                    PalGateway.ActivePal.NormalBankWin((Currency)_AddCreditAmount, true);
+                    PalGateway.ActivePal.EndGame(null);
                 }
             };
 
@@ -360,7 +360,7 @@ namespace Kraken.Core.Debugging
                 {
                     PalGateway.ActivePal.StartGame();
                     PalGateway.ActivePal.NormalBankStake(PalGateway.ActivePal.GetCreditBank(true), true);
-                    PalGateway.ActivePal.EndGame();
+                    PalGateway.ActivePal.EndGame(null);
                 }
             };
         }

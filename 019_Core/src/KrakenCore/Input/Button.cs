@@ -9,14 +9,14 @@ namespace Kraken.Core.Input
     using ErrorManagement;
     using ErrorManagement.Exceptions;
     using Events;
-    using Events.Defined;
+    using Input = Kraken.Core.Events.Defined.Input;
     using Graphics;
     using Graphics.Sprites;
     using GameLogic;
     using Interfaces;
     using Layout;
     using OpenTK;
-    using Resources;
+
     using Sbatman.Serialize;
 
     public class Button : ClickableObject, IHoverInputListener

@@ -232,7 +232,7 @@ namespace Kraken.Core.Input
                 _CurrentPressEvents.Add(new PressEvent(x, y, id, new List<IInputListener>(), data));
                 return;
             }
-            EventsService.TriggerEvent(Defined.Input.MousePressed,x,y,id);
+            EventsService.TriggerEvent(Defined.Input.MousePressed, new object[] { x, y, id });
 			lock (_RegisteredInputListeners) {
 				var ordered = _RegisteredInputListeners.OrderByDescending(s => s.TouchPriority).ToList();
 				ordered.RemoveAll(s => !s.InputEnabled);
@@ -266,7 +266,7 @@ namespace Kraken.Core.Input
 			if (_IgnoreInput) {
 				return;
 			}
-		    EventsService.TriggerEvent(Defined.Input.MouseMoved, x, y, id);
+		    EventsService.TriggerEvent(Defined.Input.MouseMoved, new object[] { x, y, id });
 		}
 
 		private static void CheckHover(PressEvent pressEvent, float x, float y) {
@@ -306,7 +306,7 @@ namespace Kraken.Core.Input
 	            _CurrentPressEvents.Remove(pressEvent);
                 return;
 	        }
-		    EventsService.TriggerEvent(Defined.Input.MouseReleased, x, y, id);
+		    EventsService.TriggerEvent(Defined.Input.MouseReleased, new object[] { x, y, id });
 	        var pressEv = _CurrentPressEvents.FirstOrDefault(s => s.Id == id);
 	        if (pressEv != null)
 	        {

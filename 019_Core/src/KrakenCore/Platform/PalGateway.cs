@@ -1,5 +1,6 @@
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
+using Pal = Kraken.Core.Events.Defined.Pal;
 using Kraken.Core.Platform.Pals;
 
 namespace Kraken.Core.Platform {

@@ -253,11 +253,11 @@ namespace Kraken.Core.GameLogic.Gambles
 				_Scene.SetButtonState(_Scene.CollectButton, Button.ButtonState.FLASHING);
 				_AnimState = AnimState.FLASHING_COLLECT;
 				_StateAdvanceTimer = TimeSpan.FromSeconds(FLASH_WINNINGS_DURATION);
-				_Scene.SetStakeAndSaved(0);
+				_Scene.SetStakeAndSaved((Currency)0);
 			}
 			else
 			{
-				_Scene.SetCollected(0, true);
+				_Scene.SetCollected((Currency)0, true);
 				_Scene.SetButtonState(_Scene.CollectButton, Button.ButtonState.OFF);
 				_Scene.SetCollected(_Scene.GetSaveAmount(), false);
 				_StateAdvanceTimer = TimeSpan.FromSeconds(1.2f);
@@ -311,7 +311,7 @@ namespace Kraken.Core.GameLogic.Gambles
 					if (_StateAdvanceTimer.Ticks < 0)
 					{
 						var saved = _Scene.GetSaveAmount();
-						if (saved > 0)
+						if (saved > (Currency)0)
 						{
 							if (saved == PalGateway.ActivePal.GetWinningsBank(true) && !SpunOnce)
 							{

@@ -1,5 +1,6 @@
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
+using Ogapi = Kraken.Core.Events.Defined.Ogapi;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Input;
 using Kraken.Core.SlotTemplate.ButtonPanel;

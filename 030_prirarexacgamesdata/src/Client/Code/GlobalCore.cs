@@ -1,7 +1,7 @@
 using System;
 using Core.Interfaces;
 using Core.Mediator;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Core
 {

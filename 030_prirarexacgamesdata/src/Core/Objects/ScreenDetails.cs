@@ -1,6 +1,6 @@
 using Kraken.Core;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Graphics = Kraken.Core.Events.Defined.Graphics;
 using Core.Interfaces.GameStructure;
 using Kraken.Core.Graphics;
 using Kraken.Core.Layout;

@@ -6,7 +6,6 @@ using Kraken.Core.Input;
 using Kraken.Core.Layout;
 using Kraken.Core.Assets;
 using Kraken.Core.Platform;
-using Kraken.Core.Settings;
 using OpenTK;
 
 
@@ -379,8 +378,8 @@ namespace Kraken.Core.GameLogic.Gambles
 
 		private void Reset()
 		{
-			_SavedAmount = 0;
-			SetCollected(0);
+			_SavedAmount = (Currency)0;
+			SetCollected((Currency)0);
 			_Lifetime = new TimeSpan();
 			_StakeCashLevel = 0;
 
@@ -393,7 +392,7 @@ namespace Kraken.Core.GameLogic.Gambles
 
 			_MaxGamble = GetMaxWin();
 
-			_GambleAmount = Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
+			_GambleAmount = (Currency)Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
 
 			_Spinner.Rotation = ARROW_OFFSET;
 
@@ -470,7 +469,7 @@ namespace Kraken.Core.GameLogic.Gambles
 							}
 							else
 							{
-								_GambleAmount = Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
+								_GambleAmount = (Currency)Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
 							}
 
 							UpdatePieToReflectRatio();
@@ -478,8 +477,8 @@ namespace Kraken.Core.GameLogic.Gambles
 					}
 					else
 					{
-						_GambleAmount = 0;
-						_StakeAmount = 0;
+						_GambleAmount = (Currency)0;
+						_StakeAmount = (Currency)0;
 					}
 
 					if ( OnSpinComplete != null )
@@ -542,7 +541,7 @@ namespace Kraken.Core.GameLogic.Gambles
 				_GambleCashLevel = _GambleCashLevel + 1;
 			}
 
-			_GambleAmount = Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
+			_GambleAmount = (Currency)Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
 
 			SetCollected(_SavedAmount + _StakeAmount);
 			UpdatePieToReflectRatio();
@@ -558,7 +557,7 @@ namespace Kraken.Core.GameLogic.Gambles
 				}
 			}
 
-			_GambleAmount = Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
+			_GambleAmount = (Currency)Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
 
 			SetCollected(_SavedAmount + _StakeAmount);
 			UpdatePieToReflectRatio();
@@ -568,7 +567,7 @@ namespace Kraken.Core.GameLogic.Gambles
 		{
 			for (var i = 0; i < _CashLevels.Length; i++)
 			{
-				if (_CashLevels[i] > val)
+				if ((Currency)_CashLevels[i] > val)
 				{
 					return Math.Max(0, i - 1);
 				}
@@ -581,7 +580,7 @@ namespace Kraken.Core.GameLogic.Gambles
 		{
 			for (var i = 0; i < _CashLevels.Length; i++)
 			{
-				if (_CashLevels[i] > val)
+				if ((Currency)_CashLevels[i] > val)
 				{
 					return i;
 				}
@@ -611,11 +610,11 @@ namespace Kraken.Core.GameLogic.Gambles
 			{
 				var theMoneyToSave = _StakeAmount;
 
-				_StakeAmount = 0;
+				_StakeAmount = (Currency)0;
 
 				_SavedAmount = _SavedAmount + theMoneyToSave;
 
-				_GambleAmount = 0;
+				_GambleAmount = (Currency)0;
 
 				return false; //gambles over
 			}
@@ -625,7 +624,7 @@ namespace Kraken.Core.GameLogic.Gambles
 
 			_StakeCashLevel = Math.Max(_StakeCashLevel - 1, 0);
 
-			_StakeAmount = Math.Min(_CashLevels[_StakeCashLevel], (int) _MaxGamble);
+			_StakeAmount = (Currency)Math.Min(_CashLevels[_StakeCashLevel], (int) _MaxGamble);
 
 			_SavedAmount = _SavedAmount + (theLastStakeAmount - _StakeAmount);
 
@@ -634,7 +633,7 @@ namespace Kraken.Core.GameLogic.Gambles
 
 			_MaxGamble = GetMaxWin() - _SavedAmount;
 
-			_GambleAmount = Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
+			_GambleAmount = (Currency)Math.Min(_CashLevels[_GambleCashLevel], (int) _MaxGamble);
 
 			UpdatePieToReflectRatio();
 

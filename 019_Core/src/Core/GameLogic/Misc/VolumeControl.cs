@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;

@@ -224,7 +224,7 @@ namespace Kraken.Core.SlotTemplate.Autoplay
             var credit = PalGateway.ActivePal.GetCreditBank(true);
             var stakeValue = CurrentStake;
 
-            return credit - AutoplaysRemaining * stakeValue < stakeValue;
+            return credit - (Currency)AutoplaysRemaining * stakeValue < stakeValue;
         }
 
         protected virtual void ApplyConfiguration()

@@ -6,7 +6,7 @@ using System;
 
 namespace Kraken.Core.SlotTemplate.CreditBoxes
 {
-    using Events.DefinedTemplateEvents;
+    using static Events.DefinedTemplateEvents;
 
     using Utils;
 
@@ -38,7 +38,7 @@ namespace Kraken.Core.SlotTemplate.CreditBoxes
         {
             _TextDisplay = textDisplay;
             _DefaultCountUpTime = defaultCountUpTime;
-            _ValueCounter = new ValueCounter(_TextDisplay);
+            _ValueCounter = new ValueCounter(_TextDisplay, GameCore.GetActiveCurrencyType());
 
             EventsService.HookEvent(WinEvents.WinDisplayStart, OnWinDisplayStart);
             EventsService.HookEvent(WinEvents.WinDisplayFinished, WinsSuccessfullyFinished);
@@ -48,12 +48,12 @@ namespace Kraken.Core.SlotTemplate.CreditBoxes
 
         protected virtual void Clean(object obj)
         {
-            _TotalToCountTo = 0;
-            _Winnings = 0;
+            _TotalToCountTo = (Currency)0;
+            _Winnings = (Currency)0;
             _TextDisplay.Text = _Winnings.ToString(Currency.SupportedRegion.GBP);
             _CountingStarted = false;
             _ValueCounter.Cancel(false);
-            _ValueCounter.CountToValue(0, TimeSpan.Zero);
+            _ValueCounter.CountToValue((Currency)0, TimeSpan.Zero);
         }
 
         protected virtual void OnWinDisplayStart(object obj)

@@ -2,7 +2,7 @@ using Kraken.Core.Events;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Platform;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 using System;
 using System.Linq;
 
@@ -93,7 +93,7 @@ namespace Kraken.Core.SlotTemplate.CreditStakeMessage
         {
             //If the stake is 0, it has not registered correctly or not been set by OK
             //Early Exit
-            if (stake == 0) return;
+            if (stake == (Currency)0) return;
 
             if (!_InIdle) //Is not in idle, early exit
             {

@@ -4,7 +4,7 @@ using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 
 using System;
 
@@ -23,7 +23,7 @@ namespace Kraken.Core.SlotTemplate.Errors
 
         private ErrorMessageTheme _Theme;
 
-        public ErrorMessageScene(ErrorMessageTheme theme)
+        public ErrorMessageScene(ErrorMessageTheme theme) : base(nameof(ErrorMessageScene), false)
         {
             _Theme = theme;
             AddSprite(_ErrorBackground = _Theme.BackgroundSprite);

@@ -1,7 +1,6 @@
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Platform;
-using Kraken.Core.Platform.Implementation.Ionisis;
 using OpenTK;
 using System.Collections.Generic;
 

@@ -228,7 +228,7 @@ namespace Kraken.Core.GameLogic.Reels
                 }
             }
 
-            if (!_Spinning || _Reels == null || _Reels.Any(r => r.CurrentState != Reel.ReelStateEnum.RESTING)) return;
+            if (!_Spinning || _Reels == null || _Reels.Any(r => r.CurrentState != Reel.SpinState.STOPPED)) return;
             SpinningEnd();
             _Spinning = false;
         }

@@ -5,7 +5,7 @@ using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Interfaces;
 using OpenTK;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.GameLogic.Reels
 {
@@ -88,7 +88,7 @@ namespace Kraken.Core.GameLogic.Reels
                             _StatsSymbol = childNode.Value.ToCharArray()[0];
                             break;
                         case "sprite":
-                            _CurrentSprite = new Sprite(childNode);
+                            _CurrentSprite = new Sprite(Sprite.XMLToParsedPackage(childNode));
                             break;
                         default:
                             throw new BadLayoutXML("Unrecognised node in Symbol Definition");

@@ -14,8 +14,9 @@ using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
 using OpenTK;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 using Keyboard = Kraken.Core.Input.Keyboard;
+using GraphicsException = Kraken.Core.ErrorManagement.Exceptions.GraphicsException;
 
 namespace Kraken.Core.Graphics.Sprites
 {
@@ -781,10 +782,10 @@ namespace Kraken.Core.Graphics.Sprites
             _BakedPositionTr = new Vector3(_BakedPositionBr.X, _BakedPositionTl.Y, 0);
             _BakedPositionBl = new Vector3(_BakedPositionTl.X, _BakedPositionBr.Y, 0);
 
-            _BakedPositionTl = Vector3.Transform(_BakedPositionTl, _BufferedOverallMatrix);
-            _BakedPositionTr = Vector3.Transform(_BakedPositionTr, _BufferedOverallMatrix);
-            _BakedPositionBl = Vector3.Transform(_BakedPositionBl, _BufferedOverallMatrix);
-            _BakedPositionBr = Vector3.Transform(_BakedPositionBr, _BufferedOverallMatrix);
+            _BakedPositionTl = Vector3.TransformPosition(_BakedPositionTl, _BufferedOverallMatrix);
+            _BakedPositionTr = Vector3.TransformPosition(_BakedPositionTr, _BufferedOverallMatrix);
+            _BakedPositionBl = Vector3.TransformPosition(_BakedPositionBl, _BufferedOverallMatrix);
+            _BakedPositionBr = Vector3.TransformPosition(_BakedPositionBr, _BufferedOverallMatrix);
         }
 
         #region LegacyVBOMethods
@@ -1436,10 +1437,10 @@ namespace Kraken.Core.Graphics.Sprites
 
                 _Mtx *= Matrix4.CreateTranslation(translation);
 
-                Tl = Vector3.Transform(Tl, _Mtx);
-                Br = Vector3.Transform(Br, _Mtx);
-                Tr = Vector3.Transform(Tr, _Mtx);
-                Bl = Vector3.Transform(Bl, _Mtx);
+                Tl = Vector3.TransformPosition(Tl, _Mtx);
+                Br = Vector3.TransformPosition(Br, _Mtx);
+                Tr = Vector3.TransformPosition(Tr, _Mtx);
+                Bl = Vector3.TransformPosition(Bl, _Mtx);
             }
 
             /// <summary>
@@ -1455,10 +1456,10 @@ namespace Kraken.Core.Graphics.Sprites
                 _Mtx *= scaleMatrix;
                 _Mtx *= Matrix4.CreateTranslation(translation);
 
-                Tl = Vector3.Transform(Tl, _Mtx);
-                Br = Vector3.Transform(Br, _Mtx);
-                Tr = Vector3.Transform(Tr, _Mtx);
-                Bl = Vector3.Transform(Bl, _Mtx);
+                Tl = Vector3.TransformPosition(Tl, _Mtx);
+                Br = Vector3.TransformPosition(Br, _Mtx);
+                Tr = Vector3.TransformPosition(Tr, _Mtx);
+                Bl = Vector3.TransformPosition(Bl, _Mtx);
             }
 
             /// <summary>
@@ -1471,10 +1472,10 @@ namespace Kraken.Core.Graphics.Sprites
                 _Mtx = customIdentityMatrix;
                 _Mtx *= Matrix4.CreateTranslation(translation);
 
-                Tl = Vector3.Transform(Tl, _Mtx);
-                Br = Vector3.Transform(Br, _Mtx);
-                Tr = Vector3.Transform(Tr, _Mtx);
-                Bl = Vector3.Transform(Bl, _Mtx);
+                Tl = Vector3.TransformPosition(Tl, _Mtx);
+                Br = Vector3.TransformPosition(Br, _Mtx);
+                Tr = Vector3.TransformPosition(Tr, _Mtx);
+                Bl = Vector3.TransformPosition(Bl, _Mtx);
             }
 
             public Poly DeepCopy()
@@ -1487,7 +1488,7 @@ namespace Kraken.Core.Graphics.Sprites
         /// <summary>
         /// Simple class for doing remote modifications to a provided sprite
         /// </summary>
-        internal class SpriteAdjuster : Kraken.Core.GameLogic.Object
+        internal class SpriteAdjuster : Kraken.Core.Object
         {
             private readonly bool _ShouldMove;
             private readonly bool _ScaleRight;

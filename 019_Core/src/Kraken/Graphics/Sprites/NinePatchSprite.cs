@@ -53,7 +53,7 @@ namespace Kraken.Core.Graphics.Sprites
 			UpdateSprite();
 		}
 
-		public NinePatchSprite(XElement node) : base(node)
+		public NinePatchSprite(XElement node) : base(Sprite.XMLToParsedPackage(node))
 		{
 			ScaleLocked = true;
 			foreach (XElement element in node.Descendants())
@@ -402,7 +402,7 @@ namespace Kraken.Core.Graphics.Sprites
 			foreach (var part in _Parts)
 			{
 				var poly = part.CreatePoly(_OriginalTexture, Colour,ScaleOrigin);
-				poly.UpdatePosition(new Vector3(_SpriteContainer.TopLeftAnchor.GetAbsolutePosition(), 0), 0, Vector3.Zero, 1, 1, Vector3.Zero);
+				poly.UpdatePosition(new Vector3(_SpriteContainer.TopLeftAnchor.GetAbsolutePosition()), 0, Vector3.Zero, 1, 1, Vector3.Zero);
 				_DrawnPolys.Add(poly);
 			}
 			_DrawnTl = _DrawnPolys[0].Tl.Xy;
@@ -557,7 +557,7 @@ namespace Kraken.Core.Graphics.Sprites
 			get { return _ScaleOrigin.Xy; }
 			set
 			{
-				_ScaleOrigin = new Vector3(value, 0);
+				_ScaleOrigin = new Vector3(value);
 				_BufferedScaleMatrixInvalid = true;
 			}
 		}
@@ -748,7 +748,7 @@ namespace Kraken.Core.Graphics.Sprites
 
 			public Poly CreatePoly(Texture tex, Colour col, Vector2 scaleOrigin)
 			{
-				var poly = Poly.FromComplex(new Vector3(_Offset, 0), _Size.X, _Size.Y, 0f, Vector3.Zero, _Scale, new Vector3(scaleOrigin-_Offset,0));
+				var poly = Poly.FromComplex(new Vector3(_Offset), _Size.X, _Size.Y, 0f, Vector3.Zero, _Scale, new Vector3(scaleOrigin-_Offset));
 				poly.UvTl = new Vector2h(_Uvs.TopLeft().X,_Uvs.TopLeft().Y);
 				poly.UvTr = new Vector2h(_Uvs.TopRight().X,_Uvs.TopRight().Y);
 				poly.UvBl = new Vector2h(_Uvs.BottomLeft().X,_Uvs.BottomLeft().Y);

@@ -3,7 +3,6 @@ using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Misc;
 using Kraken.Core.Graphics;
-using Kraken.Core.Graphics.Debug;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Graphics.Sprites.Effects;
 using Kraken.Core.Graphics.Sprites.Primitives;
@@ -200,7 +199,7 @@ namespace Kraken.Core.Layout
         /// <summary>
         ///     Get all the objects which exist in the xml input to a list
         /// </summary>
-        public static List<Tuple<string, Object>> GetObjectsFromXML(XElement node)
+        public static List<Tuple<string, object>> GetObjectsFromXML(XElement node)
         {
             var parsedObjects = new List<Tuple<string, object>>();
 
@@ -546,10 +545,10 @@ namespace Kraken.Core.Layout
             return parsedGameObject;
         }
 
-        private static List<Tuple<string, Object>> CreateCustomObjectData(XElement childNode,
+        private static List<Tuple<string, object>> CreateCustomObjectData(XElement childNode,
             string prefix = "")
         {
-            List<Tuple<string, Object>> returnData = new List<Tuple<string, object>>();
+            List<Tuple<string, object>> returnData = new List<Tuple<string, object>>();
 
             foreach (var customObjectVariable in childNode.Elements())
             {

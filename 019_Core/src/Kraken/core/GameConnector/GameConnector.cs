@@ -3,7 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
+using Pal = Kraken.Core.Events.Defined.Pal;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Interfaces;
@@ -29,7 +30,7 @@ using OpenTK;
 
 namespace Kraken.Core.SlotTemplate.Connector
 {
-    public abstract partial class GameConnector : IUpdateable
+    public abstract partial class GameConnector : Kraken.Core.Object, IUpdateable
     {
         protected Dictionary<string, IFeatureStats> CurrentFeaturedata { get; private set; } = new Dictionary<string, IFeatureStats>();
 
@@ -276,7 +277,7 @@ namespace Kraken.Core.SlotTemplate.Connector
 
         public virtual bool CanEnterGamble()
         {
-            if (CurrentGameRoundData.TotalWin <= 0)
+            if (CurrentGameRoundData.TotalWin <= (Currency)0)
                 return false;
 
             switch (GambleState)
@@ -512,7 +513,7 @@ namespace Kraken.Core.SlotTemplate.Connector
         }
         public Currency GetMaxStake()
         {
-            Currency max = 0;
+            Currency max = (Currency)0;
             foreach (Currency availableStake in GetAvailableStakes())
             {
                 if (availableStake >= max)

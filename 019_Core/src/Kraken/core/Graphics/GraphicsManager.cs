@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Kraken.Core.Debugging;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Interfaces;

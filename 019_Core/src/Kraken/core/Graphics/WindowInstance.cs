@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.Graphics.Interfaces;
 using OpenTK;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Platform.Analytics {
 	[Preserve( AllMembers = true )]

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Kraken.Core.ErrorManagement;
 using Plugin.InAppBilling.Abstractions;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Platform.Analytics {
 	[Preserve( AllMembers = true )]

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 
 namespace Kraken.Core.Platform.IAP {
 	public class PurchaseManager {

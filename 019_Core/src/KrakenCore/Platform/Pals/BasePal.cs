@@ -4,13 +4,14 @@ using System.Threading;
 using OpenTK;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
+using Pal = Kraken.Core.Events.Defined.Pal;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Platform.Objects;
 using Sbatman.Serialize;
 using System.Linq;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Platform.Pals {
 	public abstract class BasePal : Object {

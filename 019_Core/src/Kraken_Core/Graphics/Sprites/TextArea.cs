@@ -5,7 +5,7 @@ using System.Linq;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.Layout;
 using OpenTK;
 using Sbatman.Serialize;
@@ -81,9 +81,9 @@ namespace Kraken.Core.Graphics.Sprites
             SetClipperState(true);
             _MouseIsDown = false;
             _BottomPadding = bottomPadding;
-            EventsService.HookEvent(Input.MousePressed, OnMousePressed);
-            EventsService.HookEvent(Input.MouseMoved, OnMouseMoved);
-            EventsService.HookEvent(Input.MouseReleased, OnMouseReleased);
+            EventsService.HookEvent(Defined.Input.MousePressed, OnMousePressed);
+            EventsService.HookEvent(Defined.Input.MouseMoved, OnMouseMoved);
+            EventsService.HookEvent(Defined.Input.MouseReleased, OnMouseReleased);
             UpdateResume();
         }
 
@@ -123,9 +123,9 @@ namespace Kraken.Core.Graphics.Sprites
                 (int) _OriginalContainer.Height);
             SetClipperState(true);
             _MouseIsDown = false;
-            EventsService.HookEvent(Input.MousePressed, OnMousePressed);
-            EventsService.HookEvent(Input.MouseMoved, OnMouseMoved);
-            EventsService.HookEvent(Input.MouseReleased, OnMouseReleased);
+            EventsService.HookEvent(Defined.Input.MousePressed, OnMousePressed);
+            EventsService.HookEvent(Defined.Input.MouseMoved, OnMouseMoved);
+            EventsService.HookEvent(Defined.Input.MouseReleased, OnMouseReleased);
             UpdateResume();
         }
 
@@ -441,9 +441,9 @@ namespace Kraken.Core.Graphics.Sprites
             base.Dispose();
             _TextContainer.Dispose();
             _TextContainer = null;
-            EventsService.UnHookEvent(Input.MousePressed, OnMousePressed);
-            EventsService.UnHookEvent(Input.MouseMoved, OnMouseMoved);
-            EventsService.UnHookEvent(Input.MouseReleased, OnMouseReleased);
+            EventsService.UnHookEvent(Defined.Input.MousePressed, OnMousePressed);
+            EventsService.UnHookEvent(Defined.Input.MouseMoved, OnMouseMoved);
+            EventsService.UnHookEvent(Defined.Input.MouseReleased, OnMouseReleased);
         }
 
         #endregion

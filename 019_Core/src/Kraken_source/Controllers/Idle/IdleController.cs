@@ -1,6 +1,6 @@
 using System;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.SlotTemplate.Constants;
 using Kraken.Core.SlotTemplate.Events;
@@ -46,7 +46,7 @@ namespace Kraken.Core.SlotTemplate.Controllers.Idle
 			EventsService.HookEvent(GameState.StateBegin, StateEntered);
 			EventsService.HookEvent(GameState.StateEnd, StateExited);
 			EventsService.HookEvent(DefinedTemplateEvents.ButtonPanelEvents.ButtonPanelPressed, ButtonPressed);
-			EventsService.HookEvent( Input.MousePressed, MousePressed);
+			EventsService.HookEvent( Defined.Input.MousePressed, MousePressed);
 		}
 
 		private void StateEntered(object data)
@@ -196,7 +196,7 @@ namespace Kraken.Core.SlotTemplate.Controllers.Idle
 			EventsService.UnHookEvent(GameState.StateBegin, StateEntered);
 			EventsService.UnHookEvent(GameState.StateEnd, StateExited);
 			EventsService.UnHookEvent(DefinedTemplateEvents.ButtonPanelEvents.ButtonPanelPressed, ButtonPressed);
-			EventsService.UnHookEvent( Input.MousePressed, MousePressed);
+			EventsService.UnHookEvent( Defined.Input.MousePressed, MousePressed);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-using Kraken.Core.GameLogic.GameCore;
+using static Kraken.Core.GameLogic.GameCore;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform;
 using Kraken.Core.SlotTemplate.Stats;

@@ -7,7 +7,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using Kraken.Core.SlotTemplate.Events;
 using Kraken.Core.SlotTemplate.Reels.Teaser;
-using Kraken.Core.SlotTemplate.Reels.Winlines;
 using OpenTK;
 
 namespace Kraken.Core.SlotTemplate.Reels

@@ -3,7 +3,7 @@ using Kraken.Core.Audio;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
 using Kraken.Core.OpenTK.UIControls2.Interfaces;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 using OpenTK;
 
 namespace Core.Data

@@ -22,7 +22,7 @@ namespace Core.Common.Transitions
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.Input;
     using Kraken.Core.Language;
-    using Objects.Data;
+    using Core.Common.Objects.Data;
     using Resources;
 
     /// <summary>

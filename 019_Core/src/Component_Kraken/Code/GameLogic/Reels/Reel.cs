@@ -13,7 +13,6 @@ namespace Kraken.Core.GameLogic.Reels
     using Kraken.Core.GameModel;
     using Kraken.Core.Interfaces;
     using Kraken.Core.Layout;
-    using Kraken.Core.Masks;
 
     using OpenTK;
 

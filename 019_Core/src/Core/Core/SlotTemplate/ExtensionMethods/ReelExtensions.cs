@@ -73,7 +73,7 @@ namespace Kraken.Core.SlotTemplate.ExtensionMethods
                 pos += new Vector2(sprite.Width / 2 * sprite.ScaleX, sprite.Height / 2 * sprite.ScaleY);
             }
 
-            pos.Y += row * reelSet.GetReel(reelId).SymbolHeight();
+            pos.Y += (float)(row * reelSet.GetReel(reelId).SymbolHeight());
             return pos;
         }
     }

@@ -147,10 +147,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
       }
 
       _DrawnLine = new LinePart {
-        TopLeft = Vector3.Transform(start, fMatrix),
-        TopRight = Vector3.Transform(end, fMatrix),
-        BottomRight = Vector3.Transform(endOffset, fMatrix),
-        BottomLeft = Vector3.Transform(leftOffset, fMatrix)
+        TopLeft = Vector3.TransformPosition(start, fMatrix),
+        TopRight = Vector3.TransformPosition(end, fMatrix),
+        BottomRight = Vector3.TransformPosition(endOffset, fMatrix),
+        BottomLeft = Vector3.TransformPosition(leftOffset, fMatrix)
       };
 
       var boundsW = _DrawnLine.BottomRight.X - _DrawnLine.TopLeft.X;
@@ -169,10 +169,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
       }
 
       fMatrix *= Matrix4.CreateTranslation(new Vector3(X, Y, 0));
-      _DrawnLine.TopLeft = Vector3.Transform(_DrawnLine.TopLeft, fMatrix);
-      _DrawnLine.TopRight = Vector3.Transform(_DrawnLine.TopRight, fMatrix);
-      _DrawnLine.BottomRight = Vector3.Transform(_DrawnLine.BottomRight, fMatrix);
-      _DrawnLine.BottomLeft = Vector3.Transform(_DrawnLine.BottomLeft, fMatrix);
+      _DrawnLine.TopLeft = Vector3.TransformPosition(_DrawnLine.TopLeft, fMatrix);
+      _DrawnLine.TopRight = Vector3.TransformPosition(_DrawnLine.TopRight, fMatrix);
+      _DrawnLine.BottomRight = Vector3.TransformPosition(_DrawnLine.BottomRight, fMatrix);
+      _DrawnLine.BottomLeft = Vector3.TransformPosition(_DrawnLine.BottomLeft, fMatrix);
 
       _BufferedTranslateMatrixInvalid = false;
     }

@@ -100,7 +100,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
             }
 
             var y = _ParentReelset[0].ReelContainer.Y + _SymbolPositions[0] * _ParentReelset[0].SymbolHeight() + _ParentReelset[0].SymbolHeight() / 2f;
-            vertscreated.Add(new Vector2(_ParentReelset[0].ReelContainer.X + _ReelXOffset, y));
+            vertscreated.Add(new Vector2(_ParentReelset[0].ReelContainer.X + _ReelXOffset, (float)y));
             var prevsymbolwinline = new BatchLine(_WinlineZ, vertscreated.ToList(), _WinlineColour, _WinlineThickness);
 
             _MainWinlines.Add(prevsymbolwinline);
@@ -111,9 +111,9 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
                 vertscreated.Clear();
 
                 y = _ParentReelset[i].ReelContainer.Y + _SymbolPositions[i] * _ParentReelset[i].SymbolHeight() + _ParentReelset[i].SymbolHeight() / 2f;
-                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.X + _ReelXOffset, y));
-                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.CenterAnchor.X, y));
-                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.TopRightAnchor.X - _ReelXOffset, y));
+                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.X + _ReelXOffset, (float)y));
+                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.CenterAnchor.X, (float)y));
+                vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.TopRightAnchor.X - _ReelXOffset, (float)y));
 
                 var nextsymbolwinline = new BatchLine(_WinlineZ, vertscreated.ToList(), _WinlineColour, _WinlineThickness);
                 nextsymbolwinline.ConnectLine(prevsymbolwinline);
@@ -126,10 +126,10 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
                 if (i + 1 < _SymbolPositions.Length && i + 1 < _ParentReelset.GetReels().Length)
                 {
                     vertscreated.Clear();
-                    vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.TopRightAnchor.X - _ReelXOffset, y));
+                    vertscreated.Add(new Vector2(_ParentReelset[i].ReelContainer.TopRightAnchor.X - _ReelXOffset, (float)y));
 
                     y = _ParentReelset[i + 1].ReelContainer.Y + _SymbolPositions[i + 1] * _ParentReelset[i + 1].SymbolHeight() + _ParentReelset[i + 1].SymbolHeight() / 2f;
-                    vertscreated.Add(new Vector2(_ParentReelset[i + 1].ReelContainer.X + _ReelXOffset, y));
+                    vertscreated.Add(new Vector2(_ParentReelset[i + 1].ReelContainer.X + _ReelXOffset, (float)y));
 
                     nextsymbolwinline = new BatchLine(_WinlineZ, vertscreated.ToList(), _WinlineColour, _WinlineThickness);
                     nextsymbolwinline.ConnectLine(prevsymbolwinline);
@@ -143,7 +143,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
             vertscreated.Clear();
             if (_EndPip != null)
             {
-                vertscreated.Add(new Vector2(_ParentReelset.GetReels().Last().ReelContainer.TopRightAnchor.X, y));
+                vertscreated.Add(new Vector2(_ParentReelset.GetReels().Last().ReelContainer.TopRightAnchor.X, (float)y));
                 vertscreated.Add(_EndPip.GetPipGraphic().GetCenterPosition());
 
                 var finalwinline = new BatchLine(_WinlineZ, vertscreated, _WinlineColour, _WinlineThickness);

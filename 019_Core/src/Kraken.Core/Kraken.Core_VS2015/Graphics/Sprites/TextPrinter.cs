@@ -1619,13 +1619,13 @@ namespace Kraken.Core.Graphics.Sprites
                     Vector3 scaleOrigin = new Vector3(
                                             this._PrinterWidth * this._ScaleOriginXPercent,
                                             this._PrinterHeight * this._ScaleOriginYPercent,
-                                            0) + new Vector3(drawOffset, 0);
+                                            0) + new Vector3(drawOffset);
                     Vector3 rotationOrigin = new Vector3(
                                             this._PrinterWidth * this._RotationOriginXPercent - xDiff,
                                             this._PrinterHeight * this._RotationOriginYPercent,
                                             0);
 
-                    poly.UpdatePosition(new Vector3(lineOffset, y, 1) + new Vector3(alignmentOffset, 0), this.Rotation, rotationOrigin, drawScale.X, drawScale.Y, scaleOrigin);
+                    poly.UpdatePosition(new Vector3(lineOffset, y, 1) + new Vector3(alignmentOffset), this.Rotation, rotationOrigin, drawScale.X, drawScale.Y, scaleOrigin);
 
                     textLine.PolyStore[q] = poly;
 

@@ -481,10 +481,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives {
 				var ld = new LinePart {
 					StartPosition = _OriginalPositions[i],
 					EndPosition = _OriginalPositions[i + 1],
-					TopLeft = Vector3.Transform(topLeft, final),
-					TopRight = Vector3.Transform(topRight, final),
-					BottomRight = Vector3.Transform(bottomRight, final),
-					BottomLeft = Vector3.Transform(bottomLeft, final)
+					TopLeft = Vector3.TransformPosition(topLeft, final),
+					TopRight = Vector3.TransformPosition(topRight, final),
+					BottomRight = Vector3.TransformPosition(bottomRight, final),
+					BottomLeft = Vector3.TransformPosition(bottomLeft, final)
 				};
 				_DrawnPositions.Add(ld);
 				if (i - 1 >= 0) {
@@ -552,10 +552,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives {
 						* Matrix4.CreateTranslation(rotOrigin);
 				}
 				final *= Matrix4.CreateTranslation(new Vector3(X, Y, 0));
-				linePart.TopLeft = Vector3.Transform(linePart.TopLeft, final);
-				linePart.TopRight = Vector3.Transform(linePart.TopRight, final);
-				linePart.BottomRight = Vector3.Transform(linePart.BottomRight, final);
-				linePart.BottomLeft = Vector3.Transform(linePart.BottomLeft, final);
+				linePart.TopLeft = Vector3.TransformPosition(linePart.TopLeft, final);
+				linePart.TopRight = Vector3.TransformPosition(linePart.TopRight, final);
+				linePart.BottomRight = Vector3.TransformPosition(linePart.BottomRight, final);
+				linePart.BottomLeft = Vector3.TransformPosition(linePart.BottomLeft, final);
 			}
 			CalculateBounds();
 			_BufferedTranslateMatrixInvalid = false;

@@ -7,7 +7,6 @@ using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.GameModel.Wins;
 using Kraken.Core.Platform;
-using Kraken.Core.Utility;
 #pragma warning disable CS0618 // Type or member is obsolete
 namespace Kraken.Core.GameModel.WinHandler
 {

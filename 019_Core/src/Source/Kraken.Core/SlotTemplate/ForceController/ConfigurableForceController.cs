@@ -86,7 +86,7 @@ namespace Kraken.Core.SlotTemplate.ForceController
         {
             Vector2 currentResolution = new Vector2(_ForcerScreenDetails.Width, _ForcerScreenDetails.Height);
 
-            _GreyBackground = AddSprite(new Sprite(TextureManager.GetBlackPixel())
+            AddSprite(_GreyBackground = new Sprite(TextureManager.GetBlackPixel())
             {
                 Z = LayoutOrders.GetZValue("ForcerFadeBg"),
                 Size = _ForcerScreenDetails.Size(),
@@ -108,7 +108,7 @@ namespace Kraken.Core.SlotTemplate.ForceController
 
             //Create UI Elements
             _ForceInformationContainer =
-                new Container(parentAnchor: Anchor.GetAnchorByName("ReelScreenContainerTL", true), width: 1920, height: 50);
+                new Container(uniqueName: "ForceInformationContainer", parentAnchor: Anchor.GetAnchorByName("ReelScreenContainerTL", true), width: 1920, height: 50);
             _ForceInformationContainer.Offset = new Vector2(0, currentResolution.Y - _ForceInformationContainer.Height);
 
             _ForceInformation = new TextPrinter(LayoutOrders.GetZValue("ForcerInformation"), "Graphics/Fonts/Arial")
@@ -123,11 +123,11 @@ namespace Kraken.Core.SlotTemplate.ForceController
             };
 
             var containersHeight = 50;
-            _ScrollableListContainer = new Container(
+            _ScrollableListContainer = new Container(uniqueName: "ForceScrollableListContainer",
                 parentAnchor: Anchor.GetAnchorByName("ReelScreenContainerTL", true),
                 width: 1500,
                 height: new Vector2(1920f, 1080).Y - _ForceInformationContainer.Height - containersHeight,
-                offsetX: 0, offsetY: containersHeight);
+                xOffset: 0, yOffset: containersHeight);
 
             EventsService.HookEvent(DefinedTemplateEvents.SlotEvents.GameRoundCalculating, GameRoundCalculating);
             EventsService.HookEvent(DefinedTemplateEvents.SlotEvents.GameRoundFound, GameRoundFound);
@@ -415,10 +415,8 @@ namespace Kraken.Core.SlotTemplate.ForceController
                 parentAnchor: _ScrollableListContainer.TopLeftAnchor,
                 width: _ScrollableListContainer.Width,
                 height: _ScrollableListContainer.Height,
-                backgroundCasinoTag: "ConfigForcer_",
-                zBackground: -1,
-                zButtons: -1,
-                alphaBackground: 0.1f, marginLeft: 0, marginTop: 0, useClipper: true)
+                containerPrefix: "ConfigForcer_",
+                clipToList: true)
             {
                 VerticalLock = false
             };

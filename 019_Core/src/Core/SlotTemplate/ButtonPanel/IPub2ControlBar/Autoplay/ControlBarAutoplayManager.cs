@@ -43,7 +43,7 @@ namespace Kraken.Core.SlotTemplate.ButtonPanel.IPub2ControlBar.Autoplay
 
         private void UpdateAutoplayText()
         {
-            var amount = NativeGame.AutoplayController.AutoplayGamesRemaining * CurrentStake;
+            var amount = (Currency)NativeGame.AutoplayController.AutoplayGamesRemaining * CurrentStake;
 
             _AutoplayTotalValueCounter.CountToValue(amount, TimeSpan.FromSeconds(0.1));
         }

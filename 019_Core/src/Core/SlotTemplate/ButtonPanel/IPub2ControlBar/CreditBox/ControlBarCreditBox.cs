@@ -3,7 +3,6 @@ using Kraken.Core.Events;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Platform;
-using Kraken.Core.SlotTemplate.Admin;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
 using Kraken.Core.SlotTemplate.Events;

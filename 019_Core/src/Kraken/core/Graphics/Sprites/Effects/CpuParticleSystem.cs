@@ -9,6 +9,7 @@ using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.Graphics.Interfaces;
 using OpenTK;
+using Half = OpenTK.Half;
 
 namespace Kraken.Core.Graphics.Sprites.Effects
 {

@@ -5,50 +5,28 @@ using Kraken.Core.Audio;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.Timings;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Sprites.Text;
 using Kraken.Core.SlotTemplate.Constants;
 using Kraken.Core.SlotTemplate.Controllers;
-using Kraken.Core.SlotTemplate.Controllers.Audio;
-using Kraken.Core.SlotTemplate.Controllers.Hardware;
 using Kraken.Core.SlotTemplate.Controllers.Idle;
 using Kraken.Core.SlotTemplate.Controllers.Logging;
-using Kraken.Core.SlotTemplate.Controllers.Platform;
-using Kraken.Core.SlotTemplate.Controllers.Platform.Gameflow;
-using Kraken.Core.SlotTemplate.Controllers.Platform.Recovery;
-using Kraken.Core.SlotTemplate.Controllers.Stakes;
-using Kraken.Core.SlotTemplate.Controllers.Wallet;
 using Kraken.Core.SlotTemplate.Connector;
-using Kraken.Core.ButtonPanel.ButtonHandlers;
 using Kraken.Core.SlotTemplate.ButtonPanel;
-using Kraken.Core.SlotTemplate.ButtonPanel.EventDriven;
-using Kraken.Core.SlotTemplate.ButtonPanel.HardwareDevice;
 using Kraken.Core.SlotTemplate.ButtonPanel.PanelState;
-using Kraken.Core.SlotTemplate.ButtonPanel.PanelState.States;
 using Kraken.Core.SlotTemplate.CreditStakeMessage;
 using Kraken.Core.SlotTemplate.DevelopmentBuildMessage;
 using Kraken.Core.SlotTemplate.Errors;
 using Kraken.Core.SlotTemplate.Events;
 using Kraken.Core.SlotTemplate.ExtensionMethods;
 using Kraken.Core.SlotTemplate.ForceController;
-using Kraken.Core.SlotTemplate.Gamble;
 using Kraken.Core.SlotTemplate.Layouts;
 using Kraken.Core.SlotTemplate.Music;
 using Kraken.Core.SlotTemplate.PayoutListener;
-using Kraken.Core.SlotTemplate.Serialization;
 using Kraken.Core.SlotTemplate.States;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Assets;
-using Kraken.Core.SlotTemplate.States.BonusProducer;
-using Kraken.Core.SlotTemplate.States.Gambling;
-using Kraken.Core.SlotTemplate.States.Idle;
-using Kraken.Core.SlotTemplate.States.IdleAttract;
-using Kraken.Core.SlotTemplate.States.Presentation;
-using Kraken.Core.SlotTemplate.States.Spinning;
-using Kraken.Core.SlotTemplate.States.Win;
 using Kraken.Core.Platform;
 
 
@@ -248,14 +226,14 @@ namespace Kraken.Core.SlotTemplate
 
 		private bool IsDemoMode()
 		{
-			return CurrentGameMode == GameMode.OflineDesktop && GameConfigurables.DesktopDemoMode;
+			return CurrentGameMode == GameMode.DESKTOP && GameConfigurables.DesktopDemoMode;
 		}
 		protected virtual void LoadDemoBanner(){}
 		protected virtual void UnLoadDemoBanner(){}
 		
 		private bool IsTournamentMode()
 		{
-			return CurrentGameMode == GameMode.OflineDesktop && GameConfigurables.DesktopTournamentMode;
+			return CurrentGameMode == GameMode.DESKTOP && GameConfigurables.DesktopTournamentMode;
 		}
 		protected virtual void LoadTournamentBanner(){}
 		protected virtual void UnLoadTournamentBanner(){}

@@ -2,7 +2,7 @@ using Kraken.Core.Events;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 using System.Collections.Generic;
 using System.Linq;

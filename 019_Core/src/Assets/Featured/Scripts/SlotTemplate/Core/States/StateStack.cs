@@ -76,7 +76,7 @@ namespace Kraken.Core.SlotTemplate.States
         {
             UpdateService.UnRegisterUpdateableObject(this);
             _Disposed = true;
-            _NextState?.SetNextGameState(null);
+            _NextState?.SetNextGameState((GameState)null);
             _NextState = null;
             CurrentState = null;
             if (ActiveStates != null)

@@ -3,7 +3,7 @@ using System.Linq;
 using Kraken.Core.Events;
 using Kraken.Core.GameModel.Wins;
 using Kraken.Core.SlotTemplate.Events;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 
 namespace Kraken.Core.SlotTemplate.Stats
 {

@@ -45,7 +45,7 @@ namespace Kraken.Core.SlotTemplate.Utils
                 if(onComplete != null) onComplete();
                 return;
             }
-            var tween = _Tweener.Tween(this, new { CurrencyValue = (long)endValue }, (float)time.TotalSeconds, autoPlay: true);
+            var tween = _Tweener.Tween(this, new { CurrencyValue = (long)endValue }, (float)time.TotalSeconds);
             
             if (onComplete == null) return;
             tween.OnComplete(onComplete);

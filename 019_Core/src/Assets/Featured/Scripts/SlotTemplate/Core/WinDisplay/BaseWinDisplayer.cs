@@ -1,6 +1,5 @@
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.History;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Reels;
 using Kraken.Core.GameModel.Wins;
@@ -8,7 +7,7 @@ using Kraken.Core.Platform;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 
 namespace Kraken.Core.SlotTemplate.WinDisplay
 {

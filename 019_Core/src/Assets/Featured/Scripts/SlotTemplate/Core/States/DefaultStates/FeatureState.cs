@@ -1,5 +1,5 @@
 using Kraken.Core.Events;
-using Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
+using static Kraken.Core.SlotTemplate.Events.DefinedTemplateEvents;
 using Kraken.Core.SlotTemplate.Scenes;
 using Kraken.Core.Social;
 

@@ -1,5 +1,6 @@
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using Kraken.Core.Events;
+using Ipub2 = Kraken.Core.Events.Defined.Ipub2;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Platform;
 using Kraken.Core.SlotTemplate.States.DefaultStates;

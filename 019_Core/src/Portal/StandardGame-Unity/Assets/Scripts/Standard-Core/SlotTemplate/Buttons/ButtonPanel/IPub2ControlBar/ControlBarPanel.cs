@@ -168,7 +168,7 @@ namespace Kraken.Core.SlotTemplate.ButtonPanel.IPub2ControlBar
                     0f,
                     true
                 ),
-                containerFor: Container.GetContainerByName("ControlBarToggleCreditContainer"),
+                container: Container.GetContainerByName("ControlBarToggleCreditContainer"),
                 uniqueName: IPub2ControlBarNames.CONTROL_CREDIT_TOGGLE_BUTTON
             ));
 

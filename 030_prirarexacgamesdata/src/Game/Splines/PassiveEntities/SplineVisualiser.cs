@@ -2,6 +2,7 @@ using System;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using OpenTK;
+using Core.Common.Objects.Splines;
 
 namespace Kraken.Core.Graphics.CatmullRomSpline
 {

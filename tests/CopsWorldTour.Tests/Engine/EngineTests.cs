@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Kraken.Core;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Glide;
+using Kraken.Core.Layout;
+using Xunit;
+
+namespace CopsWorldTour.Tests.Engine
+{
+	[ObjectTag("TestDoor")]
+	public class TestDoor : CustomObject
+	{
+		[PackageData(Alias = new[] { "HitsNeeded" })] private int _Hits;
+		[PackageData] public Rect Frame { get; set; }
+
+		public TestDoor(ParsedPackage package) : base(package) { }
+
+		public int Hits => _Hits;
+		public TestKnob Knob => Get<TestKnob>("Door-Knob");
+		public TestKnob Missing() => Get<TestKnob>("Nothing", ignoreNull: false);
+		public override void Update(TimeSpan timeSinceLastUpdate) { }
+	}
+
+	[ObjectTag("TestKnob")]
+	public class TestKnob : CustomObject
+	{
+		public TestKnob(ParsedPackage package) : base(package) { }
+		public override void Update(TimeSpan timeSinceLastUpdate) { }
+	}
+
+	public class EngineTests
+	{
+		[Fact]
+		public void CustomObjectFromSceneXmlFillsPackageDataAndFindsChildrenByName()
+		{
+			CustomObjectStorage.Register(new[] { typeof(TestDoor).Assembly });
+			var xml = XElement.Parse(
+				"<Scene><CustomObject Type='TestDoor' ReferenceName='Door'>" +
+				"<HitsNeeded>3</HitsNeeded><Frame X='1' Y='2' Width='30' Height='40'/>" +
+				"<CustomObject Type='TestKnob' ReferenceName='Door-Knob'/>" +
+				"</CustomObject></Scene>");
+			var scene = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(xml) };
+
+			var door = scene.GetAllObjects().OfType<TestDoor>().Single();
+
+			Assert.Equal(3, door.Hits);
+			Assert.Equal(30, door.Frame.Width);
+			Assert.Equal("Door-Knob", door.Knob.Name);
+			Assert.Throws<KeyNotFoundException>(() => door.Missing());
+		}
+
+		[Fact]
+		public void DataManagerKeepsAGameValueAcrossSaveAndReload()
+		{
+			var io = new MemoryIo();
+			SystemTypes.IOInstance = io;
+			DataManager.StaticInit();
+			DataManager.SetGameValue("BestWin", 125000L);
+
+			var store = (EngineData)typeof(DataManager).GetField("_EngineData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			store.DataStore.Clear();
+			Assert.Null(DataManager.GetGameValue("BestWin"));
+			typeof(DataManager).GetMethod("LoadFromUserStorage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+			Assert.Equal(125000L, DataManager.GetGameValue("BestWin"));
+		}
+
+		private class Target { public float Alpha { get; set; } }
+
+		[Fact]
+		public void TweenerMovesAValueToItsTargetOverTimeWithAnEase()
+		{
+			var target = new Target();
+			var tweener = new Tweener(false);
+			bool done = false;
+			tweener.Tween(target, new { Alpha = 1f }, 2f).Ease(Ease.QuadIn).OnComplete(() => done = true);
+
+			tweener.Update(TimeSpan.FromSeconds(1));
+			Assert.Equal(0.25f, target.Alpha, 3);
+			Assert.False(done);
+
+			tweener.Update(TimeSpan.FromSeconds(1.5));
+			Assert.Equal(1f, target.Alpha);
+			Assert.True(done);
+		}
+	}
+}
