@@ -181,7 +181,7 @@ namespace Slots.Instance
             _SlotInput = Mediator.GetService<ISlotInput>();
             _SlotInput.InputEnabled = false;
             _SlotMessageHandler.ToggleSound(!(Kraken.Core.Audio.AudioService.Instance.GetMasterVolume() > 0));
-            _SlotMessageHandler.ToggleMusic(!(Kraken.Core.Audio.AudioService.Instance.GetCategoryVolume(Kraken.Core.Audio.AudioService.Category.Music) > 0));
+            _SlotMessageHandler.ToggleMusic(!(Kraken.Core.Audio.AudioService.Instance.GetCategoryVolume(Kraken.Core.Audio.AudioService.Category.MUSIC) > 0));
 
             var count = 0;
             Action completeOne = () => { if (++count < 3)

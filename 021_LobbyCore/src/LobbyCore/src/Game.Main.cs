@@ -250,7 +250,7 @@ namespace LobbyCore
 
 			LayoutOrders.Init("Content/XML/", "Z_Orders");
 
-			Mediator.GetService<Core.Interfaces.Core.Audio.IMusicService>().Initialise(AudioService.Channels.Channel_14, AudioService.Channels.Channel_15, AudioService.Category.Music);
+			Mediator.GetService<Core.Interfaces.Core.Audio.IMusicService>().Initialise(AudioService.Channels.CHANNEL_14, AudioService.Channels.CHANNEL_15, AudioService.Category.MUSIC);
 
 			GameStateService.StartState(new CoreStartup(Mediator));
 

@@ -15,18 +15,13 @@ using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.Platform.Services;
 using Core.Interfaces.Server;
 using Core.Interfaces.Server.Content;
-using Core.Interfaces.Town.TownFeature;
 using Core.Interfaces.Towns.Instance;
 using Core.Interfaces.Transitions;
 using Core.Interfaces.UI;
 using Core.Interfaces.UI.Components;
 using Core.Resources;
-using Core.Settings;
-using Core.Settings.Building;
 using Kraken.Core.Events;
 using Kraken.Core.Layout;
-using Kraken.Core.Objects.Data;
-using Kraken.Core.Settings;
 
 namespace Core.Common.Transitions
 {
@@ -62,7 +57,7 @@ namespace Core.Common.Transitions
             {
                 _TownData = t;
                 AttemptToConfigureTown();
-            });
+            }, false);
 
             _Mediator.GetService<IServer>().User.GetUserCredit(uc =>
             {

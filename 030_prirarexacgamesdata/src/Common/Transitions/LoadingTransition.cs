@@ -5,23 +5,17 @@ using Core.Data.PlayerJourney;
 using Core.Data.Server;
 using Core.Interfaces;
 using Core.Interfaces.Core;
-using Core.Interfaces.Core.COD;
-using Core.Interfaces.Core.InboxProcesses;
 using Core.Interfaces.GameStructure;
 using Core.Interfaces.Server;
 using Core.Interfaces.Server.Content;
 using Core.Interfaces.Transitions;
 using Core.Interfaces.UI;
 using Core.Resources;
-using Core.Settings;
 using Core.Common.Objects.Data;
 using Core.Common.Transitions.Objects;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using Kraken.Core.Objects.Data;
-using Kraken.Core.Settings;
-using Core.Common.AssetLoading;
 
 namespace Core.Common.Transitions
 {
@@ -48,7 +42,7 @@ namespace Core.Common.Transitions
             _Mediator = mediator;
 
             AnimSprite wheel = Get<AnimSprite>();
-            wheel.EndBehaviour = AnimSprite.EndAnimBehaviour.EAB_LOOP;
+            wheel.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
             wheel.Playing = true;
 
             // Reverse notification pattern, so removal from list doesn't interrupt

@@ -8,12 +8,10 @@ using Core.Data.PlayerJourney;
 using Core.Data.Server;
 using Core.Data.Server.User;
 using Core.Interfaces;
-using Core.Interfaces.Audio;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.GameStructure;
-using Core.Interfaces.Player;
 using Core.Interfaces.Server;
 using Core.Interfaces.Server.Content;
 using Core.Interfaces.Transitions;
@@ -26,7 +24,7 @@ using Kraken.Core.Input;
 
 namespace Core.Common.Transitions
 {
-    public sealed class TownToWorldMapTransition : ITownToWorldMapTransition
+    public sealed class TownToWorldMapTransition : ITownToWorldMapTransition, ILoadingTransitionListener
     {
         private IMediator _Mediator;
 

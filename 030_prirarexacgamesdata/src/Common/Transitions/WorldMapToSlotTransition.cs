@@ -12,7 +12,6 @@ using Core.Data.Slots;
 using Core.Data.Web;
 using Core.Data.Web.ActionEvents;
 using Core.Interfaces;
-using Core.Interfaces.Core.COD;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.GameStructure;
@@ -24,12 +23,9 @@ using Core.Interfaces.Slots.Web;
 using Core.Interfaces.Transitions;
 using Core.Interfaces.UI;
 using Core.Resources;
-using Core.Settings;
 using Kraken.Core.Events;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
-using Kraken.Core.Objects.Data;
-using Kraken.Core.Settings;
 using Newtonsoft.Json;
 
 namespace Core.Common.Transitions
@@ -314,7 +310,7 @@ namespace Core.Common.Transitions
                 return;
             }
 
-            if (_SlotState == SlotState.NULL || _SlotState == SlotState.LOADING)
+            if (_SlotState == SlotState.CLOSED || _SlotState == SlotState.LOADING)
             {
                 return;
             }

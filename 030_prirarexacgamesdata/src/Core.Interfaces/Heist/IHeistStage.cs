@@ -3,7 +3,6 @@ namespace Core.Interfaces.Heist
     using System;
     using System.Collections.Generic;
     using Kraken.Core.Layout;
-    using Kraken.Core.UI.Interfaces;
     using States;
     using UI;
 

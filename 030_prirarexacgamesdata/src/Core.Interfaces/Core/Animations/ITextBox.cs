@@ -1,7 +1,6 @@
 namespace Core.Interfaces.Core.Animations
 {
     using System;
-    using Kraken.Core.Graphics.Text;
     using Kraken.Core.Interfaces;
     using OpenTK;
 

@@ -2,7 +2,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Audio;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
-using Kraken.Core.OpenTK.UIControls2.Interfaces;
 using static Kraken.Core.UsefulThings;
 using OpenTK;
 
@@ -11,6 +10,6 @@ namespace Core.Data
     public class Constants
     {
         public static string ANALYTICS_GOOGLE = "UA-00000000-0";
-        public const AudioService.Category MUSIC_CATEGORY = AudioService.Category.Music;
+        public const AudioService.Category MUSIC_CATEGORY = AudioService.Category.MUSIC;
     }
 }

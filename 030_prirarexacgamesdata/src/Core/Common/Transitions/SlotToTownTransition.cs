@@ -25,8 +25,6 @@ namespace Core.Common.Transitions
 	using Core.Interfaces.UI.Components;
 	using Core.Interfaces.UI.Services;
 	using Core.Resources;
-	using Core.Structure;
-	using Core.Structure.Data;
 	using Data.GameEvents;
 	using Kraken.Core.GameLogic;
 	using Kraken.Core.Input;
@@ -35,7 +33,7 @@ namespace Core.Common.Transitions
 	/// <summary>
 	/// Slot to town transition process
 	/// </summary>
-	public class SlotToTownTransition : ISlotToTownTransition
+	public class SlotToTownTransition : ISlotToTownTransition, ILoadingTransitionListener
 	{
 		#region Members
 		/// <summary>
@@ -123,7 +121,7 @@ namespace Core.Common.Transitions
 		/// <param name="transition">The loading transition.</param>
 		public void OnLoadStartComplete(ILoadingTransition transition)
 		{
-			this._Mediator.GetService<IServer>().Town.GetFullTownData(this._TownId, this.OnTownDataReceived);
+			this._Mediator.GetService<IServer>().Town.GetFullTownData(this._TownId, this.OnTownDataReceived, false);
 		}
 
 		/// <summary>

@@ -6,7 +6,6 @@ namespace Core.Common.Transitions
 	using Assets;
 	using Core.Common.Objects.Data;
 	using Core.Data;
-	using Core.Data.Assets.Configs;
 	using Core.Data.PlayerJourney;
 	using Core.Data.Server;
 	using Core.Data.Server.Town;
@@ -27,8 +26,6 @@ namespace Core.Common.Transitions
 	using Core.Interfaces.UI.Components;
 	using Core.Interfaces.UI.Services;
 	using Core.Resources;
-	using Core.Structure;
-	using Core.Structure.Data;
 	using Data.GameEvents;
 	using Kraken.Core.Graphics.Sprites;
 	using Kraken.Core.Input;
@@ -37,7 +34,7 @@ namespace Core.Common.Transitions
 	/// <summary>
 	/// Startup to town transition process
 	/// </summary>
-	public sealed class StartupToTownTransition : IStartupToTownTransition
+	public sealed class StartupToTownTransition : IStartupToTownTransition, ILoadingTransitionListener
 	{
 		#region Members
 		/// <summary>
@@ -153,7 +150,7 @@ namespace Core.Common.Transitions
 		/// <param name="transition">The loading transition.</param>
 		public void OnLoadStartComplete(ILoadingTransition transition)
 		{
-			this._Mediator.GetService<IServer>().Town.GetFullTownData(this._TownId, this.OnTownDataReceived);
+			this._Mediator.GetService<IServer>().Town.GetFullTownData(this._TownId, this.OnTownDataReceived, false);
 		}
 
 		/// <summary>
@@ -372,7 +369,7 @@ namespace Core.Common.Transitions
 
 			this._Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.LOCATION_CHANGED, new PlayerLocationData(GameArea.TOWN, this._TownId));
 
-			GlobalCore.Mediator.GetService<IRatingService>().IncrementLaunches();
+			GlobalCore.Mediator.GetService<IRatingService>().IncrementLaunches(true);
 		}
 		#endregion
 

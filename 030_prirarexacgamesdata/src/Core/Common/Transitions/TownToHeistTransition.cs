@@ -8,7 +8,6 @@ namespace Core.Common.Transitions
     using Core.Interfaces.Core.GameEvents;
     using Core.Resources;
     using Assets;
-	using Core.Common.AssetData;
 	using Core.Common.Attributes.Heist;
 	using Core.Common.Objects.Data;
 	using Core.Data.Heists;
@@ -23,7 +22,7 @@ namespace Core.Common.Transitions
 	/// <summary>
 	/// Transition for loading the heist
 	/// </summary>
-	public class TownToHeistTransition : ITownToHeistTransition
+	public class TownToHeistTransition : ITownToHeistTransition, ILoadingTransitionListener
 	{
 		/// <summary>
 		/// Static list of listeners to the transition complete event

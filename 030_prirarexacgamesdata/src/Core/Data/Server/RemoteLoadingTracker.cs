@@ -6,7 +6,6 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.GameObjects.Maths;
 
 namespace Core.Data.Server {
     public sealed class RemoteLoadingTracker : GameObject{
@@ -81,7 +80,7 @@ namespace Core.Data.Server {
 
             _OnLoadingComplete?.Invoke();
             if (_DebugOutput){
-                Logger.Log(Logger.LogType.Debug, _ShortName + " - Has completed loading of all packs");
+                Logger.Log(Logger.LogType.DEBUG, _ShortName + " - Has completed loading of all packs");
             }
 
             Dispose();
@@ -93,7 +92,7 @@ namespace Core.Data.Server {
             _OnLoad?.Invoke(key, per);
 
             if (_DebugOutput){
-                Logger.Log(Logger.LogType.Debug, $"{_ShortName} - has loaded pack, {key}. {per * 100f}% complete");
+                Logger.Log(Logger.LogType.DEBUG, $"{_ShortName} - has loaded pack, {key}. {per * 100f}% complete");
             }
         }
 

@@ -119,9 +119,9 @@ namespace Core.Common.Objects.Tutorials
 
             _TextPrinter = Get<TextPrinter>();
             _NinePatchBackground = Get<NinePatchSprite>();
-            _TextPrinter.VerticalAlign = Sprite.VerticalAlignment.MIDDLE;
-            _TextPrinter.HorizontalAlign = Sprite.HorizontalAlignment.CENTRE;
-            _TextPrinter.TextAlign = TextPrinter.TextAlignment.CENTRE;
+            _TextPrinter.VerticalAlign = Sprite.VerticalAlignment.CENTER;
+            _TextPrinter.HorizontalAlign = Sprite.HorizontalAlignment.CENTER;
+            _TextPrinter.TextAlign = TextPrinter.TextAlignment.CENTER;
             _TextPrinter.TextContainer = _TextContainer;
         }
 

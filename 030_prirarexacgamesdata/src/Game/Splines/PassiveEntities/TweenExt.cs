@@ -14,7 +14,7 @@ namespace Core.Common.Objects.Splines
             st.Value = 0;
             for (float i = 0; i < spline.MaxT; i += 0.1f)
             {
-                if (Vector2.Distance(spline.GetSplinePoint(i), trans.Position) >= 50)
+                if ((spline.GetSplinePoint(i) - trans.Position).Length >= 50)
                 {
                     continue;
                 }

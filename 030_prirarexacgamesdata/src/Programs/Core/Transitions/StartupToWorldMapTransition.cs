@@ -30,7 +30,7 @@ namespace Core.Common.Transitions
     /// <summary>
     /// Class StartupToWorldMapTransition. Inheritance IStartupToWorldMapTransition
     /// </summary>
-    public class StartupToWorldMapTransition : IStartupToWorldMapTransition
+    public class StartupToWorldMapTransition : IStartupToWorldMapTransition, ILoadingTransitionListener
     {
         /// <summary>
         /// The notifier
@@ -128,7 +128,7 @@ namespace Core.Common.Transitions
         /// <param name="transition">The transition.</param>
         public void OnTransitionComplete(ILoadingTransition transition)
         {
-            _Notifier.Invoke(s => s.OnStartToWorldMapTransitionComplete(this));
+            _Notifier.Invoke<IStartupToWorldMapTransitionListener>(s => s.OnStartToWorldMapTransitionComplete(this));
             Dispose();
         }
 
@@ -170,7 +170,7 @@ namespace Core.Common.Transitions
             if(!_ContentInitialized)
             {
                 Logger.LogDebug($"{nameof(StartupToWorldMapTransition)} could not load assets, Server.Content not initialized. Call Server.Content.Initialise before loading assets.");
-                _Notifier.Invoke(s => s.OnStartupToWorldMapTransitionFailed(this));
+                _Notifier.Invoke<IStartupToWorldMapTransitionListener>(s => s.OnStartupToWorldMapTransitionFailed(this));
             }
 
             //initialise high roller assets
@@ -293,7 +293,7 @@ namespace Core.Common.Transitions
             gameUi.Get<IXpComponent>().ResetBar(_UserProgressionData);
             gameUi.Get<IXpComponent>().SetDisplayLevel(_UserProgressionData);
             gameUi.Get<IKeysComponent>().SetKeys(_UserCreditData.Keys);
-            gameUi.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins);
+            gameUi.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins, TimeSpan.Zero);
             gameUi.ApplyConfiguration(UIConfigNames.WorldMapIdle);
             gameUi.Visible = true;
 
@@ -327,7 +327,7 @@ namespace Core.Common.Transitions
         public void OnServerFailed(IServer server, int failCode, string payload)
         {
             Dispose();
-            _Notifier.Invoke(s => s.OnStartupToWorldMapTransitionFailed(this));
+            _Notifier.Invoke<IStartupToWorldMapTransitionListener>(s => s.OnStartupToWorldMapTransitionFailed(this));
         }
 
         #region IDisposable Implementation

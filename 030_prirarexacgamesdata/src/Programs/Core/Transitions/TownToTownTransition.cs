@@ -28,7 +28,7 @@ namespace Core.Common.Transitions
     /// <summary>
     /// Class TownToTownTransition. Inheritance ITownToTownTransition
     /// </summary>
-    public class TownToTownTransition : ITownToTownTransition
+    public class TownToTownTransition : ITownToTownTransition, ILoadingTransitionListener
     {
         /// <summary>
         /// The download progress total
@@ -98,7 +98,7 @@ namespace Core.Common.Transitions
         public void OnLoadStartComplete(ILoadingTransition transition)
         {
             var server = _Mediator.GetService<IServer>();
-            server.Town.GetFullTownData(_TownId, OnTownDataReceived);
+            server.Town.GetFullTownData(_TownId, OnTownDataReceived, false);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Core.Common.Transitions
             gameUI.Get<IXpComponent>().ResetBar(_UserProgressionData);
             gameUI.Get<IXpComponent>().SetDisplayLevel(_UserProgressionData);
             gameUI.Get<IKeysComponent>().SetKeys(_UserCreditData.Keys);
-            gameUI.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins);
+            gameUI.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins, TimeSpan.Zero);
 
             //Set Idle mode
             gameUI.ApplyConfiguration(_TownData.HighRoller ? UIConfigNames.TownIdleHighRoller : UIConfigNames.TownIdle);

@@ -47,14 +47,14 @@ namespace HF11.Stage1.Objects
             }
         }
 
-        private void ReserveMusicChannels(AudioService.Channels musicChannel = AudioService.Channels.MusicChannel,
-            AudioService.Channels nextMusicChannel = AudioService.Channels.NextMusicChannel)
+        private void ReserveMusicChannels(AudioService.Channels musicChannel = AudioService.Channels.Music,
+            AudioService.Channels nextMusicChannel = AudioService.Channels.NextMusic)
         {
             _MusicChannel = musicChannel;
             _NextMusicChannel = nextMusicChannel;
             AudioService.Instance.ReserveChannel(_MusicChannel);
             AudioService.Instance.ReserveChannel(_NextMusicChannel);
-            _MusicCollectionCategory = AudioService.Category.Music;
+            _MusicCollectionCategory = AudioService.Category.MUSIC;
 
             // set so the next channel is played first in the play next function
             _StartNextMusicOnChannel = _NextMusicChannel;

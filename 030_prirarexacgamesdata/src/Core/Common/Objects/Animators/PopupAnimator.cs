@@ -14,7 +14,7 @@ namespace Core.Common.Objects.Animators
 {
     /// <inheritdoc cref="IPopupAnimator" />
     [ObjectTag("PopupAnimator")]
-    public class PopupAnimator : GameObject, IPopupAnimator
+    public class PopupAnimator : GameObject, IPopupAnimator, IPopupAnimationListener
     {
         private readonly List<GameObject> _CreatedObjects;
         private readonly List<IPopupAnimation> _Animations = new List<IPopupAnimation>();

@@ -47,7 +47,7 @@ namespace Core.Common.Objects.Data {
                 int j = i;
                 _Anim.AddFrameAction(i, anim1 => {
                     _Anim.Offset = _OffsetData[j];
-                });
+                }, false);
             }
         }
 
@@ -56,7 +56,7 @@ namespace Core.Common.Objects.Data {
             int arrayIndex = frameIndex;
             anim.AddFrameAction(frameIndex, anim1 => {
                 anim1.Offset = _OffsetData[arrayIndex];
-            });
+            }, false);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate) {

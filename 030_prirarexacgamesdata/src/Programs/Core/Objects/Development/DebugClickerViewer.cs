@@ -7,7 +7,6 @@ namespace Core.Common.Objects.Development
     using Kraken.Core.Assets.PackageData;
     using Kraken.Core.Events;
     using Kraken.Core.Graphics.Glide;
-    using Kraken.Core.Graphics.Glide.Tween;
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.GameLogic;
     using static Kraken.Core.GameLogic.GameCore;
@@ -53,7 +52,7 @@ namespace Core.Common.Objects.Development
                 AddSprite(_LastTouchLocationSprite);
             }
 
-            var supportedGameModes = package.TryGetArray<GameMode>("SupportedGameModes", out var modes) ? modes.ToList() : new List<GameMode> { GameMode.TOWN };
+            var supportedGameModes = package.TryGetArray<GameMode>("SupportedGameModes", out var modes) ? modes.ToList() : new List<GameMode> { GameMode.DESKTOP };
 
             if(_Development && supportedGameModes.Any(s => s == CurrentGameMode))
                 EventsService.HookEvent(Defined.Input.MousePressed, OnScreenPressed);
@@ -67,8 +66,8 @@ namespace Core.Common.Objects.Development
             _LastTouchLocationSprite.Scale = 0;
             _LastTouchLocationSprite.Rotation = 0;
 
-            _Tweener.Tween(_LastTouchLocationSprite, new {Alpha = 0.0f}, 5, completeCallback: true);
-            _Tweener.Tween(_LastTouchLocationSprite, new {ScaleX = 1, ScaleY = 1}, .5f, completeCallback: true).Ease(Ease.BackOut);
+            _Tweener.Tween(_LastTouchLocationSprite, new {Alpha = 0.0f}, 5);
+            _Tweener.Tween(_LastTouchLocationSprite, new {ScaleX = 1, ScaleY = 1}, .5f).Ease(Ease.BackOut);
 
             if(!(data is object[] objs))
                 return;

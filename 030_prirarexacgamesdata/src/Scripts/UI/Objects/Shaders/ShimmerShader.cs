@@ -178,8 +178,8 @@ void main()
     gl_FragColor = returnColour;
 }
 ";
-            if (GameCore.CurrentGameMode == GameCore.GameMode.Android ||
-                GameCore.CurrentGameMode == GameCore.GameMode.Desktop_HD)
+            if (GameCore.CurrentGameMode == GameCore.GameMode.ANDROID ||
+                GameCore.CurrentGameMode == GameCore.GameMode.DESKTOP)
                 returnVal = returnVal.Insert(0, "precision mediump float;\r\n");
             return returnVal;
         }

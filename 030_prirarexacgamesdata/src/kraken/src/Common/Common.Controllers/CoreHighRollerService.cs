@@ -125,7 +125,7 @@ namespace Core.Common.Controllers
         {
             foreach (var highRollerTown in data.Where(townStaticData => townStaticData.HighRoller))
             {
-                _ServerTown.GetFullTownData(highRollerTown.ID);
+                _ServerTown.GetFullTownData(highRollerTown.ID, null, false);
             }
 
             if (!_Initialised)
@@ -157,7 +157,7 @@ namespace Core.Common.Controllers
                         _SlotStakeDatas.Add(slotId, s);
                     }
                 }
-            });
+            }, false);
         }
 
         private void OnThresholdDataReceived(HighRollerThresholdData data)
@@ -203,12 +203,12 @@ namespace Core.Common.Controllers
                 _ServerTown.GetAllTownsData(t =>
                 {
                     OnAllTownDataReceived(t);
-                    _Notifier.Invoke(s => s.OnHighRollerStatusUpdated(IsHighRoller));
-                });
+                    _Notifier.Invoke<IHighRollerServiceListener>(s => s.OnHighRollerStatusUpdated(IsHighRoller));
+                }, false);
             }
             else
             {
-                _Notifier.Invoke(s => s.OnHighRollerStatusUpdated(IsHighRoller));
+                _Notifier.Invoke<IHighRollerServiceListener>(s => s.OnHighRollerStatusUpdated(IsHighRoller));
             }
         }
 
@@ -339,7 +339,7 @@ namespace Core.Common.Controllers
                 {
                     CheckInitialisedProgress();
                 }
-            });
+            }, false);
         }
 
         private void CheckHighRollerStatus()

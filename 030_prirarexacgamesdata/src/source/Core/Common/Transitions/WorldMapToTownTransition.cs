@@ -27,7 +27,7 @@ using Kraken.Core.Input;
 
 namespace Core.Common.Transitions
 {
-    public class WorldMapToTownTransition : IWorldMapToTownTransition
+    public class WorldMapToTownTransition : IWorldMapToTownTransition, ILoadingTransitionListener
     {
         // A notifier cannot be used here, because contained references can be null'd from user action while the Notifier is being processed, resulting in invalid access.
         private readonly List<IWorldMapToTownTransitionListener> _Listeners = new List<IWorldMapToTownTransitionListener>();
@@ -182,7 +182,7 @@ namespace Core.Common.Transitions
             ui.Get<IXpComponent>().SetDisplayLevel(_UserProgressionData);
 
             ui.Get<IKeysComponent>().SetKeys(_UserCreditData.Keys);
-            ui.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins);
+            ui.Get<ICreditComponent>().SetCredit(_UserCreditData.Coins, TimeSpan.Zero);
 
             ui.ApplyConfiguration(_TownData.HighRoller ? UIConfigNames.TownIdleHighRoller : UIConfigNames.TownIdle);
             ui.Visible = true;

@@ -189,13 +189,13 @@ namespace CALLANIX.Modules.UI.Popups.States
         private void OnMusicSliderMove(float proportion)
         {
             _MusicVolume = proportion;
-            AudioService.Instance.SetCategoryVolume(AudioService.Category.Music, proportion);
+            AudioService.Instance.SetCategoryVolume(AudioService.Category.MUSIC, proportion);
         }
 
         private void OnMusicSliderMoveEnd(float proportion)
         {
             _MusicVolume = proportion;
-            AudioService.Instance.SetCategoryVolume(AudioService.Category.Music, proportion);
+            AudioService.Instance.SetCategoryVolume(AudioService.Category.MUSIC, proportion);
 
             DataManager.SetGameValue("MusicVolume", _MusicVolume);
 

@@ -68,12 +68,12 @@ namespace LobbyCore.States.Startup.Substates
             object value = DataManager.GetGameValue("MusicVolume");
             if (value != null)
             {
-                AudioService.Instance.SetCategoryVolume(AudioService.Category.Music, (float) value);
+                AudioService.Instance.SetCategoryVolume(AudioService.Category.MUSIC, (float) value);
                 return;
             }
 
             DataManager.SetGameValue("MusicVolume", 1.0f);
-            AudioService.Instance.SetCategoryVolume(AudioService.Category.Music, 1.0f);
+            AudioService.Instance.SetCategoryVolume(AudioService.Category.MUSIC, 1.0f);
         }
 
     }

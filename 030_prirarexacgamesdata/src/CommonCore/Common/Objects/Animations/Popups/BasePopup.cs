@@ -13,7 +13,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using Kraken.Core.Resources;
 
 namespace Core.Common.Objects.Animations.Popups
 {
@@ -296,20 +295,20 @@ namespace Core.Common.Objects.Animations.Popups
 
             switch (sprite.VerticalAlign)
             {
-                case Sprite.VerticalAlignment.Top:
+                case Sprite.VerticalAlignment.TOP:
                     offset = new Vector2(offset.X, sprite.Size.Y);
                     break;
-                case Sprite.VerticalAlignment.Bottom:
+                case Sprite.VerticalAlignment.BOTTOM:
                     offset = new Vector2(offset.X, -sprite.Size.Y);
                     break;
             }
 
             switch (sprite.HorizontalAlign)
             {
-                case Sprite.HorizontalAlignment.Left:
+                case Sprite.HorizontalAlignment.LEFT:
                     offset = new Vector2(sprite.Size.X, offset.Y);
                     break;
-                case Sprite.HorizontalAlignment.Right:
+                case Sprite.HorizontalAlignment.RIGHT:
                     offset = new Vector2(-sprite.Size.X, offset.Y);
                     break;
             }
@@ -381,20 +380,20 @@ namespace Core.Common.Objects.Animations.Popups
 
             switch (printer.HorizontalAlign)
             {
-                case Sprite.HorizontalAlignment.Middle:
+                case Sprite.HorizontalAlignment.CENTER:
                     alignmentOffset.X = printer.Width / 2;
                     break;
-                case Sprite.HorizontalAlignment.Right:
+                case Sprite.HorizontalAlignment.RIGHT:
                     alignmentOffset.X = printer.Width;
                     break;
             }
 
             switch (printer.VerticalAlign)
             {
-                case Sprite.VerticalAlignment.Center:
+                case Sprite.VerticalAlignment.CENTER:
                     alignmentOffset.Y = printer.Height / 2;
                     break;
-                case Sprite.VerticalAlignment.Bottom:
+                case Sprite.VerticalAlignment.BOTTOM:
                     alignmentOffset.Y = printer.Height;
                     break;
             }

@@ -58,13 +58,13 @@ namespace Core.Common.Objects.Animations.Popups
 		{
 			foreach ( var s in _ObjectNames ) {
 				if ( !sceneObjects.ContainsKey( s ) ) {
-					Logger.Log( Logger.LogType.Warning, "Given GameObject " + s + " not found in animation " + Name );
+					Logger.Log( Logger.LogType.WARNING, "Given GameObject " + s + " not found in animation " + Name );
 					continue;
 				}
 
 				var obj = sceneObjects[ s ] as IColourable;
 				if ( obj == null ) {
-					Logger.Log( Logger.LogType.Warning, "Given GameObject " + s + " is not of type IColourable!" );
+					Logger.Log( Logger.LogType.WARNING, "Given GameObject " + s + " is not of type IColourable!" );
 					continue;
 				}
 

@@ -89,7 +89,7 @@ namespace Core.Common.Objects.Animations.Popups
 		{
 			foreach ( var s in _ObjectNames ) {
 				if ( !sceneObjects.ContainsKey( s ) ) {
-					Logger.Log( Logger.LogType.Warning, "Given GameObject " + s + " not found in animation " + Name );
+					Logger.Log( Logger.LogType.WARNING, "Given GameObject " + s + " not found in animation " + Name );
 					continue;
 				}
 

@@ -183,11 +183,11 @@ namespace Core.Common.Objects.Animations
             {
                 anim.ParentAnchor = _Anchor;
                 anim.Visible = false;
-                if (anim.EndBehaviour != AnimSprite.EndAnimBehaviour.STOP_ON_LAST)
+                if (anim.EndBehaviour != AnimSprite.EndAnimBehaviour.STOP_AT_END)
                 {
-                    anim.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_ON_LAST;
+                    anim.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
                     Logger.Log(Logger.LogType.WARNING,
-                        $"{anim} requires {AnimSprite.EndAnimBehaviour.STOP_ON_LAST}, has been set as such.");
+                        $"{anim} requires {AnimSprite.EndAnimBehaviour.STOP_AT_END}, has been set as such.");
                 }
 
                 AddAnimation(GetKey(anim), anim);

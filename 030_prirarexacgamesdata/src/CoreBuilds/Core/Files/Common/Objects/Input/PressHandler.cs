@@ -16,7 +16,7 @@ namespace Core.Common.Objects.Input {
     /// An object that allows a component to receive press messages.
     /// </summary>
     [ObjectTag("PressHandler")]
-    public class PressHandler : CustomObject, IPressHandler {
+    public class PressHandler : CustomObject, IPressHandler, IInputListener {
         public bool InputEnabled { get; set; }
 
         public int TouchPriority { get; set; }

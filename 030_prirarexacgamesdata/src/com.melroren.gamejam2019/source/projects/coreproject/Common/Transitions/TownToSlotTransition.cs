@@ -14,6 +14,8 @@ using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.GameStructure;
 using Core.Interfaces.Server;
+using Core.Interfaces.Server.Slot;
+using Core.Interfaces.Server.User;
 using Core.Interfaces.Server.Content;
 using Core.Interfaces.Slots.Messengers;
 using Core.Interfaces.Slots.Web;
@@ -31,7 +33,7 @@ namespace Core.Common.Transitions
     /// <summary>
     /// The primary transition from town to slot
     /// </summary>
-    public class TownToSlotTransition : ITownToSlotTransition
+    public class TownToSlotTransition : ITownToSlotTransition, ILoadingTransitionListener, ISlotListener, ISlotMessageListener
     {
         /// <summary>
         /// The mediator used by the transition
@@ -131,7 +133,7 @@ namespace Core.Common.Transitions
         private void StartTimeoutErrorCallback()
         {
             TimedCallbackManager.CancelGroup("TownToSlotTransition", false);
-            new TimedCallback(TimeSpan.FromMinutes(2), OnErrorOccured, "TownToSlotTransition", TimedCallback.CallbackLevel.APPLICATION);
+            new TimedCallback(TimeSpan.FromMinutes(2), OnErrorOccured, "TownToSlotTransition", TimedCallback.CallbackLevel.Engine);
         }
         /// <summary>
         /// Dispose the transition
@@ -159,7 +161,7 @@ namespace Core.Common.Transitions
             _SessionStarted = false;
 
             IServerSlot slots = _Mediator.GetService<IServer>().Slot;
-            slots.GetSlotStakes(OnStakesReceived, _SlotId);
+            slots.GetSlotStakes(OnStakesReceived, _SlotId, false);
 
             IServerUser users = _Mediator.GetService<IServer>().User;
             users.GetUserCredit(OnCreditReceived);
@@ -423,7 +425,7 @@ namespace Core.Common.Transitions
                 return;
             }
 
-            if (_SlotState == SlotState.EMPTY || _SlotState == SlotState.LOADING)
+            if (_SlotState == SlotState.CLOSED || _SlotState == SlotState.LOADING)
                 return;
 
             if (!_SessionStarted)
@@ -450,7 +452,7 @@ namespace Core.Common.Transitions
             ui.ApplyConfiguration(UIConfigNames.SlotActive);
             ui.Visible = true;
 
-            new TimedCallback(TimeSpan.FromSeconds(1.5), () => { _Loading.Close(); }, null, TimedCallback.CallbackLevel.APPLICATION);
+            new TimedCallback(TimeSpan.FromSeconds(1.5), () => { _Loading.Close(); }, null, TimedCallback.CallbackLevel.Engine);
         }
         
         /// <summary>

@@ -1,0 +1,9 @@
+namespace Core.Interfaces.UI.Components
+{
+    /// <summary>
+    /// The top bar's HiRollerSideBar button
+    /// </summary>
+    public interface IHiRollerSideBarComponent : IUIButton
+    {
+    }
+}

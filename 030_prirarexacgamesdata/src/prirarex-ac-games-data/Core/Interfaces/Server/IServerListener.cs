@@ -1,0 +1,9 @@
+namespace Core.Interfaces.Server
+{
+    /// <summary>
+    /// Base of the listeners of the game server
+    /// </summary>
+    public interface IServerListener
+    {
+    }
+}

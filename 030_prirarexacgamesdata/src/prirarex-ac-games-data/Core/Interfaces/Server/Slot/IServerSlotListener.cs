@@ -1,0 +1,9 @@
+namespace Core.Interfaces.Server.Slot
+{
+    /// <summary>
+    /// Base of the listeners of the server's slot service
+    /// </summary>
+    public interface IServerSlotListener : IServerListener
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Interfaces.Server.Store
+{
+    /// <summary>
+    /// Base of the listeners of the server's store service
+    /// </summary>
+    public interface IServerStoreListener : IServerListener
+    {
+    }
+}
