@@ -103,7 +103,6 @@ namespace Core.Mediator
             }
 
             var obj = CreateInstance(interfaceType, objTypeMap);
-            ((Action<object>)CreatorFunctions[interfaceType])?.Invoke(obj);
             return obj;
         }
         public T Create<T>()
