@@ -65,7 +65,7 @@ namespace HeistCore.Popups
                 _Splashes.Add(GetObjectFromScene<AnimSprite>(string.Format("HeistCompleteSplash{0}", (i + 1))));
             }
 
-            _CountReward = new ValueCounter(GetObjectFromScene<TextPrinter>("HeistCompleteRewardText"));
+            _CountReward = new ValueCounter(GetObjectFromScene<TextPrinter>("HeistCompleteRewardText"), Kraken.Core.Platform.Currency.SupportedRegion.CREDITS);
 
             _RewardGameOverLabel = this.Get<TextPrinter>("HeistCompleteRewardLabel");
             _NoCoinsMessage = this.Get<TextPrinter>(Name + "-NoCoinsMessage");
@@ -106,7 +106,7 @@ namespace HeistCore.Popups
         }
 
         protected override List<IScalable> GetTransitionInObjects() {
-            var scalables = GetTransitionObjects().Except(_Stars).ToList();
+            var scalables = GetTransitionObjects(false).Except(_Stars).ToList();
             scalables.Remove(ButtonText);
             return scalables;
         }

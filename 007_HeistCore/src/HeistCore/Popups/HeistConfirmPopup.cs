@@ -2,14 +2,12 @@ using System;
 using Core.Common.Objects.Animations.Popups;
 using Core.Data.Server.Town;
 using Core.Interfaces.Core.Audio;
-using Core.Platform;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using Kraken.Core.Layout.Events.Local;
 using OpenTK;
 using System.Linq;
 
@@ -62,7 +60,7 @@ namespace HeistCore.Popups
             _Data = data;
             _CurrentKeys = currentKeys;
 
-            _ConfirmButton.State = _CurrentKeys < _Data.Cost ? Button.ButtonState.DISABLED : Button.ButtonState.RELEASED;
+            _ConfirmButton.State = _CurrentKeys < _Data.Cost ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
             _ConfirmButton.InputEnabled = _CurrentKeys >= _Data.Cost;
 
             var body = GetObjectFromScene<TextPrinter>("MConfirmationBody");

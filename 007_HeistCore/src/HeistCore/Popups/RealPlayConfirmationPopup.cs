@@ -4,7 +4,6 @@ using Core.Interfaces.Core.Audio;
 using Kraken.Core;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
-using Kraken.Core.Layout.Events.Local;
 using OpenTK;
 using System.Collections.Generic;
 using Core.Common.Helper;

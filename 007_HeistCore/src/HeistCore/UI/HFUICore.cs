@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core.Interfaces.Heist.UI;
 using Core.Interfaces.Heist.UI.Configure;
-using Core.Interfaces.Resource;
 using HeistCore.Interfaces.UI;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;

@@ -35,8 +35,8 @@ namespace HeistCore.WinDisplay
         {
             var coin = (AnimSprite)_CoinSprite.Copy();
             coin.ParentAnchor = _Anchor;
-            coin.VerticalAlign = Sprite.VerticalAlignment.Middle;
-            coin.HorizontalAlign = Sprite.HorizontalAlignment.Middle;
+            coin.VerticalAlign = Sprite.VerticalAlignment.CENTER;
+            coin.HorizontalAlign = Sprite.HorizontalAlignment.CENTER;
             coin.Offset = position;
             coin.Visible = true;
             coin.Z = z;

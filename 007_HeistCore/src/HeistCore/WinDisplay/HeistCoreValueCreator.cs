@@ -39,7 +39,7 @@ namespace HeistCore.WinDisplay
             
             int cd = GetAll<Anchor>().Count;
             
-            var root = new Anchor($"{Name}-{cd}", ParentAnchor)
+            var root = new Anchor($"{Name}-{cd}", ParentAnchor, 0, 0)
                     {
                             Offset = (position - ParentAnchor?.GetAbsolutePosition()) ?? Vector2.Zero
                     };

@@ -19,7 +19,7 @@ namespace Kraken.Core.Input
 
     using Sbatman.Serialize;
 
-    public class Button : ClickableObject, IHoverInputListener
+    public class Button : ClickableObject, IHoverInputListener, IScalable
     {
         internal const string PARSEDPACKAGENAME = "Button";
         private const float RELEASE_COOLDOWN = 0.1f;

@@ -11,15 +11,12 @@ using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.Heist;
 using Core.Interfaces.Heist.States;
 using Core.Interfaces.Heist.UI;
-using Core.Interfaces.Resource;
 using Core.Interfaces.Server;
 using Core.Mediator;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.Interfaces;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.SlotTemplate.States;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
-using StateMachine = Kraken.Core.GameLogic.States.StateMachine;
 using Core.Common.Objects.Animations.Popups;
 
 
@@ -116,7 +113,7 @@ namespace HeistCore
                 OnHeistComplete();
             }
 
-            Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.HEIST_COMPLETED_CONFIRM, HeistData.ID);
+            Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.HEIST_UNLOCK_CONFIRM, HeistData.ID);
         }
 
         #endregion
@@ -159,7 +156,7 @@ namespace HeistCore
                 OnHeistComplete();
             }
             
-            Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.HEIST_RESPONSE, HeistData.Cost);
+            Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.KEYS_SPENT, HeistData.Cost);
         }
 
         private void IntroCompleted()

@@ -3,6 +3,7 @@ using Core.Common.Objects.Animations.Popups;
 using Core.Data.GameEvents;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
+using Core.Interfaces;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.Heist.States;
@@ -44,7 +45,7 @@ namespace HeistCore.States.Heist
             _ConfirmationPopup = PopupController.Instance.Create<HeistConfirmPopup>();
             _ConfirmationPopup.SetData( _HeistData, data.Keys );
             _ConfirmationPopup.OnDimissed += p => _OnHeistConfirmation.Invoke( ((HeistConfirmPopup) p).Confirmation );
-            _ConfirmationPopup.StartAnimatingIn();
+            _ConfirmationPopup.StartAnimatingIn(false);
             _ConfirmationPopup.Visible = true;
         }
 

@@ -21,7 +21,7 @@ namespace HeistCore.States.Heist
             _CountDown = GetUIComponent<IHFUICountDown>();
             _CountDown.Visible = true;
             _CountDown.RegisterListener( this );
-            _CountDown.Start();
+            _CountDown.Start(0);
         }
 
         /// <inheritdoc />

@@ -26,7 +26,7 @@ namespace HeistCore.States.Heist
             _Popup.OnDimissed += OnDimissed;
             _Popup.Visible = true;
             _Popup.SetData( Scenario.Model.GetStarsWon(), Scenario.Model.CurrentWin, Scenario.HeistName() );
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(false);
         }
 
         private void OnDimissed( BasePopup obj )

@@ -26,7 +26,7 @@ namespace HeistCore.States.Heist
         protected override void OnEnter()
         {
             base.OnEnter();
-            _HeistStack.Start();
+            _HeistStack.Start(null);
             _Started = true;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core;
 using Core.Common.Attributes.Heist;
-using Core.Common.Extensions;
 using Core.Common.Helper;
 using Core.Data.GameEvents;
 using Core.Interfaces.Core.GameEvents;
@@ -41,7 +40,7 @@ namespace HeistCore.States.Heist
         /// <inheritdoc />
         public override void Update( TimeSpan timeSinceUpdate )
         {
-            if ( Keyboard.IsKeyDown( Keyboard.Key.ModShift ) && Keyboard.IsKeyPressed( Keyboard.Key.F3 ) )
+            if ( Keyboard.IsKeyDown( Keyboard.Key.SHIFT_LEFT ) && Keyboard.IsKeyPressed( Keyboard.Key.F3 ) )
                 // ReSharper disable once ObjectCreationAsStatement
                 new TimedCallback( TimeSpan.Zero, SkipStage );
 
@@ -70,7 +69,7 @@ namespace HeistCore.States.Heist
                 }
 
                 TutorialStack.SetStateList( states );
-                TutorialStack.Start();
+                TutorialStack.Start(null);
             }
             else
             {
@@ -85,7 +84,7 @@ namespace HeistCore.States.Heist
             if ( !TutorialStack.CompleteStack( CanSkip ) ) return;
             _StageIndex++;
             PlayTutorialStage();
-            GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent( PlayerEvent.Type.TutorialEnd, _StageIndex - 1 );
+            GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent( PlayerEvent.Type.HEIST_TUTORIAL_SKIP, _StageIndex - 1 );
         }
 
         /// <inheritdoc />

@@ -26,7 +26,7 @@ namespace HeistCore.States.Heist
         protected override void OnEnter()
         {
             _Popup = PopupController.Instance.Create<TutorialConfirmPopup>();
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(false);
             _Popup.Visible = true;
 
             _Popup.OnDimissed += ( s ) =>

@@ -5,7 +5,6 @@ using HeistCore.Information;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 
 namespace HeistCore.UI.CashMeter

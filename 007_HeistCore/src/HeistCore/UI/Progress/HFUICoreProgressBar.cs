@@ -2,7 +2,6 @@ using System;
 using Core.Interfaces.Heist.UI.ProgressBar;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using Kraken.Core.GameLogic;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Interfaces.Core.Assets;
 using Core.Interfaces.Core.Audio;
-using Core.Interfaces.Core.Graphics;
 using Core.Interfaces.Heist.UI.Timer;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Sprites;

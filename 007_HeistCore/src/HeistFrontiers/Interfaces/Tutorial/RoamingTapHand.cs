@@ -7,7 +7,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using Kraken.Core.ErrorManagement;
@@ -67,7 +66,7 @@ namespace HeistCore.Information.Hands
             }
             else
             {
-                Logger.Log(Logger.LogType.Warning, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
+                Logger.Log(Logger.LogType.WARNING, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
             }
 
             if (TravelTime <= TimeSpan.Zero)
@@ -96,7 +95,7 @@ namespace HeistCore.Information.Hands
                             float dist = (worldStart - worldEnd).Length;
                             float currentDist = (_Anchor.Position - worldEnd).Length;
                             float frac = currentDist / dist;
-                            _Tweener.Tween<Anchor>(_Anchor, new { Position = worldEnd }, frac * (float)TravelTime.TotalSeconds)
+                            _Tweener.Tween(_Anchor, new { Position = worldEnd }, frac * (float)TravelTime.TotalSeconds)
                                     .OnUpdate(() =>
                                     {
                                         foreach (IDragHandListener l in Listeners.ToList())
@@ -106,7 +105,7 @@ namespace HeistCore.Information.Hands
                                     })
                                     .OnComplete(ReachedEnd);
                         });
-            });
+            }, true);
             _Hand.Restart();
         }
 
@@ -117,7 +116,7 @@ namespace HeistCore.Information.Hands
             {
                 _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
                 Animate();
-            });
+            }, true);
             _Hand.Restart();
             foreach (IDragHandListener l in Listeners.ToList())
             {

@@ -3,7 +3,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using OpenTK;
@@ -49,7 +48,7 @@ namespace HeistCore.Information.Hands
             }
             else
             {
-                Logger.Log(Logger.LogType.Warning, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
+                Logger.Log(Logger.LogType.WARNING, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
             }
             _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
         }

@@ -8,7 +8,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Input;
 using OpenTK;
@@ -140,7 +139,7 @@ namespace HeistCore.Information.Hands
 
         private void MoveToNext(Vector2 position)
         {
-            _Tweener.Tween<ITapHand>(_TapHand, new { Position = position }, _TravelTime).OnComplete(Wait);
+            _Tweener.Tween(_TapHand, new { Position = position }, _TravelTime).OnComplete(Wait);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)

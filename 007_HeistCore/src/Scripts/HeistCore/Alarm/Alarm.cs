@@ -39,7 +39,7 @@ namespace HeistCore.Alarm
             _AlarmSound.Play();
             _AlarmSprites.ForEach(sprite =>
             {
-                _Tweener.Tween(sprite, new {alpha = 1f}, 0.5f).Repeat(-1).Reflect();
+                _Tweener.Tween(sprite, new {Alpha = 1f}, 0.5f).Repeat(-1).Reflect();
                 sprite.Visible = true;
             });
         }
@@ -51,7 +51,7 @@ namespace HeistCore.Alarm
             foreach (var sprite in _AlarmSprites)
             {
                 _Tweener.TargetCancel(sprite);
-                _Tweener.Tween(sprite, new {alpha = 0f}, 0.5f).OnComplete(() =>
+                _Tweener.Tween(sprite, new {Alpha = 0f}, 0.5f).OnComplete(() =>
                 {
                     sprite.Visible = false;
                 });

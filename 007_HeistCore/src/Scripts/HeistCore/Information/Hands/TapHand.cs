@@ -57,7 +57,7 @@ namespace HeistCore.Information.Hands
             _Effect = Get<AnimSprite>(Name + "-SmokeEffect");
 
             if (_Effect == null)
-                Logger.Log(Logger.LogType.Warning, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
+                Logger.Log(Logger.LogType.WARNING, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
             
             _Hand.RotationOrigin = _Hand.RotationOrigin;
 

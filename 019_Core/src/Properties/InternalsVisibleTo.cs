@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The Android platform layer derives from the engine's internal InputHandler and AssetLoader,
+// fills SystemTypes with the engine's internal headless dummies and queues touches on InputManager.
+[assembly: InternalsVisibleTo("Kraken.Android")]
