@@ -5,6 +5,8 @@ namespace Plugin.InAppBilling.Abstractions
 	{
 		public string CurrencyCode { get; set; }
 
+		public string LocalizedPrice { get; set; }
+
 		public long MicrosPrice { get; set; }
 
 		public string Name { get; set; }

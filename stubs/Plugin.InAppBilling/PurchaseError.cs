@@ -4,6 +4,7 @@ namespace Plugin.InAppBilling.Abstractions
 	public enum PurchaseError
 	{
 		GeneralError,
+		PaymentInvalid,
 		ServiceUnavailable
 	}
 }

@@ -21,6 +21,10 @@ namespace Android.Content
 		/// <summary>Host setting: the app's package name (from its manifest on a device).</summary>
 		public static string HostPackageName = "";
 
+		/// <summary>Host setting: the screen's size in pixels (landscape, as the app asks).</summary>
+		public static int HostScreenWidth = 1920;
+		public static int HostScreenHeight = 1080;
+
 		static readonly PackageManager _PackageManager = new PackageManager();
 		static readonly ClipboardManager _ClipboardManager = new ClipboardManager();
 
@@ -32,6 +36,8 @@ namespace Android.Content
 		public PackageManager PackageManager => _PackageManager;
 
 		public AssetManager Assets => new AssetManager(HostAssetsFolder);
+
+		public Resources Resources => new Resources();
 
 		public Java.IO.File FilesDir
 		{

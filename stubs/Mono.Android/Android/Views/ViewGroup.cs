@@ -27,6 +27,13 @@ namespace Android.Views
 			child._Parent = this;
 		}
 
+		/// <summary>Adds the child at the index of the children (0: drawn first, beneath the others).</summary>
+		public virtual void AddView(View child, int index)
+		{
+			_Children.Insert(index, child);
+			child._Parent = this;
+		}
+
 		internal void MoveToFront(View child)
 		{
 			_Children.Remove(child);
