@@ -93,25 +93,25 @@ namespace Server
             var GameMode = GameCore.CurrentGameMode;
             switch (GameMode)
             {
-                case GameCore.GameMode.Video:
+                case GameCore.GameMode.VIDEOBET:
                     Platform = "Video";
                     break;
-                case GameCore.GameMode.Android:
+                case GameCore.GameMode.ANDROID:
                     Platform = "Android";
                     break;
-                case GameCore.GameMode.iOS:
+                case GameCore.GameMode.IOS:
                     Platform = "iOS";
                     break;
             }
 
-            var SelectedAssetVersion = AssetVersion.DevMagicMirror;
+            var SelectedAssetVersion = AssetVersion.DEVELOPMENT;
             if (GTSocial.Project == "example-project")
             {
-                SelectedAssetVersion = GTSocial.ServerVersion == "stagingalpha" ? AssetVersion.DevMagicMirror : AssetVersion.DevLive;
+                SelectedAssetVersion = GTSocial.ServerVersion == "stagingalpha" ? AssetVersion.DEVELOPMENT : AssetVersion.INTERNAL_TEST;
             }
             else if (GTSocial.Project == "live-example-project")
             {
-                SelectedAssetVersion = GTSocial.ServerVersion == "production" ? AssetVersion.Live : AssetVersion.LiveMagicMirror;
+                SelectedAssetVersion = GTSocial.ServerVersion == "production" ? AssetVersion.PRODUCTION : AssetVersion.EXTERNAL_TEST;
             }
             Content = new ContentInterface.RemoteContentLoader(mediator, SelectedAssetVersion, VersionHandler);
             _ServerServices = new List<IServerService>();

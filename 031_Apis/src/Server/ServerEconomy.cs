@@ -10,6 +10,7 @@ using Core.Interfaces.Server;
 using Core.Interfaces.Server.Economy;
 using QuateTro.Apis.Midavik.v1.Data;
 using Server.Helper;
+using UserProgressionData = Core.Data.Server.User.UserProgressionData;
 
 namespace Server
 {
@@ -70,7 +71,7 @@ namespace Server
           _Server.ClientGuid,
           package,
           " ",
-          Kraken.Core.GameLogic.GameCore.CurrentGameMode == Kraken.Core.GameLogic.GameCore.GameMode.CloudAcuB99Android ? "Android" : "iOS"
+          Kraken.Core.GameLogic.GameCore.CurrentGameMode == Kraken.Core.GameLogic.GameCore.GameMode.ANDROID ? "Android" : "iOS"
         ), response =>
       {
         OnUserCreditDataUpdated?.Invoke(response.CurrentCredit.ToData());
@@ -91,7 +92,7 @@ namespace Server
           _Notifier.Invoke<IServerEconomyFreeCreditListener>(s => s.OnFreeCreditUpdated(response.CurrentFreeCreditTimers.ToData(), true));
           lock (_FreeCreditTimerCallbacks)
           {
-            _FreeCreditTimerCallbacks.Invoke(s => s?.Invoke(response.CurrentFreeCreditTimers.ToData()));
+            _FreeCreditTimerCallbacks.Invoke<Action<FreeCreditTimerData>>(s => s?.Invoke(response.CurrentFreeCreditTimers.ToData()));
             _FreeCreditTimerCallbacks.Clear();
           }
 
@@ -130,7 +131,7 @@ namespace Server
       {
         lock (_FreeCreditTimerCallbacks)
         {
-          _FreeCreditTimerCallbacks.Invoke(s => s?.Invoke(FreeCreditTimerData));
+          _FreeCreditTimerCallbacks.Invoke<Action<FreeCreditTimerData>>(s => s?.Invoke(FreeCreditTimerData));
           _FreeCreditTimerCallbacks.Clear();
         }
         return;
@@ -142,7 +143,7 @@ namespace Server
         _Notifier.Invoke<IServerEconomyFreeCreditListener>(s => s.OnFreeCreditUpdated(freeCreditTimers.ToData(), false));
         lock (_FreeCreditTimerCallbacks)
         {
-          _FreeCreditTimerCallbacks.Invoke(s => s?.Invoke(freeCreditTimers.ToData()));
+          _FreeCreditTimerCallbacks.Invoke<Action<FreeCreditTimerData>>(s => s?.Invoke(freeCreditTimers.ToData()));
           _FreeCreditTimerCallbacks.Clear();
         }
       });
@@ -172,7 +173,7 @@ namespace Server
       {
         lock (_WheelCallbacks)
         {
-          _WheelCallbacks.Invoke(s => s?.Invoke(WheelData));
+          _WheelCallbacks.Invoke<Action<WheelData>>(s => s?.Invoke(WheelData));
           _WheelCallbacks.Clear();
         }
         return;
@@ -184,7 +185,7 @@ namespace Server
         _Notifier.Invoke<IServerEconomyWheelDataListener>(s => s.OnWheelDataUpdated(response.ToData()));
         lock (_WheelCallbacks)
         {
-          _WheelCallbacks.Invoke(s => s?.Invoke(response.ToData()));
+          _WheelCallbacks.Invoke<Action<WheelData>>(s => s?.Invoke(response.ToData()));
           _WheelCallbacks.Clear();
         }
       });

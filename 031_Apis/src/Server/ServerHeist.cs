@@ -9,6 +9,7 @@ using Core.Interfaces.Server.Heist;
 using Core.Interfaces.Server.Town;
 using QuateTro.Apis.Midavik.v1.Data;
 using Server.Helper;
+using UserProgressionData = Core.Data.Server.User.UserProgressionData;
 
 namespace Server
 {
@@ -118,7 +119,7 @@ namespace Server
       {
         lock (_StaticCallbacks)
         {
-          _StaticCallbacks.Invoke(s => s?.Invoke(HeistStaticData));
+          _StaticCallbacks.Invoke<Action<HeistStaticData>>(s => s?.Invoke(HeistStaticData));
           _StaticCallbacks.Clear();
         }
         return;
@@ -132,7 +133,7 @@ namespace Server
         _Notifier.Invoke<IServerHeistDataListener>(s => s.OnHeistDataUpdated(heistInfo.ToData()));
         lock (_StaticCallbacks)
         {
-          _StaticCallbacks.Invoke(s => s?.Invoke(heistInfo.ToData()));
+          _StaticCallbacks.Invoke<Action<HeistStaticData>>(s => s?.Invoke(heistInfo.ToData()));
           _StaticCallbacks.Clear();
         }
       });

@@ -70,8 +70,9 @@ namespace QuateTro.Apis.Midavik.v1
   }
 
   /// <summary>Resource for the Midavik resource.</summary>
-  public class MidavikResource
+  public partial class MidavikResource
   {
+#if !MIDAVIK_FULL_CLIENT
     private const string Resource = "midavik";
     private readonly Google.Apis.Services.IClientService service;
 
@@ -90,6 +91,7 @@ namespace QuateTro.Apis.Midavik.v1
     {
       get { return admin; }
     }
+#endif
 
     private readonly AnnounceResource announce;
 
@@ -100,8 +102,9 @@ namespace QuateTro.Apis.Midavik.v1
     }
 
     /// <summary>The "admin" collection of methods.</summary>
-    public class AdminResource
+    public partial class AdminResource
     {
+#if !MIDAVIK_FULL_CLIENT
       private const string Resource = "admin";
       private readonly Google.Apis.Services.IClientService service;
 
@@ -110,6 +113,7 @@ namespace QuateTro.Apis.Midavik.v1
       {
         this.service = service;
       }
+#endif
 
       /// <summary>Creates a new request for admin.createversion.</summary>
       public virtual CreateVersionRequest CreateVersion(string accessKey, long major, long minor, long patch)
@@ -117,11 +121,13 @@ namespace QuateTro.Apis.Midavik.v1
         return new CreateVersionRequest(service, accessKey, major, minor, patch);
       }
 
+#if !MIDAVIK_FULL_CLIENT
       /// <summary>Creates a new request for admin.updatesupportedversion.</summary>
       public virtual UpdatesupportedversionRequest Updatesupportedversion(string accessKey)
       {
         return new UpdatesupportedversionRequest(service, accessKey);
       }
+#endif
 
       /// <summary>Creates a new request for admin.upgrade.</summary>
       public virtual UpgradeRequest Upgrade(string accessKey, long major, long minor, long patch)
@@ -221,6 +227,7 @@ namespace QuateTro.Apis.Midavik.v1
 
       }
 
+#if !MIDAVIK_FULL_CLIENT
       /// <summary>admin.updatesupportedversion</summary>
       public class UpdatesupportedversionRequest : MidavikBaseServiceRequest<QuateTro.Apis.Midavik.v1.Data.DidSucceed>
       {
@@ -296,6 +303,7 @@ namespace QuateTro.Apis.Midavik.v1
         }
 
       }
+#endif
 
       /// <summary>admin.upgrade</summary>
       public class UpgradeRequest : MidavikBaseServiceRequest<QuateTro.Apis.Midavik.v1.Data.AnnounceResponse>

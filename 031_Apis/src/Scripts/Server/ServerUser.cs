@@ -13,6 +13,7 @@ using System.Linq;
 using static Server.Helper.ServerConversion;
 using UserProgressionData = Core.Data.Server.User.UserProgressionData;
 using StakeData = Core.Data.Server.Town.StakeData;
+using UnlockedSlotData = Core.Data.Server.User.UnlockedSlotData;
 
 namespace Server {
     public class ServerUser : IServerUser {
@@ -105,7 +106,7 @@ namespace Server {
 
             if(LevelUpData!=null && !forced) {
                 lock(_LevelUpCallbacks) {
-                    _LevelUpCallbacks.Invoke(action => {
+                    _LevelUpCallbacks.Invoke<Action<LevelUpData>>(action => {
                         action?.Invoke(LevelUpData);
                     });
                     _LevelUpCallbacks.Clear();
@@ -133,7 +134,7 @@ namespace Server {
                 });
 
                 lock(_LevelUpCallbacks) {
-                    _LevelUpCallbacks.Invoke(action => {
+                    _LevelUpCallbacks.Invoke<Action<LevelUpData>>(action => {
                         action(responseDidSucceed ? response.ToData() : new LevelUpData(false, -1, -1, default(UserCreditData), -1, default(UserCreditData), -1, default(List<UnlockedSlotData>), default(StakeData), default(StakeChangesData),0));
                     });
                     _LevelUpCallbacks.Clear();
@@ -157,7 +158,7 @@ namespace Server {
 
             if(UserCreditData!=null && !OutOfDate && !forced) {
                 lock(_UserCreditCallbacks) {
-                    _UserCreditCallbacks.Invoke(s => {
+                    _UserCreditCallbacks.Invoke<Action<UserCreditData>>(s => {
                         s?.Invoke(UserCreditData);
                     });
                     _UserCreditCallbacks.Clear();
@@ -172,7 +173,7 @@ namespace Server {
 
                 UserCreditData = response.ToData();
                 lock(_UserCreditCallbacks) {
-                    _UserCreditCallbacks.Invoke(s => {
+                    _UserCreditCallbacks.Invoke<Action<UserCreditData>>(s => {
                         s?.Invoke(response.ToData());
                     });
                     _UserCreditCallbacks.Clear();
@@ -196,7 +197,7 @@ namespace Server {
 
             if(UserProgressionData!=null && !OutOfDate && !forced) {
                 lock(_UserProgressionCallbacks) {
-                    _UserProgressionCallbacks.Invoke(s => {
+                    _UserProgressionCallbacks.Invoke<Action<UserProgressionData>>(s => {
                         s?.Invoke(UserProgressionData);
                     });
                     _UserProgressionCallbacks.Clear();
@@ -212,7 +213,7 @@ namespace Server {
                 UserProgressionData = userProgression.ToData();
 
                 lock(_UserProgressionCallbacks) {
-                    _UserProgressionCallbacks.Invoke(s => {
+                    _UserProgressionCallbacks.Invoke<Action<UserProgressionData>>(s => {
                         s?.Invoke(userProgression.ToData());
                     });
                     _UserProgressionCallbacks.Clear();

@@ -103,12 +103,12 @@ namespace Server.Helper
                 new Dictionary<FreeCreditType, long>
                 {
                     {
-                        FreeCreditType.FacebookBonus,
+                        FreeCreditType.FACEBOOK,
                         freeCreditTimers.NextFacebookCredit.GetValueOrDefault(int.MaxValue)
                     },
-                    {FreeCreditType.TwitterBonus, freeCreditTimers.NextTwitterCredit.GetValueOrDefault(int.MaxValue)},
+                    {FreeCreditType.TWITTER, freeCreditTimers.NextTwitterCredit.GetValueOrDefault(int.MaxValue)},
                     {
-                        FreeCreditType.IntervalBonus,
+                        FreeCreditType.WHEEL,
                         freeCreditTimers.NextIntervalCredit.GetValueOrDefault(int.MaxValue)
                     }
                 });
@@ -129,9 +129,9 @@ namespace Server.Helper
                 foreach (long? wheelSegment in wheelList)
                 {
                     if (wheelSegment.GetValueOrDefault() <= 0)
-                        list.Add(new WheelSegmentData(WheelSegmentType.None, -1));
+                        list.Add(new WheelSegmentData(WheelSegmentType.ARROW, -1));
                     else
-                        list.Add(new WheelSegmentData(WheelSegmentType.Credit, wheelSegment.GetValueOrDefault()));
+                        list.Add(new WheelSegmentData(WheelSegmentType.MULTIPLIER, wheelSegment.GetValueOrDefault()));
                 }
 
                 packet.Add(list);
@@ -187,10 +187,10 @@ namespace Server.Helper
             for (int i = 0; i < storeIds.Count; i++)
             {
                 string id = storeIds[i];
-                StoreElementType type = id.Contains("creditpack") ? StoreElementType.Coins : StoreElementType.Keys;
+                StoreElementType type = id.Contains("creditpack") ? StoreElementType.COINS : StoreElementType.KEYS;
                 elements.Add(new StoreElementData(type, id, i == storeResponse.ProductBestValue.GetValueOrDefault(-1),
                     i == storeResponse.ProductLimitedTimeOffer.GetValueOrDefault(-1), storeResponse.ProductLimitedTimeOfferPercentage.GetValueOrDefault(0),
-                    type == StoreElementType.Coins ? storeResponse.CoinMultipliers[i].GetValueOrDefault() : storeResponse.KeyMultipliers[i].GetValueOrDefault()));
+                    type == StoreElementType.COINS ? storeResponse.CoinMultipliers[i].GetValueOrDefault() : storeResponse.KeyMultipliers[i].GetValueOrDefault()));
             }
 
             return new StoreServerData(elements);

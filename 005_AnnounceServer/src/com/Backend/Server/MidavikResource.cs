@@ -1,5 +1,5 @@
 namespace QuateTro.Apis.Midavik.v1 {
-  public class MidavikResource {
+  public partial class MidavikResource {
     private const string Resource = "midavik";
     private readonly Google.Apis.Services.IClientService service;
     public MidavikResource(Google.Apis.Services.IClientService service) {
@@ -8,6 +8,7 @@ namespace QuateTro.Apis.Midavik.v1 {
       appdetails = new AppdetailsResource(service);
       games = new GamesResource(service);
       users = new UsersResource(service);
+      announce = new AnnounceResource(service);
     }
 
     private readonly AdminResource admin;
@@ -26,7 +27,7 @@ namespace QuateTro.Apis.Midavik.v1 {
     public virtual UsersResource Users {
       get { return users; }
     }
-    public class AdminResource {
+    public partial class AdminResource {
       private const string Resource = "admin";
       private readonly Google.Apis.Services.IClientService service;
       public AdminResource(Google.Apis.Services.IClientService service) {

@@ -21,6 +21,7 @@ namespace QuateTro.Apis.Midavik.v1.Data
         public virtual string ETag { get; set; }
     }
 
+#if !MIDAVIK_FULL_CLIENT
     public class DidSucceed : Google.Apis.Requests.IDirectResponseSchema
     {
 
@@ -34,6 +35,7 @@ namespace QuateTro.Apis.Midavik.v1.Data
 
         public virtual string ETag { get; set; }
     }
+#endif
 
     public class EndpointVersion : Google.Apis.Requests.IDirectResponseSchema
     {

@@ -4,7 +4,6 @@ using Google.Apis.Requests;
 
 using Newtonsoft.Json;
 
-using Core.Common.Extensions;
 using Core.Common.Helper;
 using Core.Data;
 using Core.Data.Server.Slot;

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Google.Apis.Requests;
 
-using Core.Common.Extensions;
 using Core.Common.Helper;
 using Core.Data.Server.Store;
 using Core.Interfaces.Server;

@@ -11,6 +11,7 @@ using Core.Interfaces.Core;
 using Core.Common.Helper;
 using QuateTro.Apis.Midavik.v1.Data;
 using Server.Helper;
+using TownData = Core.Data.Server.Wrappers.TownData;
 
 namespace Server
 {

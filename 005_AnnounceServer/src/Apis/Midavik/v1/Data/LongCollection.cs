@@ -1,0 +1,10 @@
+namespace QuateTro.Apis.Midavik.v1.Data
+{
+  public class LongCollection : Google.Apis.Requests.IDirectResponseSchema
+  {
+  
+    public virtual string ETag { get; set; }
+
+  }
+
+}
