@@ -127,7 +127,7 @@ namespace Social.States
   /// <summary>   Executes the twitter button released action. </summary>
   private void OnTwitterReleased()
   {
-   string url = GameCore.CurrentGameMode == GameCore.GameMode.Low ? "https://share.example/lite" : @"https://share.example/full";
+   string url = Kraken.Core.Platform.PalGateway.ActivePal.PerformanceIndex == Kraken.Core.Platform.Pals.BasePal.PlatformPerformanceIndex.LOW ? "https://share.example/lite" : @"https://share.example/full";
    _Mediator.GetService<ISocialService>().SendTweet(string.Format(LanguageManager.GetString("TwitterShare"), url), (success) => { });
   }
 
@@ -135,7 +135,7 @@ namespace Social.States
   /// <summary>   Executes the whatsapp button released action. </summary>
   private void OnWhatsappReleased()
   {
-   string url = GameCore.CurrentGameMode == GameCore.GameMode.Low ? "https://share.example/lite" : @"https://share.example/full";
+   string url = Kraken.Core.Platform.PalGateway.ActivePal.PerformanceIndex == Kraken.Core.Platform.Pals.BasePal.PlatformPerformanceIndex.LOW ? "https://share.example/lite" : @"https://share.example/full";
    _Mediator.GetService<ISocialService>().ShareToWhatsapp(string.Format(LanguageManager.GetString("WhatsappShare"), url), (success) => { });
   }
 

@@ -19,7 +19,7 @@ using System.Linq;
 namespace CALLANIX.Modules.UI.TopBar.Components.Wheel
 {
     [ObjectTag("WheelComponent")]
-    public sealed class BonusWheelComponent : CustomObject, IBonusWheelComponent
+    public sealed class BonusWheelComponent : CustomObject, IBonusWheelComponent, IInputListener
     {
         private readonly Hitbox _Hitbox;
 

@@ -1,17 +1,14 @@
 using Core.Common.Objects.Shaders;
 using Core.Common.Scenes;
 using Kraken.Core;
-using Kraken.Core.Assets.FontData;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Graphics.Sprites.Effects;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
-using Kraken.Core.UI.Components;
 using System;
 using System.Globalization;
 

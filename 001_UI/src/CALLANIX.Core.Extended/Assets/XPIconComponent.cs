@@ -1,6 +1,5 @@
 using Core.Common.Objects.Shaders;
 using Core.Common.Scenes;
-using Kraken.Core.Assets.FontData;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
@@ -8,7 +7,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Graphics.Sprites.Effects;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
-using Kraken.Core.UI.Components;
 using System;
 
 namespace CALLANIX.Modules.UI.TopBar.Components.XP.Default

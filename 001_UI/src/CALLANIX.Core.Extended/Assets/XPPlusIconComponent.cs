@@ -1,4 +1,3 @@
-using Kraken.Core.Assets.FontData;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;

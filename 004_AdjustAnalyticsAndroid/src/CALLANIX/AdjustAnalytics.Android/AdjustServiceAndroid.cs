@@ -13,28 +13,28 @@ namespace AdjustAnalytics.Android
 		{
 			switch (eventData.EventType)
 			{
-				case PlayerEvent.Type.GameIntroStarted:
+				case PlayerEvent.Type.GAME_LAUNCH:
 					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Game_Started));
 					break;
 				
-				case PlayerEvent.Type.FreeCreditClaimed:
+				case PlayerEvent.Type.FREE_CREDIT_CLAIMED:
 					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Free_Credit_Claimed));
 					break;
 				
-				case PlayerEvent.Type.FirstPurchaseCompleted:
+				case PlayerEvent.Type.FIRST_PURCHASE:
 					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.First_Purchase));
 					break;
 				
-				case PlayerEvent.Type.Purchase:
+				case PlayerEvent.Type.PURCHASE_SUCCESS:
 					var purchase = (CALLANIX.Modules.Store.Data.PurchaseCompletionData) eventData.Data;
 					if (purchase != null) SendPurchaseEvent(purchase);
 					break;
 				
-				case PlayerEvent.Type.TicketClaimed:
+				case PlayerEvent.Type.TICKET_CLAIMED:
 					Adjust.TrackEvent(new AdjustEvent(AdjustEventKey.Ticket_Claimed));
 					break;
 				
-				case PlayerEvent.Type.KeyClaimed:
+				case PlayerEvent.Type.KEY_CLAIMED:
 					var trackEvent = new AdjustEvent(AdjustEventKey.Key_Claimed);
 					if (int.TryParse(eventData.Data.ToString(), out var amountOfEvents))
 					{

@@ -117,7 +117,7 @@ namespace Kraken.Core.GameLogic
         /// The first child of the type with the name (any name where none is given)
         /// </summary>
         /// <param name="ignoreNull">False to throw where no such child exists</param>
-        protected T Get<T>(string name = null, bool ignoreNull = true)
+        public T Get<T>(string name = null, bool ignoreNull = true)
         {
             T found = Descendants().OfType<T>().FirstOrDefault(o => name == null || ((INameable)o).Name == name);
             if (found == null && !ignoreNull)

@@ -30,7 +30,7 @@ namespace CALLANIX.Modules.Store.Controllers
             _CreditData = creditData;
             _PurchaseData = purchaseData;
             PurchaseManager.Instance.ConsumeItem(OnConsume, _PurchaseData,
-                ProductType.Consumable, " ");
+                ProductType.IN_APP_PURCHASE, " ");
         }
 
         private void OnConsume(PurchaseConsumeResult result)

@@ -68,7 +68,7 @@ namespace CALLANIX.Modules.Store.Objects
         public void AnimateIn()
         {
             _RunAnimation.Playing = true;
-            _RunAnimation.EndBehaviour = AnimSprite.EndAnimBehaviour.Continue;
+            _RunAnimation.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
             _RunAnimation.UpperFrameBound = _RunEndFrame;
             _RunAnimation.Visible = true;
             _RunAnimation.RemoveEndActions();
@@ -100,7 +100,7 @@ namespace CALLANIX.Modules.Store.Objects
                     || _BonzoRunAnchor.XOffset > _JumpThreshold && _Direction > 0)
                 {
                     _Jumping = true;
-                    _RunAnimation.EndBehaviour = AnimSprite.EndAnimBehaviour.Stop;
+                    _RunAnimation.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
                     _RunAnimation.UpperFrameBound = (short) (_NumberOfFrames - 1);
                     _RunAnimation.AddEndAction(OnEndReached, true);
                 }

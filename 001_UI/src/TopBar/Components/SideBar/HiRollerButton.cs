@@ -25,8 +25,8 @@ namespace CALLANIX.Modules.UI.TopBar.Components.SideBar
 
             _Button = Get<Button>();
 
-            _Button.SetSprite(Button.ButtonSprites.Unpressed, unpressedSprite);
-            _Button.SetSprite(Button.ButtonSprites.Pressed, pressedSprite);
+            _Button.SetSprite(Button.ButtonSprites.LIT, unpressedSprite);
+            _Button.SetSprite(Button.ButtonSprites.LIT_PRESSED, pressedSprite);
 
             _Button.OnRelease += OnButtonReleased;
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Core;
 using Core.Common.Helper;
 using Core.Interfaces.Core.Effects;
-using Core.Interfaces.Core.INetwork;
 using Core.Interfaces.Core.Input;
-using Core.Interfaces.Core.INotifier;
 using Core.Interfaces.HighRoller;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
@@ -77,7 +75,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components.SideBar
 
         private void OnHighRollerButtonPressed()
         {
-            _Notifier.Invoke(s =>
+            _Notifier.Invoke<IButtonListener>(s =>
             {
                 s.OnButtonRelease(this);
             });

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CALLANIX.Core.Common.Helper;
-using CALLANIX.Core.Interfaces.UI.Components;
-using CALLANIX.Core.Interfaces.UI.Listeners;
+using Core.Common.Helper;
+using Core.Interfaces.UI.Components;
+using Core.Interfaces.UI.Listeners;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;

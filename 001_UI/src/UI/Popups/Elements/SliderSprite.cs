@@ -1,6 +1,6 @@
 using System;
-using CALLANIX.Core.Common.Helper;
-using CALLANIX.Core.Interfaces.UI.Listeners;
+using Core.Common.Helper;
+using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;

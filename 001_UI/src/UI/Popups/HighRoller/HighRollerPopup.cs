@@ -1,8 +1,8 @@
 using System;
-using CALLANIX.Core;
-using CALLANIX.Core.Common.Helper;
-using CALLANIX.Core.Common.Scenes;
-using CALLANIX.Core.Interfaces.UI.Popups;
+using Core;
+using Core.Common.Helper;
+using Core.Common.Scenes;
+using Core.Interfaces.UI.Popups;
 using Kraken.Core.Layout;
 
 namespace CALLANIX.Modules.UI.Popups.HighRoller {

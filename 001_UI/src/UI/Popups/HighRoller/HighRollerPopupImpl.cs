@@ -19,7 +19,7 @@ using OpenTK;
 namespace CALLANIX.Modules.UI.Popups.HighRoller
 {
     [ObjectTag("HighRollerPopup")]
-    public sealed class HighRollerPopupImpl : CustomObject, IHighRollerPopup
+    public sealed class HighRollerPopupImpl : CustomObject, IHighRollerPopup, Kraken.Core.Interfaces.IInputListener
     {
         private readonly Notifier<IHighRollerPopupListener> _Notifier = new Notifier<IHighRollerPopupListener>();
         private readonly Tweener _Tweener = new Tweener(true);
@@ -95,8 +95,8 @@ namespace CALLANIX.Modules.UI.Popups.HighRoller
             this._AllSprites.Remove(_FadeBackground);
             this._AllSprites.Remove(_ParticleExplosion);
 
-            this._EnterButton.SetSprite(Button.ButtonSprites.Unpressed, _EnterUnpressedSprite);
-            this._EnterButton.SetSprite(Button.ButtonSprites.Pressed, _EnterPressedSprite);
+            this._EnterButton.SetSprite(Button.ButtonSprites.LIT, _EnterUnpressedSprite);
+            this._EnterButton.SetSprite(Button.ButtonSprites.LIT_PRESSED, _EnterPressedSprite);
             this._EnterButton.OnRelease += OnEnterButtonRelease;
 
             Container screenContainer = Container.GetContainerByName("ScreenContainer");
@@ -172,7 +172,7 @@ namespace CALLANIX.Modules.UI.Popups.HighRoller
             this._Tweener.Tween(this._EnterButton, new {ScaleX = 0, ScaleY = 0}, this._ScaleDuration, 0f).Ease(Ease.BackIn).OnComplete(() =>
             {
                 this._Animating = false;
-                this._Notifier.Invoke(s => s.OnHighRollerPopupDismissed(this, this._TravelConfirmed, this._TownId));
+                this._Notifier.Invoke<IHighRollerPopupListener>(s => s.OnHighRollerPopupDismissed(this, this._TravelConfirmed, this._TownId));
                 this._OnComplete?.Invoke();
                 this._OnComplete = null;
             });

@@ -21,7 +21,9 @@ namespace Core.Data.GameEvents {
             HEIST_TUTORIAL_SKIP,
             HEIST_STAGE_COMPLETE,
             HEIST_SUCCEED,
-            HEIST_FAILED
+            HEIST_FAILED,
+            TICKET_CLAIMED,
+            KEY_CLAIMED
         }
 
         public Type     EventType { get; private set; }

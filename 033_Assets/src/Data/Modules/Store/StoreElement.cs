@@ -149,9 +149,9 @@ namespace CALLANIX.Modules.Store.Objects
         /// <inheritdoc />
         public void SetMobileVersion()
         {
-            _Button.SetSprite(Button.ButtonSprites.Default,
+            _Button.SetSprite(Button.ButtonSprites.LIT,
                 Get<Sprite>(s => s.Name.Contains("MobileButtonLit")).Copy() as Sprite);
-            _Button.SetSprite(Button.ButtonSprites.Pressed,
+            _Button.SetSprite(Button.ButtonSprites.LIT_PRESSED,
                 Get<Sprite>(s => s.Name.Contains("MobileButtonPressed")).Copy() as Sprite);
             if (TryGetValue<string>("IconMobileTexture", out var texture))
             {

@@ -3,7 +3,6 @@ using Core.Interfaces.Store.Listeners;
 using Core.Interfaces.Store.Objects;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
@@ -90,7 +89,7 @@ namespace CALLANIX.Modules.Store.Objects
 			}
 			AnimSprite template = Get<AnimSprite>(NameContainsAwardTemplate);
 			
-			_AwardSplash.Last().AddEndAction(OnAnimationComplete);
+			_AwardSplash.Last().AddEndAction(OnAnimationComplete, false);
 			foreach (SwaySplineNode swayNode in _Spline.Nodes.OfType<SwaySplineNode>())
 			{
 				swayNode.Swaying = true;

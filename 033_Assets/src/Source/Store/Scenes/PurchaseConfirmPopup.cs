@@ -6,7 +6,7 @@ using Core.Interfaces.Store.Scenes;
 using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Popups.Animators;
 using Core.Interfaces.UI.Popups.Listeners;
-using Kraken.Core.Graphics.Glide.Tween;
+using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Layout;
 
 namespace CALLANIX.Modules.Store.Scenes

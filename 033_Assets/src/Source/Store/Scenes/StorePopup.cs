@@ -13,7 +13,7 @@ using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Popups.Animators;
 using Core.Interfaces.UI.Popups.Listeners;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Glide.Tween;
+using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
@@ -98,7 +98,7 @@ namespace CALLANIX.Modules.Store.Scenes
 			CoinPage.SetMobileVersion();
 			KeyPage.SetMobileVersion();
 
-			foreach (IPopupBackground property in GetAll<IPopupBackground>())
+			foreach (IPopupBackground property in this.GetAll<IPopupBackground>())
 			{
 				property.SetResizer(resizer);
 			}

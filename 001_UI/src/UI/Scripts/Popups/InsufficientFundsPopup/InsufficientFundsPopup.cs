@@ -58,7 +58,7 @@ namespace CALLANIX.Modules.UI.Popups
 			StoreRequested = popup.StoreRequested;
 			_Popup.DeregisterListener( this );
 			Dispose();
-			_Notifier.Invoke(s => { s.OnInsufficientFundsPopupDismissed(this); });
+			_Notifier.Invoke<IInsufficientFundsPopupListener>(s => { s.OnInsufficientFundsPopupDismissed(this); });
 		}
 	}
 }

@@ -56,8 +56,8 @@ namespace CALLANIX.Modules.UI.Popups
 			var messageBox = Get<Sprite>(Name + "-Message_Box");
 
 			_StoreButton = Get<Button>(Name + "-StoreRequestButton");
-			_StoreButton.SetSprite(Button.ButtonSprites.NORMAL, storeButton);
-			_StoreButton.SetSprite(Button.ButtonSprites.PRESSED, storeButtonPressed);
+			_StoreButton.SetSprite(Button.ButtonSprites.LIT, storeButton);
+			_StoreButton.SetSprite(Button.ButtonSprites.LIT_PRESSED, storeButtonPressed);
 			_StoreButton.OnRelease += OnStoreButtonReleased;
 
 			_AllSprites.Remove(storeButtonPressed);
@@ -132,7 +132,7 @@ namespace CALLANIX.Modules.UI.Popups
 			_Tweener.Tween(_CloseButton, new { Scale = 0 }, _AnimationDuration).Ease(Ease.BackIn).OnComplete(() =>
 			{
 				InputEnabled = false;
-				_Notifier.Invoke(s => { s.OnInsufficientFundsPopupDismissed(this); });
+				_Notifier.Invoke<IInsufficientFundsPopupListener>(s => { s.OnInsufficientFundsPopupDismissed(this); });
 			});
 		}
 

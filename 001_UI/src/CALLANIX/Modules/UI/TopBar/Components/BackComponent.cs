@@ -11,7 +11,7 @@ using OpenTK;
 
 namespace CALLANIX.Modules.UI.TopBar.Components {
 	[ObjectTag("BackgroundComponent")]
-	public class BackComponent : CustomObject, IUIComponent {
+	public class BackComponent : CustomObject, IUIComponent, Kraken.Core.Interfaces.IInputListener {
 
 		private readonly Sprite _Background;
 		private readonly ShimmerShader _ShimmerShader;

@@ -19,7 +19,7 @@ using OpenTK;
 namespace CALLANIX.Modules.UI.TopBar.Components
 {
 	[ObjectTag("HomeComponent")]
-	public sealed class HomeComponent : CustomObject, IHomeComponent {
+	public sealed class HomeComponent : CustomObject, IHomeComponent, Kraken.Core.Interfaces.IInputListener {
 
 		private readonly Hitbox _Hitbox;
 		private readonly Sprite _PressedSprite;
@@ -55,7 +55,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components
 			if (data.TryGetValue("ConfigID", out object configNameObj) &&
 			    configNameObj is string configName &&
 			    configName == UIConfigNames.SlotIdle) {
-				GlobalCore.Mediator.GetService<IPlayerNotifications>().GetCount<PlayerNotifications>(PlayerNotifications.InviteeCount);
+				GlobalCore.Mediator.GetService<IPlayerNotifications>().GetCount<PlayerNotifications>(PlayerNotifications.TOWN_AVAILABLE);
 			}
 		}
 

@@ -1,20 +1,20 @@
 using System;
-using CALLANIX.Core;
-using CALLANIX.Core.Data;
-using CALLANIX.Core.Data.GameEvents;
-using CALLANIX.Core.Interfaces;
-using CALLANIX.Core.Interfaces.Core;
-using CALLANIX.Core.Interfaces.Core.Data;
-using CALLANIX.Core.Interfaces.Core.GameEvents;
-using CALLANIX.Core.Interfaces.IO;
-using CALLANIX.Core.Interfaces.Platform.Services;
-using CALLANIX.Core.Interfaces.Server;
-using CALLANIX.Core.Interfaces.UI.Components;
-using CALLANIX.Core.Interfaces.UI.Listeners;
-using CALLANIX.Core.Interfaces.UI.Popups;
-using CALLANIX.Core.Interfaces.UI.Popups.Listeners;
-using CALLANIX.Core.Interfaces.UI.States;
-using CALLANIX.Core.Resources;
+using Core;
+using Core.Data;
+using Core.Data.GameEvents;
+using Core.Interfaces;
+using Core.Interfaces.Core;
+using Core.Interfaces.Core.Data;
+using Core.Interfaces.Core.GameEvents;
+using Core.Interfaces.IO;
+using Core.Interfaces.Platform.Services;
+using Core.Interfaces.Server;
+using Core.Interfaces.UI.Components;
+using Core.Interfaces.UI.Listeners;
+using Core.Interfaces.UI.Popups;
+using Core.Interfaces.UI.Popups.Listeners;
+using Core.Interfaces.UI.States;
+using Core.Resources;
 using Kraken.Core.Audio;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
@@ -133,7 +133,7 @@ namespace CALLANIX.Modules.UI.Popups.States
                     recipient);
 
             GlobalCore.Mediator.GetService<IPlayerEventService>()
-                .TriggerEvent(PlayerEvent.Type.Button, _Popup.SupportButton.Name);
+                .TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, _Popup.SupportButton.Name);
         }
 
         private void OnPrivacyRelease()
@@ -142,7 +142,7 @@ namespace CALLANIX.Modules.UI.Popups.States
                 .OpenUrlInExternalBrowser(new(Strings.Privacy_Policy_URL));
 
             GlobalCore.Mediator.GetService<IPlayerEventService>()
-                .TriggerEvent(PlayerEvent.Type.Button, _Popup.PrivacyButton.Name);
+                .TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, _Popup.PrivacyButton.Name);
         }
 
         private void OnHelpRelease()
@@ -158,8 +158,8 @@ namespace CALLANIX.Modules.UI.Popups.States
         {
             DataManager.SetGameValue("PowerSaverEnabled", toActive);
             PalGateway.ActivePal.ForcePlatformIndex(toActive
-                ? BasePal.PlatformPerformanceIndex.Low
-                : BasePal.PlatformPerformanceIndex.High);
+                ? BasePal.PlatformPerformanceIndex.LOW
+                : BasePal.PlatformPerformanceIndex.HIGH);
         }
 
         private void OnNotificationsToggled(bool toActive)
@@ -182,7 +182,7 @@ namespace CALLANIX.Modules.UI.Popups.States
 
             GlobalCore.Mediator.GetService<IPlayerEventService>()
                 .TriggerEvent(
-                    PlayerEvent.Type.Button,
+                    PlayerEvent.Type.BUTTON_PRESS,
                     new Tuple<string, float>("SfxSlider:", proportion));
         }
 
@@ -201,7 +201,7 @@ namespace CALLANIX.Modules.UI.Popups.States
 
             GlobalCore.Mediator.GetService<IPlayerEventService>()
                 .TriggerEvent(
-                    PlayerEvent.Type.Button,
+                    PlayerEvent.Type.BUTTON_PRESS,
                     new Tuple<string, float>("MusicSlider:", proportion));
         }
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Core.Interfaces.Store.Objects
 {
-    public interface IStorePage : IEnable, INameable
+    public interface IStorePage : IEnable, INameable, IVisible
     {
         List<IStoreElement> Elements { get; }
         void SetMobileVersion();

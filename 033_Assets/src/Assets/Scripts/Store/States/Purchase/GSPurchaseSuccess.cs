@@ -39,7 +39,7 @@ namespace CALLANIX.Modules.Store.States.Purchase
             _Popup.LoadingVisual.SetText(LanguageManager.GetString("PurchaseSuccess"));
 
 
-            int duration = _StoreData.ElementType == StoreElementType.GAME_REWARD ? 3 : 1;
+            int duration = _StoreData.ElementType == StoreElementType.WHEEL ? 3 : 1;
             new TimedCallback(TimeSpan.FromSeconds(duration), OnCallbackComplete, PURCHASE_GROUP);
         }
 
@@ -73,7 +73,7 @@ namespace CALLANIX.Modules.Store.States.Purchase
                     _Popup.KeyAward.StartAnimation();
                     break;
 
-                case StoreElementType.GAME_REWARD:
+                case StoreElementType.WHEEL:
                     ProgressState();
                     break;
             }

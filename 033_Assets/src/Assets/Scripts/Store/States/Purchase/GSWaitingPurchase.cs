@@ -43,7 +43,7 @@ namespace CALLANIX.Modules.Store.States.Purchase
             _Popup.LoadingVisual.Visible = true;
 
             _ProductData = _Mediator.GetService<IPurchaseInstance>().ProductData;
-            PurchaseManager.Instance.PurchaseItem(OnPurchaseComplete, _ProductData);
+            PurchaseManager.Instance.PurchaseItem(OnPurchaseComplete, _ProductData, ProductType.IN_APP_PURCHASE);
         }
 
         private void OnPurchaseComplete(PurchaseResult result)
@@ -70,7 +70,7 @@ namespace CALLANIX.Modules.Store.States.Purchase
                     _Popup.LoadingVisual.SetText(LanguageManager.GetString("PurchaseAddingKeys"));
                     break;
 
-                case StoreElementType.GAME_REWARD:
+                case StoreElementType.WHEEL:
                     _Popup.LoadingVisual.SetText(LanguageManager.GetString("PurchaseAddingGeneric"));
                     break;
 
@@ -118,11 +118,11 @@ namespace CALLANIX.Modules.Store.States.Purchase
 
                 if (DataManager.GetGameValue(FIRST_PURCHASE) as bool? ?? true)
                 {
-                    _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.FIRST_TIME_PURCHASED, _PurchaseCompletionData);
+                    _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.FIRST_PURCHASE, _PurchaseCompletionData);
                     DataManager.SetGameValue(FIRST_PURCHASE, false);
                 }
 
-                _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.PURCHASE, _PurchaseCompletionData);
+                _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.PURCHASE_SUCCESS, _PurchaseCompletionData);
 
                 SetNextGameState(new GSPurchaseSuccess(_Mediator));
                 EndState = true;

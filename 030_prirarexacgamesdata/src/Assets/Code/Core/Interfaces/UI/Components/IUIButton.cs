@@ -1,13 +1,12 @@
 using Core.Interfaces.Core;
 using Core.Interfaces.UI.Listeners;
-using Kraken.Core.Interfaces;
 
 namespace Core.Interfaces.UI.Components
 {
     /// <summary>
-    /// A UI component that is pressed: it scales about an origin and tells its listeners of presses and releases
+    /// A UI component that is pressed: it tells its listeners of presses and releases
     /// </summary>
-    public interface IUIButton : IUIComponent, IScalable, IScaleOrigin, INotifier<IButtonListener>
+    public interface IUIButton : IUIComponent, INotifier<IButtonListener>
     {
     }
 }

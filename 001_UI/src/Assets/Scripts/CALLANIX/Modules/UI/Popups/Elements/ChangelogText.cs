@@ -1,12 +1,10 @@
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.GameEvents;
-using Core.Interfaces.Core.Scenes;
 using Core.Interfaces.UI;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Input;
-using Kraken.Core.Scenes;
 using Kraken.Core.Layout;
 using Kraken.Core.Language;
 using OpenTK;
@@ -110,7 +108,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 				Add(text);
 				text.Visible = true;
 				text.Text = s;
-				_ScrollableList.CreateContainer(text);
+				_ScrollableList.CreateContainer(new[] { text });
 				text.TextContainer = _ScrollableList.Containers.Last();
 
 				_Text.Add(text);

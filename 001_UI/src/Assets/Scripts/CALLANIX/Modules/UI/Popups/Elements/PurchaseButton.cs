@@ -10,7 +10,6 @@ using Core;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI.Listeners;
 using Core.Interfaces.UI.Components;
-using Core.GameEvents;
 using Core.Common.Helper;
 using Core.Data.GameEvents;
 using Core.Interfaces.Core.GameEvents;
@@ -108,7 +107,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 				_Listeners[a].OnButtonPress(this);
 			}
 
-			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.OnButtonPressed, Name);
+			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, Name);
 		}
 
 		private void OnButtonRelease(ClickableObject btn)

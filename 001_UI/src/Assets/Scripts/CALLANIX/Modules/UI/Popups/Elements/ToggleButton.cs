@@ -63,7 +63,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 				_Listeners[a].OnToggle(this, _Active);
 			}
 
-			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.OnButtonPressed, new Tuple<string, bool>(Name, _Active));
+			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, new Tuple<string, bool>(Name, _Active));
 		}
 
 		public override void Update(TimeSpan timeSinceLastUpdate)
@@ -102,7 +102,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 		public void SetActive(bool toActive)
 		{
 			_Active = toActive;
-			_Button.State = toActive ? Button.ButtonState.ReleaseUp : Button.ButtonState.PressDown;
+			_Button.State = toActive ? Button.ButtonState.ON : Button.ButtonState.OFF;
 		}
 
 		public void Toggle()

@@ -9,7 +9,6 @@ using Core;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI.Listeners;
 using Core.Interfaces.UI.Components;
-using Core.GameEvents;
 using Core.Common.Helper;
 using Core.Data.GameEvents;
 using Core.Interfaces.Core.GameEvents;
@@ -61,7 +60,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 				_Listeners[a].OnButtonPress(this);
 			}
 
-			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.OnButtonPressed, Name);
+			GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, Name);
 		}
 
 		private void OnButtonRelease(ClickableObject btn)
@@ -83,7 +82,7 @@ namespace CALLANIX.Modules.UI.Popups.Elements
 		public void SetEnabled(bool toEnable)
 		{
 			_Button.InputEnabled = toEnable;
-			_Button.State = toEnable ? Button.ButtonState.ReleaseUp : Button.ButtonState.Disabled;
+			_Button.State = toEnable ? Button.ButtonState.ON : Button.ButtonState.INACTIVE;
 		}
 
 		public void ConfigChanged(Dictionary<string, object> data)

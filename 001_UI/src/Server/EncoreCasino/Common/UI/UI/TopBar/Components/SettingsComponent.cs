@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Core.Data;
-using Core.Data.Timing;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Common.Extensions;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -15,7 +13,7 @@ using OpenTK;
 namespace CALLANIX.Modules.UI.TopBar.Components
 {
     [ObjectTag("SettingsComponent")]
-    public sealed class SettingsComponent : CustomObject, ISettingsComponent
+    public sealed class SettingsComponent : CustomObject, ISettingsComponent, Kraken.Core.Interfaces.IInputListener
     {
         private readonly List<IButtonListener> _Listeners = new List<IButtonListener>();
 

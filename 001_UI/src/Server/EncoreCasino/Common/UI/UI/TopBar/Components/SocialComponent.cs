@@ -5,7 +5,6 @@ using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Common.Extensions;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -14,7 +13,7 @@ using OpenTK;
 namespace CALLANIX.Modules.UI.TopBar.Components
 {
     [ObjectTag("SocialComponent")]
-    public sealed class SocialComponent : CustomObject, ISocialComponent
+    public sealed class SocialComponent : CustomObject, ISocialComponent, Kraken.Core.Interfaces.IInputListener
     {
         private readonly List<IButtonListener> _Listeners = new List<IButtonListener>();
 

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using Core.Common.Objects.Shaders;
 using Core.Data;
 using Core.Data.Notifications;
-using Core.Data.Timing;
-using Core.Interfaces.Core.Assets;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Common.Extensions;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -18,7 +15,7 @@ using OpenTK;
 namespace CALLANIX.Modules.UI.TopBar.Components
 {
     [ObjectTag("StoreComponent")]
-    public sealed class StoreComponent : CustomObject, IStoreComponent
+    public sealed class StoreComponent : CustomObject, IStoreComponent, Kraken.Core.Interfaces.IInputListener
     {
         private readonly List<IButtonListener> _Listeners = new List<IButtonListener>();
 

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using Core;
 using Core.Data;
 using Core.Data.Notifications;
-using Core.Data.Timing;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Notifications;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Common.Extensions;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -22,7 +20,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components
     /// This class handles the World button
     /// </summary>
     [ObjectTag("WorldComponent")]
-    public sealed class WorldComponent : CustomObject, IWorldComponent
+    public sealed class WorldComponent : CustomObject, IWorldComponent, Kraken.Core.Interfaces.IInputListener
     {
         private readonly List<IButtonListener> _Listeners = new List<IButtonListener>();
 
@@ -61,7 +59,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components
             {
                 if ((string) configID == UIConfigNames.TownIdle || (string) configID == UIConfigNames.TownIdleHighRoller)
                 {
-                    GlobalCore.Mediator.GetService< IPlayerNotifications>().GetCount(PlayerNotifications.OVERALL_TOWN);
+                    GlobalCore.Mediator.GetService< IPlayerNotifications>().GetCount(PlayerNotifications.TOWN_AVAILABLE);
                 }
             }
         }

@@ -1,21 +1,14 @@
 using Core.Interfaces;
 using Core.Interfaces.Store.Instances;
-using Core.Interfaces.Store.Instances.Prizes;
 using Core.Interfaces.Store.Listeners;
 using Core.Interfaces.Store.States;
 using Core.Interfaces.UI;
-using Core.Resource;
-using Core.Resource.UI;
-using Core.Resource.UI.Components;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Language;
 using Kraken.Core.Platform.IAP;
-using Kraken.Core.Rendering;
-using Kraken.Core.SlotTemplate.Reel;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
-using Kraken.Core.UI;
 using OpenTK;
 using System;
 

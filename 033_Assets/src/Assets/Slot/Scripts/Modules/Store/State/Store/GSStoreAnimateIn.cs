@@ -1,11 +1,8 @@
 using Core.Interfaces;
 using Core.Interfaces.Store.Instances;
 using Core.Interfaces.Store.Listeners;
-using Core.Interfaces.Store.Prizes;
 using Core.Interfaces.Store.Scenes;
 using Core.Interfaces.UI.Popups.Listeners;
-using Core.Resource.Core;
-using Core.Resource.Store;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 

@@ -40,7 +40,7 @@ namespace CALLANIX.Modules.Store.States.Store {
             _PurchaseVerifier.RegisterListener(this);
 
             _StoreInstance.StorePopup.LoadingVisual.SetText(LanguageManager.GetString("PurchaseCheck"));
-            PurchaseManager.Instance.GetPurchases(ProductType.CONSUMABLE, OnPurchaseReceived);
+            PurchaseManager.Instance.GetPurchases(ProductType.IN_APP_PURCHASE, OnPurchaseReceived);
         }
 
         private void OnPurchaseReceived(GetPurchasesResult result) {
@@ -62,7 +62,7 @@ namespace CALLANIX.Modules.Store.States.Store {
             new TimedCallback(TimeSpan.FromSeconds(3), () => {
                 this.SetNextGameState(new GSStoreDismiss(_Mediator));
                 EndState = true;
-            }, null, TimedCallback.CallbackLevel.CALLBACK_ADHOC); ;
+            }, null, TimedCallback.CallbackLevel.Game); ;
         }
 
         //IPurchaseVerificationListener

@@ -2,14 +2,11 @@ using Core.Interfaces;
 using Core.Interfaces.Store.Instances;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
-using Core.Resource.Store;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Input;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Language;
 using Kraken.Core.Platform.IAP;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
-using Kraken.Core.UI;
 using OpenTK;
 using System;
 
@@ -47,7 +44,7 @@ namespace CALLANIX.Modules.Store.States.Store {
                 new TimedCallback(TimeSpan.FromSeconds(3), () => {
                     this.SetNextGameState(new GSStoreDismiss(_Mediator));
                     EndState = true;
-                }, null, TimedCallback.CallbackLevel.CALLBACK_ADHOC); ;
+                }, null, TimedCallback.CallbackLevel.Game); ;
             } else {
                 if (!result) {
                     PurchaseManager.Instance.Connect(OnConnected);

@@ -5,7 +5,6 @@ using Core.Interfaces.Store.Instances;
 using Core.Interfaces.Store.Objects;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
-using Core.Resource.Store;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Language;
@@ -48,7 +47,7 @@ namespace CALLANIX.Modules.Store.States.Store {
             } else {
                 _StoreInstance.StoreData = data;
                 string[] productNames = data.ElementData.Select(s => s.ProductId).ToArray();
-                PurchaseManager.Instance.GetProducts(productNames, ProductType.CONSUMABLE, OnProductsReceived);
+                PurchaseManager.Instance.GetProducts(productNames, ProductType.IN_APP_PURCHASE, OnProductsReceived);
             }
         }
 
@@ -60,7 +59,7 @@ namespace CALLANIX.Modules.Store.States.Store {
             if (data == null) {
                 if (_GetProductsAttemptLimit > ++_GetProductsAttempts) {
                     string[] productNames = _StoreInstance.StoreData.ElementData.Select(s => s.ProductId).ToArray();
-                    PurchaseManager.Instance.GetProducts(productNames, ProductType.CONSUMABLE, OnProductsReceived);
+                    PurchaseManager.Instance.GetProducts(productNames, ProductType.IN_APP_PURCHASE, OnProductsReceived);
                 } else {
                     _GetProductsAttempts = 0;
                     OnServerFailed(null, 0, null);
@@ -108,7 +107,7 @@ namespace CALLANIX.Modules.Store.States.Store {
             new TimedCallback(TimeSpan.FromSeconds(3), () => {
                 this.SetNextGameState(new GSStoreDismiss(_Mediator));
                 EndState = true;
-            }, null, TimedCallback.CallbackLevel.CALLBACK_ADHOC); ;
+            }, null, TimedCallback.CallbackLevel.Game); ;
         }
         //IButtonListener
         public void OnButtonPress(IUIButton button) { }

@@ -2,15 +2,9 @@ using Core.Interfaces;
 using Core.Interfaces.Store.Instances;
 using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Popups.Listeners;
-using Core.Resource.Reel;
-using Core.Resource.Settings;
-using Kraken.Core.Events.Input;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Input;
-using Kraken.Core.Interfaces.Rendering;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
-using Kraken.Core.STL.UI.Components;
-using Kraken.Core.UI;
 
 
 namespace CALLANIX.Modules.Store.States.Store {
