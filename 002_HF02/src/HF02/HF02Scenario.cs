@@ -22,7 +22,6 @@ using HeistCore.Data;
 using Kraken.Core.Layout;
 
 using Core.Data.Server.Town;
-using Core.Common.Animations.Custom.UI;
 using Core.Common.Attributes.Heist;
 using Core.Data.Server.Responses;
 

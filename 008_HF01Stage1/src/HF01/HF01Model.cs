@@ -1,6 +1,5 @@
 using System;
 using Core.Common.Attributes.Heist;
-using Core.Data.Client.Heist;
 using Core.Interfaces.Heist;
 using HeistReaders.Heists;
 using System.Collections.Generic;

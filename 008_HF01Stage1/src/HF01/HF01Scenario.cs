@@ -1,4 +1,3 @@
-using Core.Data.Client.Heist;
 using Core.Data.Server.Responses;
 using Core.Data.Server.Town;
 using Core.Interfaces;

@@ -10,20 +10,19 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
-using Kraken.Core.Logging;
 using OpenTK;
 
 namespace HF03.Stage2.Objects
 {
     [ObjectTag("HF03LootCollector")]
-    public sealed class HF03LootCollector : CustomObject, ILootCollector
+    public sealed class HF03LootCollector : CustomObject, ILootCollector, Kraken.Core.Interfaces.IInputListener
     {
         /* CONS & DESTRUCS
          * ***************************/
         public HF03LootCollector(ParsedPackage package) : base(package, true, false)
         {
             var zvalue = GetValue<string>("Z");
-            TouchPriority = Z = zvalue != null ? zvalue.GetZValue() : GetValue<int>("Z");
+            TouchPriority = Z = zvalue != null ? LayoutOrders.GetZValue(zvalue) : GetValue<int>("Z");
 
             InputManager.RegisterInputListener(this);
             _Pressid = -1;

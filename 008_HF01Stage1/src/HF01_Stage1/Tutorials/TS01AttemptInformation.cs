@@ -6,7 +6,6 @@ using HeistCore.States;
 using HF01.Scenes;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using OpenTK;
 using System;
 

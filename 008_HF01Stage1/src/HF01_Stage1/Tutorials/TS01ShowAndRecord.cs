@@ -7,7 +7,6 @@ namespace HF01.Stage1.Tutorials
     using HeistCore.States;
     using Kraken.Core.Events;
     using Kraken.Core.Graphics.Glide;
-    using Kraken.Core.Graphics.Glide.Tween;
     using OpenTK;
     using System;
     using System.Linq;

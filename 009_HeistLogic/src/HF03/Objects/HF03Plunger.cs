@@ -127,7 +127,7 @@ namespace HF03.Stage1.Objects
                     _Animation.SetCustomShader(null);
                 },
                 GLOW_CALLBACKS,
-                TimedCallback.CallbackLevel.Level1);
+                TimedCallback.CallbackLevel.Game);
 
             return false;
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Common.Attributes.Heist;
 using Core.Common.Helper;
-using Core.Data.Listeners;
 using Core.Data.Server.Town;
 using Core.Interfaces;
 using Core.Interfaces.Heist;

@@ -5,7 +5,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using OpenTK;
 
@@ -60,7 +59,7 @@ namespace HF05.Stage1.Objects
                     }
 
                     _Tweener.Tween(_Sign, new { Offset = _Sign.Offset + new Vector2(0, 1080f) },
-                            0.4f, 0, keepGameObjectStatic: true);
+                            0.4f, 0);
                 });
             }
         }
@@ -89,8 +88,8 @@ namespace HF05.Stage1.Objects
                     }, 
                     true);
                
-                _LeftDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.StayLast;
-                _RightDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.StayLast;
+                _LeftDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
+                _RightDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
             }
             else
             {

@@ -10,7 +10,6 @@ using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Input;
@@ -21,7 +20,7 @@ using OpenTK;
 namespace HF05.Stage1.Objects
 {
     [ObjectTag("HF05Locker")]
-    public sealed class HF05Locker : CustomObject, ILocker
+    public sealed class HF05Locker : CustomObject, ILocker, IInputListener
     {
         private static HsvShader _Shader;
         

@@ -52,7 +52,7 @@ namespace HF05.Stage1.States
             }
             else
             {
-                new TimedCallback(TimeSpan.FromSeconds(1), () => { EndState = true; }, callbackGroup: CALLBACKS);
+                new TimedCallback(TimeSpan.FromSeconds(1), () => { EndState = true; }, groupName: CALLBACKS);
             }
         }
 
@@ -61,7 +61,7 @@ namespace HF05.Stage1.States
             _Explosion.AddFrameAction(6, anim =>
             {
                 GetUIComponent<IHFUICashMeter>().ChangeCash(_Model.LockerValue, TimeSpan.FromSeconds(1));
-                new TimedCallback(TimeSpan.FromSeconds(3.5), () => { EndState = true; }, callbackGroup: CALLBACKS);
+                new TimedCallback(TimeSpan.FromSeconds(3.5), () => { EndState = true; }, groupName: CALLBACKS);
             }, true);
 
             new TimedCallback(TimeSpan.FromSeconds(0.5), () =>
@@ -70,7 +70,7 @@ namespace HF05.Stage1.States
                 _Explosion.Restart();
 
                 _ValueCreator.Create(_Model.LockerValue, _Explosion.Position, LayoutOrders.GetZValue("HF05WinValue"));
-            }, callbackGroup: CALLBACKS);
+            }, groupName: CALLBACKS);
         }
 
         protected override void OnExit()

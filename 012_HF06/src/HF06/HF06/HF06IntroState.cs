@@ -7,7 +7,6 @@ using HeistCore.Popups;
 using HeistCore.States;
 using HF06.Scenes;
 using HF06.Stage1;
-using Kraken.Core.Factory.Deserializer;
 using Kraken.Core.Layout;
 using Kraken.Core.SlotTemplate.Utils;
 using System;
@@ -16,8 +15,6 @@ using HF06.Stage1.Interfaces.Bottle;
 using HF06.Stage1.Interfaces.Shelf;
 using HF06.Stage1.Interfaces.Bonzo;
 using Kraken.Core.GameLogic;
-using OpenTK.Math;
-using Core.Common.Objects.ReelLayout;
 using HeistReaders.Heists;
 using HeistCore;
 using HF06.Stage1.Tutorials;
@@ -26,15 +23,11 @@ using HF06.Stage1.Tutorials.States;
 using HF06.Stage1.States;
 using Kraken.Core.Events;
 using Core.Common.Objects.Tutorials;
-using Core.Common.Extensions;
 using Core.Interfaces.Heist;
 using Core.Interfaces.Core;
 using HF06.Stage1.Interfaces;
-using Core.Common.Animations;
 using Core.Common.Objects.Audio;
 using Core.Common.Audio;
-using Core.Configuration.New;
-using Core.Configuration.New.Template;
 
 namespace HF06
 {

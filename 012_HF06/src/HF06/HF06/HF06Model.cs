@@ -1,7 +1,6 @@
 using Core.Common.Attributes.Heist;
 using Core.Data.Server.Responses;
 using Core.Interfaces.Heist;
-using Core.IoC;
 using HeistReaders;
 using HeistReaders.Heists;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Core.Data;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Core.Effects;
-using Core.Interfaces.Heist.Objects.Backend;
 using Core.Interfaces.Interaction;
 using HF02.Stage1.Interfaces;
 using Kraken.Core;
@@ -19,7 +18,7 @@ using System.Linq;
 namespace HF02.Stage1.Objects
 {
     [ObjectTag("HF02Gems")]
-    public sealed class HF02Gems : CustomObject, IJewel
+    public sealed class HF02Gems : CustomObject, IJewel, Kraken.Core.Interfaces.IInputListener
     {
         private readonly Sprite[] _Sprites;
         private readonly Rect[] _Hitboxes;

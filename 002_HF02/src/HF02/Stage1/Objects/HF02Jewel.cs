@@ -17,7 +17,7 @@ using System.Collections.Generic;
 namespace HF02.Stage1.Objects
 {
     [ObjectTag("HF02Jewel")]
-    public sealed class HF02Jewel : CustomObject, IJewel
+    public sealed class HF02Jewel : CustomObject, IJewel, Kraken.Core.Interfaces.IInputListener
     {
         private readonly Sprite _Sprite;
         private Vector2 _Position;

@@ -1,6 +1,4 @@
 using Core.Interfaces.Heist.States;
-using Core.Interfaces.Heist.States.Backend;
-using Core.Interfaces.Heist.UI.Background;
 using HeistCore.States;
 using HF02.Scenes;
 using System;

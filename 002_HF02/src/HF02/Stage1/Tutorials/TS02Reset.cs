@@ -39,7 +39,7 @@ namespace HF02.Stage1.Tutorials
                 _Popup = PopupController.Instance.Create<RealPlayConfirmationPopup>();
                 _Popup.OnDimissed += OnDimissed;
                 _Popup.Visible = true;
-                _Popup.StartAnimatingIn();
+                _Popup.StartAnimatingIn(true);
             });
         }
 

@@ -1,5 +1,4 @@
 using Core.Common.Attributes.Heist;
-using Core.Common.Objects.Interaction;
 using Core.Common.Objects.Tutorials;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.States;

@@ -21,7 +21,7 @@ using OpenTK;
 namespace HF01.Stage1.Objects
 {
     [ObjectTag(nameof(HF01Parcel))]
-    public sealed class HF01Parcel : CustomObject, IParcel
+    public sealed class HF01Parcel : CustomObject, IParcel, IInputListener
     {
         public int ID { get; set; }
         public bool Destroyed { get; private set; }

@@ -14,7 +14,7 @@ using OpenTK;
 namespace HF01.Stage1.Objects
 {
     [ObjectTag(nameof(HF01ParcelPressSequencer))]
-    public class HF01ParcelPressSequencer : CustomObject,IParcelSequencer
+    public class HF01ParcelPressSequencer : CustomObject,IParcelSequencer, IParcelPressListener
     {
         private const string TIMED_GROUP = "HF01Parcel_Group";
 
@@ -98,8 +98,8 @@ namespace HF01.Stage1.Objects
                         listener.ParcelHighlighted(drop, index);
                     }
 
-                    new TimedCallback(TimeSpan.FromSeconds(showSeconds), () => { _Parcels[sequence[seqIndex]].StopHighlight(); }, TIMED_GROUP, TimedCallback.CallbackLevel.ForceCancel);
-                }, TIMED_GROUP, TimedCallback.CallbackLevel.ForceCancel);
+                    new TimedCallback(TimeSpan.FromSeconds(showSeconds), () => { _Parcels[sequence[seqIndex]].StopHighlight(); }, TIMED_GROUP, TimedCallback.CallbackLevel.Game);
+                }, TIMED_GROUP, TimedCallback.CallbackLevel.Game);
             }
             new TimedCallback(TimeSpan.FromSeconds(sequence.Length * showSeconds), () =>
             {
@@ -107,7 +107,7 @@ namespace HF01.Stage1.Objects
                 {
                     _Listeners[i].ShowSequenceComplete();
                 }
-            }, TIMED_GROUP, TimedCallback.CallbackLevel.ForceCancel);
+            }, TIMED_GROUP, TimedCallback.CallbackLevel.Game);
         }
 
         public void Record(int[] sequence)

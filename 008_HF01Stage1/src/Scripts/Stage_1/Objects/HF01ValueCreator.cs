@@ -45,7 +45,7 @@ namespace HF01.Stage1.Objects
         public void Create(long value, Vector2 position, int z)
         {
             var i = GetAll<Anchor>().Count;
-            Anchor anchor = new Anchor($"{Name}-{i}", ParentAnchor) { Offset = position - ParentAnchor?.GetAbsolutePosition() ?? Vector2.Zero };
+            Anchor anchor = new Anchor($"{Name}-{i}", ParentAnchor, 0, 0) { Offset = position - ParentAnchor?.GetAbsolutePosition() ?? Vector2.Zero };
             Add(anchor);
             List<Sprite> currentSprites = new List<Sprite>();
             foreach (var s in _DefaultSprites)
@@ -88,7 +88,7 @@ namespace HF01.Stage1.Objects
                             break;
                         default:
                         {
-                            var off = sprite.Offset;
+                            off = sprite.Offset;
                             sprite.ParentAnchor = anchor;
                             sprite.Offset = off;
                             width += sprite.Width;

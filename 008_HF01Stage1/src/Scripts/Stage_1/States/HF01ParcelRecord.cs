@@ -34,7 +34,7 @@ namespace HF01.Stage1.States
             TimedCallbackManager.CancelGroup(PARCEL_HIGHLIGHT, true);
             parcel.SequenceID = index;
             parcel.Highlight(success);
-            new TimedCallback(TimeSpan.FromSeconds(GetModel<HF01Model>().HighlightSeconds),parcel.StopHighlight,PARCEL_HIGHLIGHT,TimedCallback.CallbackLevel.ForceCancel);
+            new TimedCallback(TimeSpan.FromSeconds(GetModel<HF01Model>().HighlightSeconds),parcel.StopHighlight,PARCEL_HIGHLIGHT,TimedCallback.CallbackLevel.Game);
         }
 
         public void ParcelHighlighted(IParcel parcel, int index)

@@ -13,7 +13,6 @@ using HF03.Stage1.Interfaces;
 using Kraken.Core;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Sound.ObjectTypes;
 using OpenTK;
 using Object = Kraken.Core.GameLogic.GameObject;
 

@@ -9,7 +9,6 @@ using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Logging;
 using Object = Kraken.Core.GameLogic.GameObject;
 
 namespace HF03.Stage2.Objects

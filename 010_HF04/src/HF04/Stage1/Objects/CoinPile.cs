@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Audio;
 using Core.Data;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.Audio;
@@ -19,7 +18,7 @@ using OpenTK;
 namespace HF04.Stage1.Objects
 {
     [ObjectTag("HF04CoinPile")]
-    public sealed class CoinPile : CustomObject, ICoinPile
+    public sealed class CoinPile : CustomObject, ICoinPile, Kraken.Core.Interfaces.IInputListener
     {
         private const string FLICKER_CALLBACK = "CoinPile_Callbacks";
         

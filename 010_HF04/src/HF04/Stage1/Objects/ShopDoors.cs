@@ -1,5 +1,4 @@
 using System;
-using Core.Common.Layout;
 using Core.Interfaces.Core.Audio;
 using HF04.Stage1.Interfaces;
 using Kraken.Core.Assets.PackageData;

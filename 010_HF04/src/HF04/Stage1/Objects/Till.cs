@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Common.Layout;
 using Core.Interfaces.Core;
-using Core.Interfaces.Heist.Sprites;
 using HF04.Stage1.Interfaces;
 using HeistCore.Interfaces.CoinPile;
 using Kraken.Core;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Core.Audio;
+using Core.Interfaces.Core.Audio;
 using Core.Common.Helper;
 using Core.Interfaces.Heist.UI.Gold;
 using Core.Interfaces.Heist.UI.Timer;

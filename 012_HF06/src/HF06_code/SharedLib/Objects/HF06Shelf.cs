@@ -106,7 +106,7 @@ namespace HF06.Stage1.Objects
             var frontNodeId = _BottleNodes.First(s => LayoutOrders.GetZValue(string.Format(_BottleZFormat, s.ID)) == maxBottleNodeZ).ID;
 
             if (totalShelfBottles < requiredBottleTakeIds.Count)
-                Logger.Log(Logger.LogType.Warning, "Not enough space on the shelf for all required bottles");
+                Logger.Log(Logger.LogType.WARNING, "Not enough space on the shelf for all required bottles");
             
             for (var i = 0; i < totalShelfBottles; i++)
             {
@@ -155,10 +155,10 @@ namespace HF06.Stage1.Objects
             }
 
             if(_BottlesForcedForward != _RequiredForwardBottles)
-                Logger.Log(Logger.LogType.Error, "Failed to distribute real bottles to front of shelf");
+                Logger.Log(Logger.LogType.ERROR, "Failed to distribute real bottles to front of shelf");
 
             if(requiredBottleTakeIds.Any())
-                Logger.Log(Logger.LogType.Error, "Failed to successfully include all required bottle id's from server.");
+                Logger.Log(Logger.LogType.ERROR, "Failed to successfully include all required bottle id's from server.");
 
             InputEnabled = true;
             TouchPriority = Z = _Bottles.Max(s => s.Z);

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using HeistCore.Interfaces.Alarm;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Easing;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Core.Interfaces.Core.Audio;
 using Kraken.Core.Events;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using Kraken.Core.Serialisation.Details;
 using OpenTK;
 
 namespace HF06.Stage1.Objects

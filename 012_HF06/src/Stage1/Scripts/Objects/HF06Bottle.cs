@@ -7,14 +7,11 @@ using HF06.Stage1.Interfaces.Bottle;
 using Kraken.Core;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Easing;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using JetBrains.Annotations;
 using Kraken.Core.Layout;
-using Kraken.Core.Serialisation.Details;
 using OpenTK;
 
 namespace HF06.Stage1.Objects

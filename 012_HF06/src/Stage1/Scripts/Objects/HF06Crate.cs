@@ -8,7 +8,6 @@ using HF06.Stage1.Interfaces.Crate;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Easing;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;

@@ -12,13 +12,10 @@ using HF06.Stage1.Interfaces.Bottle;
 using HF06.Stage1.Interfaces.Crate;
 using HF06.Stage1.Objects;
 using HeistCore.Interfaces.Alarm;
-using HeistCore.Interfaces.Background.Data;
-using HeistCore.Interfaces.Background.Data.Models;
 using HeistCore.States;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Interfaces;
-using Kraken.Core.Servers.GameServer.Model;
 using Kraken.Core.SlotTemplate.States;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 
@@ -69,7 +66,7 @@ namespace HF06.Stage1.States
         heistState.SetHeistUI(HeistUI);
       }
 
-      _PubStack.Start();
+      _PubStack.Start(null);
 
       HF06Scene scene = GetScene<HF06Scene>();
       _Crate = scene.Get<ICrate>();

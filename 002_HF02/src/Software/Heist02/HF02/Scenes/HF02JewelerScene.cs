@@ -19,7 +19,7 @@ namespace HF02.Scenes
 		{
 			ValueCreator = GetObjectsFromScene<GameObject>().OfType<IValueCreator>().First();
 			Shutter = (HF02Shutter)GetObjectsFromScene<GameObject>().OfType<IShutter>().First();
-			Compartments = GetAll<ICompartment>(s => s.Name.StartsWith("HF02Compartment-"))
+			Compartments = this.GetAll<ICompartment>(s => s.Name.StartsWith("HF02Compartment-"))
 				.OrderBy(s => int.Parse(s.Name.Replace("HF02Compartment-", ""))).ToArray();
 		}
 
@@ -27,7 +27,7 @@ namespace HF02.Scenes
 
 		public void Reset()
 		{
-			foreach(var r in GetAll<IResettable>())
+			foreach(var r in this.GetAll<IResettable>())
 			{
 				r.Reset();
 			}

@@ -6,7 +6,6 @@ using HF01.Stage1.Interfaces.Parcel;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Layout;
 using Core.Interfaces.Core;
 using Core.Common.Objects.Tutorials;

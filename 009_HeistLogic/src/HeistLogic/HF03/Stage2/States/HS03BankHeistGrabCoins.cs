@@ -6,7 +6,6 @@ using Core.Interfaces.Heist.UI.Timer;
 using HeistCore.Interfaces.Pickups;
 using HeistCore.States;
 using HeistCore.States.Heist;
-using Kraken.Core.Graphics.Drawables.Fonts;
 using Kraken.Core.Layout;
 using OpenTK;
 using HeistCore.Interfaces.WinDisplay;

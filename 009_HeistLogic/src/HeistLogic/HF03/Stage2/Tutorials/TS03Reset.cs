@@ -30,7 +30,7 @@ namespace HF03.Stage2.Tutorials
             _Popup = PopupController.Instance.Create<RealPlayConfirmationPopup>();
             _Popup.OnDimissed += OnDimissed;
             _Popup.Visible = true;
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(true);
         }
 
         private void OnDimissed(BasePopup obj)

@@ -1,6 +1,5 @@
 using Core.Common.Attributes.Heist;
 using Core.Common.Objects.Tutorials;
-using Core.Events;
 using HeistCore.Interfaces.Tutorial.TapHand;
 using HeistCore.States;
 using Kraken.Core.Events;
@@ -51,7 +50,7 @@ namespace HF04.Stage1.Tutorials
             {
                 new TimedCallback(TimeSpan.FromSeconds(0.2), () =>
                 {
-                    _Till.CoinPile.SetActive();
+                    _Till.CoinPile.SetActive(true);
                 },TEXTBOX_CALLBACKS);
             });
 

@@ -31,7 +31,7 @@ namespace HF04.Stage1.Tutorials
             _Popup = PopupController.Instance.Create<RealPlayConfirmationPopup>();
             _Popup.OnDimissed += OnDimissed;
             _Popup.Visible = true;
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(true);
         }
 
         private void OnDimissed(BasePopup obj)

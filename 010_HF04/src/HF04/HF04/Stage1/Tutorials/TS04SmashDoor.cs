@@ -1,11 +1,9 @@
 using Core.Common.Attributes.Heist;
 using Core.Common.Objects.Tutorials;
-using Core.Events;
 using HeistCore.Interfaces.Tutorial.TapHand;
 using HeistCore.States;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using OpenTK;
 using System;
 using HF04.Scenes;

@@ -1,6 +1,5 @@
 using Core.Common.Attributes.Heist;
 using Core.Common.Objects.Tutorials;
-using Core.Events;
 using HeistCore.States;
 using HF04.Scenes;
 using Kraken.Core.Events;

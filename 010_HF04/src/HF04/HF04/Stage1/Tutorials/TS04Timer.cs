@@ -1,5 +1,4 @@
 using Core.Common.Objects.Tutorials;
-using Core.Events;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.States;
 using Kraken.Core.Events;

@@ -1,8 +1,6 @@
 using System;
 using Core.Common.Attributes.Heist;
 using Core.Interfaces.Heist;
-using Core.Util;
-using HeistCore.Attributes;
 using HeistReaders.Heists;
 
 namespace HF04

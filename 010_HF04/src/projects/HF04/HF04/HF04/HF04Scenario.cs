@@ -8,7 +8,6 @@ using Core.Interfaces.Heist.UI;
 using Core.Interfaces.Heist.UI.Gold;
 using Core.Interfaces.Server;
 using HeistCore;
-using HeistCore.Attributes;
 using HeistCore.Data;
 using HeistCore.States.Heist;
 using Kraken.Core.Layout;

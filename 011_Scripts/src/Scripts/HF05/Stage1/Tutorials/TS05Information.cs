@@ -3,7 +3,6 @@ using Core.Common.Attributes.Heist;
 using Core.Common.Helper;
 using Core.Common.Objects.Tutorials;
 using Core.Interfaces.Heist.UI.Attempts;
-using Core.Interfaces.Sound;
 using HeistCore.States;
 using HF05.Scenes;
 using Kraken.Core;

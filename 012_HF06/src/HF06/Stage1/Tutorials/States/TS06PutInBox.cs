@@ -218,7 +218,7 @@ namespace HF06.Stage1.Tutorials.States
             
             _TxtBox.ChangeText("You are against the timer in real play!", TimeSpan.FromSeconds(0.2), () =>
             {
-                new TimedCallback(TimeSpan.FromSeconds(3.0), End, CALLBACKS, TimedCallback.CallbackLevel.Scene);
+                new TimedCallback(TimeSpan.FromSeconds(3.0), End, CALLBACKS, TimedCallback.CallbackLevel.Game);
             });
             
             _TxtBox.Visible = true;

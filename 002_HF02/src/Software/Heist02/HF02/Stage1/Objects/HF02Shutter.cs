@@ -6,7 +6,6 @@ using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using HF02.Stage1.Interfaces;
-using Core.Common.Objects.Tools;
 using Core.Interfaces.Core.Audio;
 using Kraken.Core.Interfaces;
 

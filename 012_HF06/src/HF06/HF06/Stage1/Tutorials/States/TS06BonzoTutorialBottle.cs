@@ -1,8 +1,8 @@
+using Core.Common.Helper;
 using HeistCore.States;
 using HF06.Scenes;
 using HF06.Stage1.Interfaces.Bonzo;
 using Kraken.Core.GameLogic;
-using OpenTK.Math;
 
 namespace HF06.Stage1.Tutorials.States
 {
