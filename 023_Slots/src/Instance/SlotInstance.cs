@@ -77,7 +77,7 @@ namespace Slots.Instance
                 _NoCreditMessage?.Dispose();
                 _NoCreditMessage = null;
 
-                for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.Lobby); }
+                for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.TOWN); }
             }
             else if (button == _GameUi.Get<IBonusWheelComponent>())
             {
@@ -213,9 +213,9 @@ namespace Slots.Instance
             _SlotMessageHandler.SetStake(bet);
             _CurrentState = _SlotInterface.CurrentState;
 
-            if (_CurrentState == SlotState.Error) { OnErrorOccured(); return; }
+            if (_CurrentState == SlotState.ERROR) { OnErrorOccured(); return; }
 
-            if (_CurrentState == SlotState.GameRoundComplete || _CurrentState == SlotState.BonusGameComplete)
+            if (_CurrentState == SlotState.READY || _CurrentState == SlotState.PRE_READY)
             {
                 if (!HasEnoughCredit)
                 {
@@ -225,7 +225,7 @@ namespace Slots.Instance
                     return;
                 }
 
-                if (_CurrentState == SlotState.GameRoundComplete) { _GameUi.ApplyConfiguration(UIConfigNames.SlotIdle); }
+                if (_CurrentState == SlotState.READY) { _GameUi.ApplyConfiguration(UIConfigNames.SlotIdle); }
             } 
             else { StartGameRound(false); }
             
@@ -280,7 +280,7 @@ namespace Slots.Instance
 
         public void OnDataUpdated(UserCreditData credit) { CreditData = credit; }
 
-        public void OnErrorOccured() { for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.Lobby); } }
+        public void OnErrorOccured() { for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.TOWN); } }
 
         public void OnCreditUpdated(long credit) { CreditData.Coins = credit; }
 
@@ -304,20 +304,20 @@ namespace Slots.Instance
         {
             _CurrentState = currentState;
 
-            if (currentState == SlotState.Error) { OnErrorOccured(); return; }
+            if (currentState == SlotState.ERROR) { OnErrorOccured(); return; }
 
-            if ((previousState == SlotState.GameRoundComplete || previousState == SlotState.BonusGameComplete) && currentState == SlotState.GameRoundActive)
+            if ((previousState == SlotState.READY || previousState == SlotState.PRE_READY) && currentState == SlotState.SPINNING)
             {
                 StartGameRound(true);
                 return;
             }
 
-            if (previousState == SlotState.GameRoundActive && currentState != SlotState.GameRoundEnding)
+            if (previousState == SlotState.SPINNING && currentState != SlotState.WINS)
             {
                 if (ProgressionData.XpRemaining <= 0) { _SlotMessageHandler.StopAutoplays(); }
             }
 
-            else if (currentState == SlotState.GameRoundComplete)
+            else if (currentState == SlotState.READY)
             {
                 _WasPrestige = ProgressionData.IsPrestige();
 
@@ -350,7 +350,7 @@ namespace Slots.Instance
 
         private void ShowNewCityPlayerJourney(Action onComplete = null)
         {
-            if (_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.TravelAgent)) { onComplete?.Invoke(); return; }
+            if (_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.NEWCITY)) { onComplete?.Invoke(); return; }
 
             Mediator.GetService<IServer>().User.GetUserCredit(credit => {
 
@@ -360,7 +360,7 @@ namespace Slots.Instance
                                                                   {
                                                                       var journey = Mediator.Create<IPlayerJourneyPopup>();
                                                                       journey.OnStepComplete += step => { _PlayerJourneyRecord.Complete(step); onComplete?.Invoke(); };
-                                                                      journey.Display(PlayerJourneyStep.TravelAgent);
+                                                                      journey.Display(PlayerJourneyStep.NEWCITY);
                                                                   }
                                                                   else { onComplete?.Invoke(); }
                                                               }, true);
@@ -370,11 +370,11 @@ namespace Slots.Instance
         {
             if (!_WasPrestige && ProgressionData.IsPrestige())
             {
-                if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.LeveledUpNoTownUnlock))
+                if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.XPPLUS))
                 {
                     var journey = Mediator.Create<IPlayerJourneyPopup>();
                     journey.OnStepComplete += step => { _PlayerJourneyRecord.Complete(step); onComplete?.Invoke(); };
-                    journey.Display(PlayerJourneyStep.LeveledUpNoTownUnlock);
+                    journey.Display(PlayerJourneyStep.XPPLUS);
                 }
                 else { onComplete?.Invoke(); }
             }
@@ -383,7 +383,7 @@ namespace Slots.Instance
 
         private void ShowHighRollerTravelPopup(Action onComplete)
         {
-            if (_HighRollerService.HasUpdated() && _HighRollerService.IsHighRoller && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HighRoller))
+            if (_HighRollerService.HasUpdated() && _HighRollerService.IsHighRoller && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER_TRAVEL))
             {
                 _SlotInput.InputEnabled = false;
                 _SlotMessageHandler.StopAutoplays();
@@ -404,7 +404,7 @@ namespace Slots.Instance
             _PlayingSlot = false;
             _GameUi.ApplyConfiguration(UIConfigNames.SlotIdle);
 
-            if (BecomeHighRollerExpected() && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HighRoller))
+            if (BecomeHighRollerExpected() && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER_TRAVEL))
             {
                 _SlotMessageHandler.StopAutoplays();
                 _SlotInput.InputEnabled = false;
@@ -422,11 +422,11 @@ namespace Slots.Instance
             return CreditData.Coins >= _HighRollerService.CreditThreshold && ProgressionData.Level >= _HighRollerService.LevelThreshold && !_HighRollerService.IsHighRoller;
         }
 
-        public ActionType ActionTypeFilter => ActionType.All;
+        public ActionType ActionTypeFilter => ActionType.ALL;
 
         public void OnAction(ActionType actionType, string json)
         {
-            if (actionType == ActionType.Autoplay)
+            if (actionType == ActionType.AUTOPLAY)
             {
                 var data = JsonConvert.DeserializeObject<AutoplayData>(json);
 
@@ -466,7 +466,7 @@ namespace Slots.Instance
         {
             popup?.DeregisterListener(this);
 
-            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HighRoller);
+            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HIGHROLLER_TRAVEL);
 
             if (travelConfirmed)
             {
@@ -474,7 +474,7 @@ namespace Slots.Instance
                                                                           if (!response.Success) { _SlotInput.InputEnabled = true; }
                                                                           else
                                                                           {
-                                                                              for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.Lobby, destination); }
+                                                                              for (var i = _Listeners.Count - 1; i >= 0; i--) { _Listeners[i].OnSlotComplete(TravelDestination.TOWN, destination); }
                                                                           }
                                                                       }, destination);
             }

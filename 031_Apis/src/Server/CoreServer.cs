@@ -85,7 +85,7 @@ namespace Server
             GTSocial.Project = string.IsNullOrEmpty(project) ? "example-project" : $"{project}-example-project";
             GTSocial.ServerVersion = endpoint;
 
-            ContentInterface.AssetDownload.DownloadEndPoint = "https://storage.googleapis.com/" + GTSocial.Project + ".appspot.com/";
+            ContentInterface.AssetDownload.DownloadEndPoint = DataManager.GetINIValue("ServerAddress") as string ?? "https://storage.googleapis.com/" + GTSocial.Project + ".appspot.com/";
             ServerService = new GTSocial(new Google.Apis.Services.BaseClientService.Initializer
             {
                 ApplicationName = $"Main Lobby Service {VersionHandler.GetVersion()}-{VersionHandler.GetServer()}"

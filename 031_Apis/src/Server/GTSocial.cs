@@ -1,4 +1,5 @@
 using Google.Apis.Services;
+using Kraken.Core.GameLogic;
 
 using QuateTro.Apis.Midavik.v1;
 
@@ -10,7 +11,7 @@ namespace Server
         {
             get
             {
-                return string.IsNullOrEmpty(ServerVersion)
+                return DataManager.GetINIValue("ServerAddress") is string address ? address + "_ah/api/midavik/v1/" : string.IsNullOrEmpty(ServerVersion)
                     ? "https://" + Project + ".appspot.com/_ah/api/midavik/v1/"
                     : "https://" + ServerVersion + "-dot-" + Project + ".appspot.com/_ah/api/midavik/v1/";
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core.Data.GameEvents;
 using Core.Interfaces.Core.GameEvents;
 
-using Kraken.Core.Helpers;
 
 namespace Marketing.Loggers
 {
@@ -16,7 +15,7 @@ namespace Marketing.Loggers
         {
             _Events.Enqueue(eventData);
 
-            if (eventData.EventType == PlayerEvent.Type.SessionEnded)
+            if (eventData.EventType == PlayerEvent.Type.SESSION_ENDED)
             {
                 SaveToJson();
             }

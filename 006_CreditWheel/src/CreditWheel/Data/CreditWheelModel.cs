@@ -80,14 +80,14 @@ namespace CreditWheel.Data
             var found = new List<int>();
             for (int index = 0; index < SegmentData.Count; index++)
             {
-                int target = GetSegmentIndex(WheelSegmentType.Multiplier, TargetMultiplier, index);
+                int target = GetSegmentIndex(WheelSegmentType.MULTIPLIER, TargetMultiplier, index);
                 if (target >= 0)
                 {
                     found.Add(target);
                     break;
                 }
 
-                found.Add(GetSegmentIndex(WheelSegmentType.Nothing, -1, index));
+                found.Add(GetSegmentIndex(WheelSegmentType.ARROW, -1, index));
             }
 
             TargetSegments = found;

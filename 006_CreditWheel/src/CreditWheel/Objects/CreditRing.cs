@@ -165,7 +165,7 @@ namespace CreditWheel.Objects
             for (int i = 0; i < data.Count; i++)
             {
                 WheelSegmentData segmentData = data[i];
-                string namePredicate = segmentData.SegmentType == WheelSegmentType.Advance ? "ArrowSegment" : string.Format("X{0}Segment", segmentData.Amount);
+                string namePredicate = segmentData.SegmentType == WheelSegmentType.ARROW ? "ArrowSegment" : string.Format("X{0}Segment", segmentData.Amount);
                 Sprite segment = _PotentialSegments.FirstOrDefault((s) => s.Name.Contains(namePredicate));
                 Sprite newSegment = (Sprite)segment.Copy();
                 newSegment.Rotation = rotation;
@@ -192,7 +192,7 @@ namespace CreditWheel.Objects
         public void StartSpin()
         {
             _SpinStartSound.Play();
-            TimedCallback callback = new TimedCallback(TimeSpan.FromMilliseconds(_LoopingAudioDelay), () => _SpinLoop.Play(), WHEEL_CALLBACK, TimedCallback.CallbackLevel.Time);
+            TimedCallback callback = new TimedCallback(TimeSpan.FromMilliseconds(_LoopingAudioDelay), () => _SpinLoop.Play(), WHEEL_CALLBACK, TimedCallback.CallbackLevel.Game);
 
             _Animator.Start(this);
         }

@@ -166,7 +166,7 @@ namespace CreditWheel.Objects
 
                 if (i != 0)
                 {
-                    hsvShift |= (data[i - 1].All((s) => s.SegmentType != WheelSegmentType.Advance));
+                    hsvShift |= (data[i - 1].All((s) => s.SegmentType != WheelSegmentType.ARROW));
                     Rings[i].ApplyShader(hsvShift ? _Shader : null);
                 }
             }

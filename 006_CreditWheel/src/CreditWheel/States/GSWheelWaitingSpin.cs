@@ -47,7 +47,7 @@ namespace CreditWheel.States
         public void OnSegmentChange(int ringIndex, int segmentIndex)
         {
             WheelSegmentData segment = _WheelModel.SegmentData[ringIndex][segmentIndex];
-            _WheelScene.MultiplierBox.SetValueText(segment.SegmentType == WheelSegmentType.Advance ? _AdvanceText : string.Format("X{0}", segment.Amount));
+            _WheelScene.MultiplierBox.SetValueText(segment.SegmentType == WheelSegmentType.ARROW ? _AdvanceText : string.Format("X{0}", segment.Amount));
         }
 
         protected override void OnExit()

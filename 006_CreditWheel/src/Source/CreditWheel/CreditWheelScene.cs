@@ -133,7 +133,7 @@ namespace CreditWheel
 		{
 			OnScreen = true;
 			_DisplayAnimator.DeregisterListener( this );
-            _Notifier.Invoke( s => s.OnTransitionComplete( this ) );
+            _Notifier.Invoke<ITransitionListener>( s => s.OnTransitionComplete( this ) );
 		}
 
 		private void OnTransitionOut()
@@ -142,7 +142,7 @@ namespace CreditWheel
 			_DismissAnimator.DeregisterListener( this );
 			_PressHandler.InputEnabled = false;
 			
-            _Notifier.Invoke( s => s.OnTransitionComplete( this ) );
+            _Notifier.Invoke<ITransitionListener>( s => s.OnTransitionComplete( this ) );
 		}
         
         public void Reset()

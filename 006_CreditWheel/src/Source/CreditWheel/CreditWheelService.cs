@@ -164,7 +164,7 @@ namespace CreditWheel
 		}
 		public void UpdateFreeCreditTimer( FreeCreditTimerData data )
 		{
-			_NextFreeCreditAvailable = ConversionMethods.DateFromServer( data.NextAvailableDates[ FreeCreditType.CREDIT_WHEEL ] );
+			_NextFreeCreditAvailable = ConversionMethods.DateFromServer( data.NextAvailableDates[ FreeCreditType.WHEEL ] );
 			_CreditAvailable = _NextFreeCreditAvailable - ConversionMethods.AdjustedFromServer( DateTime.UtcNow ) < TimeSpan.Zero;
             _TimerDataReceived = true;
             

@@ -147,7 +147,7 @@ namespace PlayerJourney.Popup
                     _CurrentPage = _NextPage;
                     _NextPage = null;
 
-                    _Notifier.Invoke(p => p.OnPlayerJourneyPageInView(_PageIndex));
+                    _Notifier.Invoke<IPlayerJourneyPageListener>(p => p.OnPlayerJourneyPageInView(_PageIndex));
 
                     IsCycling = false;
                 });

@@ -2,7 +2,6 @@ using Core.Data.Server.Town;
 using Core.Data.Server.User;
 using Core.Interfaces;
 using Core.Interfaces.Server;
-using Core.Interfaces.Server.Slots;
 using Core.Interfaces.Slots;
 using Core.Interfaces.Slots.Messengers;
 using Core.Interfaces.UI;
@@ -44,7 +43,7 @@ namespace Slots.Instance
                 //STOP Auto-Spins and call the first visual display update
                 Mediator.GetService<ISlotMessenger>().StopAutoplays();
                 IServer server = Mediator.GetService<IServer>();
-                server.User.GetLevelUpBonus(OnLevelUpReceived);
+                server.User.GetLevelUpBonus(OnLevelUpReceived, false);
                 server.User.GetUserProgression(OnProgressReceived);
                 Mediator.GetService<ISlotMessenger>().UpdateSlotCredit(false, OnSlotVisualCreditUpdated);
             }
@@ -102,7 +101,7 @@ namespace Slots.Instance
 
         private void OnLevelUpReceived(LevelUpData data)
         {
-            Mediator.GetService<IServer>().Slot.GetSlotStakes(OnStakeReceived, _SlotInstance.Id);
+            Mediator.GetService<IServer>().Slot.GetSlotStakes(OnStakeReceived, _SlotInstance.Id, false);
 
             _LevelUpData = data;
             if (!_LevelUpData.Success)

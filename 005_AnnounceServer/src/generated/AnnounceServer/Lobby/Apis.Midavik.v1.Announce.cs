@@ -4,6 +4,7 @@ using Core.Data;
 using Core.Data.Server.Responses;
 using Core.Interfaces.Announce;
 using Google.Apis.Services;
+using Kraken.Core.GameLogic;
 using Version = System.Version;
 
 namespace AnnounceServer
@@ -43,7 +44,7 @@ namespace AnnounceServer
             {
                 get
                 {
-                    return (string.IsNullOrEmpty(ServerVersion) ? $"https://{Project}.example/_ah/api/midavik/v1/" : $"https://{ServerVersion}-dot-{Project}.example/_ah/api/midavik/v1/");
+                    return DataManager.GetINIValue("ServerAddress") is string address ? address + "_ah/api/midavik/v1/" : (string.IsNullOrEmpty(ServerVersion) ? $"https://{Project}.example/_ah/api/midavik/v1/" : $"https://{ServerVersion}-dot-{Project}.example/_ah/api/midavik/v1/");
                 }
             }
             public AnnounceService(BaseClientService.Initializer initializer) : base(initializer)

@@ -41,7 +41,7 @@ namespace CreditWheel.Objects.AnimationStates
         /// </summary>
         /// <param name="package">Package data for the instance</param>
         public RingAnimateSegment(Kraken.Core.Assets.PackageData.ParsedPackage package)
-            : base(package, updatable: true, unique: true)
+            : base(package)
         { }
 
         #endregion /Constructors

@@ -53,7 +53,7 @@ namespace CreditWheel.Objects.AnimationStates
         /// </summary>
         /// <param name="package">Package data for the instance</param>
         public RingDeceleration(Kraken.Core.Assets.PackageData.ParsedPackage package)
-            : base(package, updatable: true, unique: false)
+            : base(package)
         {
             _VelocityMultiplier = GetValue<float>("VelocityMultiplier");
             _MinimumVelocity = GetValue<float>("MinimumVelocity");

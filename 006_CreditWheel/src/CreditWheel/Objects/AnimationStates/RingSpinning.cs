@@ -51,7 +51,7 @@ namespace CreditWheel.Objects.AnimationStates
         /// </summary>
         /// <param name="package">Package data for the instance</param>
         public RingSpinning(Kraken.Core.Assets.PackageData.ParsedPackage package)
-            : base(package, updatable: true, unique: false)
+            : base(package)
         {
             _SpinDuration = TimeSpan.FromSeconds(GetValue<float>("SpinDuration"));
         }

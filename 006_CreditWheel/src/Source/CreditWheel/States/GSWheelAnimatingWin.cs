@@ -1,7 +1,5 @@
 using System;
 using Core.Interfaces;
-using Core.Data.Server.Trigger;
-using Core.Data.Sounds;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.UI;
 using Core.Interfaces.UI.Components;
@@ -10,7 +8,6 @@ using Core.Resources;
 using Kraken.Core.Input;
 using Kraken.Core.Language;
 using Core.Interfaces.UI.CreditWheel;
-using Core.Interfaces.UI.Popups.Input;
 using Kraken.Core.Events;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 using Core.Interfaces.UI.Services;

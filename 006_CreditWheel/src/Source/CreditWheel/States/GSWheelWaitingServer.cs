@@ -47,7 +47,7 @@ namespace CreditWheel.States
             {
                 _UserCreditData = s;
             	_WheelScene.CreditWheel.StartSpin();
-            	_Mediator.GetService<IServer>().Economy.ClaimFreeCredit( OnFreeCreditClaimed, FreeCreditType.CREDIT_WHEEL );
+            	_Mediator.GetService<IServer>().Economy.ClaimFreeCredit( OnFreeCreditClaimed, FreeCreditType.WHEEL );
             	
                 _WheelScene.CreditWheel.RegisterListener( this );
             }, true );
@@ -73,7 +73,7 @@ namespace CreditWheel.States
 				SetData( response );
 			}
 			
-			_Mediator.GetService<IPlayerEventService>().TriggerEvent( PlayerEvent.Type.OnFreeSpinSlotCredit );
+			_Mediator.GetService<IPlayerEventService>().TriggerEvent( PlayerEvent.Type.FREE_CREDIT_CLAIMED );
 		}
 
 		private void SetData( FreeCreditClaimData response )
@@ -106,7 +106,7 @@ namespace CreditWheel.States
 		public void OnSegmentChange( int ringIndex, int segmentIndex )
 		{
 			WheelSegmentData data = _CurrentModel.SegmentData[ringIndex][segmentIndex];
-			_WheelScene.MultiplierBox.SetValueText( data.SegmentType == WheelSegmentType.ADVANCE ? _AdvanceText : $"X{data.Amount}" );
+			_WheelScene.MultiplierBox.SetValueText( data.SegmentType == WheelSegmentType.ARROW ? _AdvanceText : $"X{data.Amount}" );
 		}
 	}
 }

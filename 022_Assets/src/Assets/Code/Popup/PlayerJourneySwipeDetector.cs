@@ -94,7 +94,7 @@ namespace PlayerJourney.Popup
             if (!(Math.Abs(direction.X) > _TargetLength) || direction == Vector2.Zero)
                 return true;
 
-            _Notifier.Invoke(s =>
+            _Notifier.Invoke<IPlayerJourneySwipeListener>(s =>
             {
                 s.OnPageSwipedDetected(direction.Normalized());
                 return;

@@ -52,8 +52,8 @@ namespace PlayerJourney.Popup
 			Sprite arrowSprite = Get<Sprite>(s => s.Name.EndsWith("Arrow"));
 			Sprite arrowPressedSprite = Get<Sprite>(s => s.Name.EndsWith("ArrowPressed"));
 			_Button = Get<Button>((string)null);
-			_Button.SetSprite(Button.ButtonSprites.Active, arrowSprite);
-			_Button.SetSprite(Button.ButtonSprites.Pressed, arrowPressedSprite);
+			_Button.SetSprite(Button.ButtonSprites.LIT, arrowSprite);
+			_Button.SetSprite(Button.ButtonSprites.LIT_PRESSED, arrowPressedSprite);
 
 			_Button.InputEnabled = false;
 			_Button.OnRelease += OnReleased;
@@ -66,7 +66,7 @@ namespace PlayerJourney.Popup
 
 		private void OnReleased(ClickableObject obj)
 		{
-			_Notifier.Invoke(s => s.OnButtonRelease(this));
+			_Notifier.Invoke<IButtonListener>(s => s.OnButtonRelease(this));
 		}
 
 		public override void Update(TimeSpan timeSinceLastUpdate)

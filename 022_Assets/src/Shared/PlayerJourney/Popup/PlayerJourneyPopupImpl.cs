@@ -7,7 +7,6 @@ using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Listeners;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Input;
@@ -217,7 +216,7 @@ namespace PlayerJourney.Popup
 				Visible = false;
 
 				//CALLBACK IS TIMED WITH THE END OF THE ANIMATION, FOR ACCURATE REWARDS
-				_Notifier.Invoke(s => s.OnPlayerJourneyStepComplete(_PlayerJourneyStep));
+				_Notifier.Invoke<IPlayerJourneyPopupListener>(s => s.OnPlayerJourneyStepComplete(_PlayerJourneyStep));
 				OnStepComplete?.Invoke(_PlayerJourneyStep);
 				OnStepComplete = null;
 			});

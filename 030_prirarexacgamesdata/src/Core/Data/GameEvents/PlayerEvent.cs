@@ -23,7 +23,8 @@ namespace Core.Data.GameEvents {
             HEIST_SUCCEED,
             HEIST_FAILED,
             TICKET_CLAIMED,
-            KEY_CLAIMED
+            KEY_CLAIMED,
+            SESSION_ENDED
         }
 
         public Type     EventType { get; private set; }

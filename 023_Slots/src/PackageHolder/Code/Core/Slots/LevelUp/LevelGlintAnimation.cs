@@ -4,9 +4,9 @@ using System.Linq;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
-using Slots.Core.Common.Helper;
-using Slots.Core.Interfaces.Core.Effects;
-using Slots.Core.Interfaces.Slots.LevelUp;
+using Core.Common.Helper;
+using Core.Interfaces.Core.Effects;
+using Core.Interfaces.Slots.LevelUp;
 
 namespace Slots.Objects.LevelUp {
     [ObjectTag("LevelGlintAnimation")]

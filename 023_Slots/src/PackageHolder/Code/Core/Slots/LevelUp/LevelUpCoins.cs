@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
-using Slots.Core.Common.Objects.Splines;
-using Slots.Core.Interfaces.Core.Audio;
-using Slots.Core.Interfaces.Slots.LevelUp;
+using Core.Common.Objects.Splines;
+using Core.Interfaces.Core.Audio;
+using Core.Interfaces.Slots.LevelUp;
 using OpenTK;
 
 namespace Slots.Objects.LevelUp {
@@ -74,7 +73,7 @@ namespace Slots.Objects.LevelUp {
         /// </summary>
         public void StartAnimation() {
             var coinTemplate = Get<AnimSprite>("LevelUpCoinTemplate");
-            _CoinSplash.Last().AddEndAction(OnAnimationComplete);
+            _CoinSplash.Last().AddEndAction(OnAnimationComplete, false);
 
             _TimeSinceLastCoinSound = TimeSpan.Zero;
             

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Kraken.Core.Assets.PackageData;
-using Slots.Core.Data.Server.User;
+using Core.Data.Server.User;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
-using Slots.Core.Interfaces.Core;
-using Slots.Core.Interfaces.Slots.LevelUp;
+using Core.Interfaces.Core;
+using Core.Interfaces.Slots.LevelUp;
 using OpenTK;
 
 namespace Slots.Objects.LevelUp {

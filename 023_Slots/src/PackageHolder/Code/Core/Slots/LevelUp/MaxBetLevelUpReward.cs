@@ -1,11 +1,11 @@
 using System;
 using Kraken.Core.Assets.PackageData;
-using Slots.Core.Data.Server.User;
+using Core.Data.Server.User;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
-using Slots.Core.Common.Helper;
-using Slots.Core.Interfaces.Slots.LevelUp;
+using Core.Common.Helper;
+using Core.Interfaces.Slots.LevelUp;
 using OpenTK;
 
 namespace Slots.Objects.LevelUp {

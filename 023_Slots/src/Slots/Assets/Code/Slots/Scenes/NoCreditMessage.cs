@@ -4,7 +4,6 @@ using Core.Data.Server.User;
 using Core.Interfaces;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Core.Input;
-using Core.Interfaces.Core.Notifier;
 using Core.Interfaces.Credit;
 using Core.Interfaces.Server;
 using Core.Interfaces.Server.User;

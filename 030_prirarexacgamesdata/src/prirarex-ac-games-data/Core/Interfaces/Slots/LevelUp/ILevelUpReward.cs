@@ -5,7 +5,7 @@ using Kraken.Core.Interfaces;
 
 namespace Core.Interfaces.Slots.LevelUp
 {
-    public interface ILevelUpReward : IScaleOrigin
+    public interface ILevelUpReward : IScaleOrigin, IScalable, IVisible
     {
         Container RewardContainer { get; }
 

@@ -32,7 +32,7 @@ namespace Slots.Objects.UI
 			_BarkSound = Get<ISoundEffect>("BarkSound");
 			_BarkKey = GetValue<string>("BarkId");
 			_BarkFrame = GetValue<int>("BarkFrame");
-			_Character.GetAnimation(_BarkKey).AddFrameAction(_BarkFrame, OnBark);
+			_Character.GetAnimation(_BarkKey).AddFrameAction(_BarkFrame, OnBark, false);
 			
 			_IdleKey = GetValue<string>("IdleKey");
 			_TransitionInKeys = GetArray<string>("TransitionInKeys");

@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using Core.Common.Slots;
+using Core.Data.Server.Town;
+using Core.Data.Server.User;
+using Core.Interfaces;
+using Core.Interfaces.Slots.Web;
+using Kraken.Core;
+using Kraken.Core.GameLogic;
+using Slots.Instance;
+using Xunit;
+
+namespace CopsWorldTour.Tests.Lobby
+{
+	public class SlotTests
+	{
+		private readonly SlotFake.World _World = new SlotFake.World();
+
+		public SlotTests()
+		{
+			SystemTypes.IOInstance ??= new MemoryIo();
+			SystemTypes.AudioManager ??= typeof(GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
+			DataManager.StaticInit();
+			DataManager.SetGameValue("PlayerCurrentStake", null);
+
+			//The server answers: 10 000 coins, 4 000 XP to the next level, stakes 100..1000 with 200 as the slot's default
+			_World.Answers["IServerUser.GetUserProgression"] = a => Answer(a, new UserProgressionData("T01", 3, 5000, 4000, 0, false, new[] { "T01" }, 0, 0, 0));
+			_World.Answers["IServerUser.GetUserCredit"] = a => Answer(a, new UserCreditData(10000, 5, 0));
+			_World.Answers["IServerSlot.GetSlotStakes"] = a => Answer(a, new StakeData(100, 1000, 200));
+		}
+
+		private static object Answer<T>(object[] args, T data)
+		{
+			((Action<T>)args[0])(data);
+			return null;
+		}
+
+		/// <summary>
+		/// Opens the slot the way CoreSlotState does, with the web game (through the real bridge) idle before its next spin
+		/// </summary>
+		private (SlotInstance Slot, CoreSlotInterface Web) OpenSlot()
+		{
+			var web = new CoreSlotInterface();
+			_World.Objects[typeof(ISlotInterface)] = web;
+			web.StateChanged("BeforeSpin");
+			var slot = new SlotInstance();
+			slot.Start(_World.Get<IMediator>(), "G01", "T01");
+			return (slot, web);
+		}
+
+		private object[] LastCall(string call) => _World.Calls.Last(c => c.Call == call).Args;
+
+		[Fact]
+		public void ASpinChargesTheStakeAndEarnsItsXpAndAWinIsCreditedToTheTopBar()
+		{
+			var (slot, web) = OpenSlot();
+
+			web.StateChanged("Spinning");
+
+			Assert.Equal(9800, slot.CreditData.Coins);
+			Assert.Equal(3800, slot.ProgressionData.XpRemaining);
+			Assert.Equal(new object[] { 200L }, LastCall("IXpComponent.IncreaseXP"));
+			Assert.Equal(new object[] { -200L, TimeSpan.FromSeconds(0.5), false }, LastCall("ICreditComponent.AddCredit"));
+
+			web.Win("500");
+			web.DataReceived("BALANCE:10300");
+
+			Assert.Equal(new object[] { 500L, TimeSpan.FromSeconds(0.5), true }, LastCall("ICreditComponent.AddCredit"));
+			Assert.Equal(10300, slot.CreditData.Coins);
+		}
+
+		[Fact]
+		public void TheStakeThePlayerSetIsTheStakeWhenTheSlotOpensAgain()
+		{
+			var (first, firstWeb) = OpenSlot();
+			firstWeb.DataReceived("BET:400");
+			first.Dispose();
+
+			var (again, _) = OpenSlot();
+
+			Assert.Equal(400, again.StakeData.CurrentBet);
+			Assert.Equal(new object[] { 400L }, LastCall("ISlotMessenger.SetStake"));
+		}
+	}
+}
