@@ -127,7 +127,7 @@ namespace Kraken.Core.GameLogic
 
         protected T Get<T>(Func<T, bool> predicate)
         {
-            return Descendants().OfType<T>().FirstOrDefault(predicate);
+            return Descendants().OfType<T>().FirstOrDefault(o => predicate == null || predicate(o));
         }
 
         protected List<T> GetAll<T>(Func<T, bool> predicate = null)

@@ -82,12 +82,12 @@ namespace TownCore.Objects.Characters
             _RunningKey = package.GetValue<string>("RunAnim");
             _EndRunKey = package.GetValue<string>("EndRunAnim");
 
-            _Character.GetAnimation(_BarkKey).AddFrameAction(1, OnBark);
-            _Character.GetAnimation(_BarkKey).AddEndAction(OnBarkEnd);
-            _Character.GetAnimation(_StartRunKey).AddEndAction(OnStartRunEnd);
-            _Character.GetAnimation(_RunningKey).AddEndAction(OnRunEnd);
-            _Character.GetAnimation(_EndRunKey).AddFrameAction(15, OnSlideStarts);
-            _Character.GetAnimation(_EndRunKey).AddEndAction(OnEndRunEnd);
+            _Character.GetAnimation(_BarkKey).AddFrameAction(1, OnBark, false);
+            _Character.GetAnimation(_BarkKey).AddEndAction(OnBarkEnd, false);
+            _Character.GetAnimation(_StartRunKey).AddEndAction(OnStartRunEnd, false);
+            _Character.GetAnimation(_RunningKey).AddEndAction(OnRunEnd, false);
+            _Character.GetAnimation(_EndRunKey).AddFrameAction(15, OnSlideStarts, false);
+            _Character.GetAnimation(_EndRunKey).AddEndAction(OnEndRunEnd, false);
 
             _DefaultScale = package.GetValue<float>("DefaultScale");
             _MinIdleTime = package.GetValue<int>("MinIdleTime");

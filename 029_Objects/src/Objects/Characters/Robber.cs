@@ -80,11 +80,11 @@ namespace TownCore.Objects.Characters
             _RunningKey = package.GetValue<string>("RunAnim");
             _EndRunKey = package.GetValue<string>("EndRunAnim");
 
-            _Character.GetAnimation(_IdleKey).AddEndAction(OnIdleComplete);
+            _Character.GetAnimation(_IdleKey).AddEndAction(OnIdleComplete, false);
             _IdleFps = _Character.GetAnimation(_IdleKey).Fps;
-            _Character.GetAnimation(_StartRunKey).AddEndAction(OnStartRunComplete);
-            _Character.GetAnimation(_RunningKey).AddEndAction(OnRunComplete);
-            _Character.GetAnimation(_EndRunKey).AddEndAction(OnEndRunComplete);
+            _Character.GetAnimation(_StartRunKey).AddEndAction(OnStartRunComplete, false);
+            _Character.GetAnimation(_RunningKey).AddEndAction(OnRunComplete, false);
+            _Character.GetAnimation(_EndRunKey).AddEndAction(OnEndRunComplete, false);
 
             _PreviousAnchorPos = ParentAnchor?.GetAbsolutePosition() ?? Vector2.Zero;
 
@@ -139,7 +139,7 @@ namespace TownCore.Objects.Characters
             else
             {
                 sprite.Playing = true;
-                sprite.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP;
+                sprite.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
             }
         }
 
@@ -151,7 +151,7 @@ namespace TownCore.Objects.Characters
             {
                 _Character.ChangeAnimation(_IdleKey);
                 _Velocity = 0;
-                _Character.GetAnimation(_IdleKey).EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP;
+                _Character.GetAnimation(_IdleKey).EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
                 _CurrentState = State.IDLE;
             }
             else
@@ -205,7 +205,7 @@ namespace TownCore.Objects.Characters
                 case State.RUNNING:
                     if (InBounds)
                     {
-                        _Character.GetAnimation(_RunningKey).EndBehaviour = AnimSprite.EndAnimBehaviour.PLAY_ONCE; 
+                        _Character.GetAnimation(_RunningKey).EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END; 
                         _Velocity -= (float) timeSinceLastUpdate.TotalSeconds * _Deceleration;
                     }
                     else
@@ -269,12 +269,12 @@ namespace TownCore.Objects.Characters
             {
                 if (_CurrentState == State.IDLE)
                 {
-                    _Character.GetAnimation(_IdleKey).EndBehaviour = AnimSprite.EndAnimBehaviour.PLAY_ONCE;
+                    _Character.GetAnimation(_IdleKey).EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
                 }
             }
             else if (_CurrentState == State.RUNNING)
             {
-                _Character.GetAnimation(_RunningKey).EndBehaviour = AnimSprite.EndAnimBehaviour.PLAY_ONCE;
+                _Character.GetAnimation(_RunningKey).EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
             }
         }
     }

@@ -12,7 +12,6 @@ using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
-using Kraken.Core.Input.Handlers;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
 using Kraken.Core.Numbers;
@@ -245,7 +244,7 @@ namespace WorldMap.Objects.Map
 					listener.OnTownSelect( _TownId );
 				}
 			}
-			Core.GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.WORLD_MAP_PLAY_BUTTON, Name);
+			Core.GlobalCore.Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, Name);
 		}
 
 		public void RegisterListener( IWorldMapTownListener listener )

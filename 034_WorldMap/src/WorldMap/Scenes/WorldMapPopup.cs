@@ -159,7 +159,7 @@ namespace WorldMap.Scenes {
 		/// <summary>
 		///     Set up the popup scene
 		/// </summary>
-		public WorldMapPopup() : base("WorldPopupScene", true) {
+		public WorldMapPopup() : base("WorldPopupScene", true, false) {
 			_Hitbox = new Rect(Container.GetContainerByName("WorldPopupContainer").Bounds);
 
 			_CompletionProgressBar = _SceneDescriptorGameObjectReference.Values.OfType<IWorldProgressBar>().FirstOrDefault();
@@ -167,7 +167,7 @@ namespace WorldMap.Scenes {
 
 			_EnterButton = GetObjectFromScene<Button>("WorldPopupEnterButton");
 			_EnterButton.OnRelease += OnEnterReleased;
-			_EnterButton.GetSprite(Button.ButtonSprites.Main).SetCustomShader(new HsvShader {HSVOffset = new Vector3(0, 0, 0.5f)});
+			_EnterButton.GetSprite(Button.ButtonSprites.LIT).SetCustomShader(new HsvShader {HSVOffset = new Vector3(0, 0, 0.5f)});
 
 
 			_EnterText = GetObjectFromScene<TextPrinter>("WorldPopupEnterText");
@@ -272,7 +272,7 @@ namespace WorldMap.Scenes {
 		/// </summary>
 		private void UpdateEnterButton() {
 			_EnterButton.InputEnabled = _CanEnter && !_Animating && _Spawned;
-			_EnterButton.State = _CanEnter ? Button.ButtonState.Up : Button.ButtonState.Disabled;
+			_EnterButton.State = _CanEnter ? Button.ButtonState.ON : Button.ButtonState.INACTIVE;
 			_EnterButton.Colour = _CanEnter ? Colour.White : new Colour(0.3f, 0.3f, 0.3f);
 			_EnterText.Colour = _EnterButton.Colour;
 		}
@@ -410,7 +410,7 @@ namespace WorldMap.Scenes {
 				_PopupListeners[i].OnTownSelect(_TownData);
 			}
 
-			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.Button, _TownData.ID + "_Enter");
+			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, _TownData.ID + "_Enter");
 		}
 
 		/// <inheritdoc cref="IWorldMapSlotListener" />
@@ -423,7 +423,7 @@ namespace WorldMap.Scenes {
 				_PopupListeners[i].OnSlotSelected(_TownData, townSlotData);
 			}
 
-			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.Button, townSlotData?.ID);
+			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, townSlotData?.ID);
 		}
 
 		/// <summary>
@@ -437,7 +437,7 @@ namespace WorldMap.Scenes {
 				_PopupListeners[i].OnClose();
 			}
 
-			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.Button, Name + "Close");
+			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.BUTTON_PRESS, Name + "Close");
 		}
 
 		/// <summary>
@@ -483,8 +483,8 @@ namespace WorldMap.Scenes {
 		public override void Dispose() {
 			_PressHandler.DeregisterListener(this);
 
-			_EnterButton.GetSprite(Button.ButtonSprites.Main).GetCustomShader().Dispose();
-			_EnterButton.GetSprite(Button.ButtonSprites.Main).SetCustomShader(null);
+			_EnterButton.GetSprite(Button.ButtonSprites.LIT).GetCustomShader().Dispose();
+			_EnterButton.GetSprite(Button.ButtonSprites.LIT).SetCustomShader(null);
 
 			base.Dispose();
 

@@ -50,7 +50,7 @@ namespace WorldMap.Scenes {
 		///     Setup the world map scene and create the world map mover object.
 		///     Any missing elements that are assumed to be present will result in exceptions being thrown accordingly.
 		/// </summary>
-		public WorldMapScene() : base("WorldMapScene", true) {
+		public WorldMapScene() : base("WorldMapScene", true, false) {
 			Markers = new List<IWorldMapMarker>();
 
 			_WorldMapMover = Get<IWorldMapMover>();

@@ -83,12 +83,12 @@ namespace WorldMap.States
 
             _PlayerJourneyRecord = _Mediator.GetService<IPlayerJourneyRecord>();
 
-            if (!_Mediator.GetService<IPlayerJourneyRecord>().IsComplete(PlayerJourneyStep.ViewWorldMap))
+            if (!_Mediator.GetService<IPlayerJourneyRecord>().IsComplete(PlayerJourneyStep.WORLDMAP))
             {
                 _PlayerJourneyPopup = _Mediator.Create<IPlayerJourneyPopup>();
                 _PlayerJourneyPopup.RegisterListener(this);
 
-                _PlayerJourneyPopup.Display(PlayerJourneyStep.ViewWorldMap);
+                _PlayerJourneyPopup.Display(PlayerJourneyStep.WORLDMAP);
             }
             else
             {
@@ -262,7 +262,7 @@ namespace WorldMap.States
 
         private bool CheckHighRollerPopupRequired()
         {
-            if (!_HighRollerService.HasUpdated() || _PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HighRoller))
+            if (!_HighRollerService.HasUpdated() || _PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER_TRAVEL))
             {
                 return false;
             }
@@ -276,7 +276,7 @@ namespace WorldMap.States
         public void OnHighRollerPopupDismissed(IHighRollerPopup popup, bool travelConfirmed, string destination)
         {
             popup?.DeregisterListener(this);
-            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HighRoller);
+            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HIGHROLLER_TRAVEL);
             if (travelConfirmed)
             {
                 TravelToTown(destination);

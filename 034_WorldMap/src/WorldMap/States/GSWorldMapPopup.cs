@@ -28,7 +28,7 @@ namespace WorldMap.States
 
         public void OnTownSelect(string townId)
         {
-            _Mediator.GetService<IServer>().Town.GetFullTownData(townId, OnTownSelect);
+            _Mediator.GetService<IServer>().Town.GetFullTownData(townId, OnTownSelect, false);
         }
 
         public void OnTownSelect(Core.Data.Server.Wrappers.TownData townData)
@@ -39,14 +39,14 @@ namespace WorldMap.States
             }
             else
             {
-                SetNextGameState(new GSDismissWorldMapPopup(_Mediator, townData));
+                SetNextGameState(new GSDismissWorldMapPopup(_Mediator, townData, null));
             }
             EndState = true;
         }
 
         public void OnClose()
         {
-            SetNextGameState(new GSDismissWorldMapPopup(_Mediator));
+            SetNextGameState(new GSDismissWorldMapPopup(_Mediator, null, null));
             EndState = true;
         }
 

@@ -49,7 +49,7 @@ namespace WorldMap.States
         {
             if (_ShouldUnlock)
             {
-                SetNextGameState(new GSDismissWorldMapPopup(_Mediator, _TownData));
+                SetNextGameState(new GSDismissWorldMapPopup(_Mediator, _TownData, null));
             }
             else
             {

@@ -91,8 +91,8 @@ void main()
 
         protected override string GetFragmentSource()
         {
-            if (GameCore.CurrentGameMode == GameCore.GameMode.Android
-                || GameCore.CurrentGameMode == GameCore.GameMode.Ios)
+            if (GameCore.CurrentGameMode == GameCore.GameMode.ANDROID
+                || GameCore.CurrentGameMode == GameCore.GameMode.IOS)
             {
                 return _FragmentShader.Insert(0, "precision mediump float;\r\n");
             }

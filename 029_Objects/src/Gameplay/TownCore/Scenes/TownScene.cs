@@ -4,7 +4,6 @@ using Core.Data.Server.User;
 using Core.Data.Server.Wrappers;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.Input;
-using Core.Interfaces.Server.Data;
 using Core.Interfaces.Store.States;
 using Core.Interfaces.Towns.Objects.Buildings;
 using Core.Interfaces.Towns.Objects.Characters;

@@ -1,4 +1,3 @@
-using Core.Data.Analytics.Events.Types;
 using Core.Interfaces;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.UI.Popups;

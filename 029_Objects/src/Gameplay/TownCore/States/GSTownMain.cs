@@ -1,17 +1,12 @@
-using Core.Common.Constants.Icons.Base;
-using Core.Data.Analytics.Events.Types;
 using Core.Data.PlayerJourney;
 using Core.Data.Server.Town;
-using Core.Data.Socket.MiniGame.Heist;
 using Core.Data.Town;
 using Core.Interfaces;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.GameStructure;
 using Core.Interfaces.HighRoller;
-using Core.Interfaces.NonGameScenes.HighRoller;
 using Core.Interfaces.PlayerJourney;
 using Core.Interfaces.Server;
-using Core.Interfaces.Server.Data;
 using Core.Interfaces.Social;
 using Core.Interfaces.Store.States;
 using Core.Interfaces.Towns.Instance;
@@ -25,7 +20,6 @@ using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Services;
 using Core.Interfaces.UI.States;
 using Core.Resources;
-using Kraken.Core.Display.Drawers;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Input;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
@@ -93,20 +87,20 @@ namespace TownCore.States
 
             _PlayerJourneyRecord = _Mediator.GetService<IPlayerJourneyRecord>();
 
-            if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.TOWN_INTRO))
+            if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.TOWN))
             {
                 _PlayerJourneyPopup = _Mediator.Create<IPlayerJourneyPopup>();
                 _PlayerJourneyPopup.RegisterListener(this);
-                _PlayerJourneyPopup.Display(PlayerJourneyStep.TOWN_INTRO);
+                _PlayerJourneyPopup.Display(PlayerJourneyStep.TOWN);
 
                 return;
             }
 
-            if(_TownInstance.HighRoller && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HR_TOWN_INTRO))
+            if(_TownInstance.HighRoller && !_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER))
             {
                 _PlayerJourneyPopup = _Mediator.Create<IPlayerJourneyPopup>();
                 _PlayerJourneyPopup.RegisterListener(this);
-                _PlayerJourneyPopup.Display(PlayerJourneyStep.HR_TOWN_INTRO);
+                _PlayerJourneyPopup.Display(PlayerJourneyStep.HIGHROLLER);
 
                 return;
             }
@@ -141,7 +135,7 @@ namespace TownCore.States
 
         public void OnWorldMapSelected()
         {
-            _TownInstance.TownCompleted(TravelDestination.WorldMap);
+            _TownInstance.TownCompleted(TravelDestination.WORLD);
 
             EndState = true;
         }
@@ -168,7 +162,7 @@ namespace TownCore.States
             if (_TownInstance.HighRoller == true) return false;
             if (_HighRollerService.IsHighRoller == false) return false;
             if (_HighRollerService.HasUpdated() == false) return false;
-            if (_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HR_INTRO)) return false;
+            if (_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER_TRAVEL)) return false;
 
             _PopupActive = true;
             
@@ -272,7 +266,7 @@ namespace TownCore.States
             {
                 if(t.Success == false) return;
 
-                _TownInstance.TownCompleted(TravelDestination.HighRoller, id);
+                _TownInstance.TownCompleted(TravelDestination.TOWN, id);
 
                 EndState = true;
             }, id);
@@ -289,7 +283,7 @@ namespace TownCore.States
 
         public void OnHighRollerStatusUpdated(bool isHighRoller)
         {
-            if (_PopupActive == true || _CreditWheelScene.OnScreen || _PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HR_INTRO) || _PlayerJourneyPopup != null) return;
+            if (_PopupActive == true || _CreditWheelScene.OnScreen || _PlayerJourneyRecord.IsComplete(PlayerJourneyStep.HIGHROLLER_TRAVEL) || _PlayerJourneyPopup != null) return;
 
             CheckHighRollerPopupRequired();
         }
@@ -299,7 +293,7 @@ namespace TownCore.States
             _PopupActive = false;
             
             popup?.DeregisterListener(this);
-            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HR_INTRO);
+            _PlayerJourneyRecord.Complete(PlayerJourneyStep.HIGHROLLER_TRAVEL);
 
             if (!travelConfirmed) return;
 
@@ -316,7 +310,7 @@ namespace TownCore.States
             {
                 if(available)
                 {
-                    _TownInstance.TownCompleted(TravelDestination.Game, id);
+                    _TownInstance.TownCompleted(TravelDestination.SLOT, id);
 
                     EndState = true;
                 }
@@ -333,7 +327,7 @@ namespace TownCore.States
             {
                 if (available)
                 {
-                    _TownInstance.TownCompleted(TravelDestination.Heist, id);
+                    _TownInstance.TownCompleted(TravelDestination.HEIST, id);
 
                     EndState = true;
                 }

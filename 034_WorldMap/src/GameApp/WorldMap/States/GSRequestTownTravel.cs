@@ -37,7 +37,7 @@ namespace WorldMap.States
         {
             if(!_NextTown.Unlocked && data.Success)
             {
-                _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.TownUnlocked, _NextTown.ID);
+                _Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.TOWN_UNLOCKED, _NextTown.ID);
             }
 
             if(data.Success)

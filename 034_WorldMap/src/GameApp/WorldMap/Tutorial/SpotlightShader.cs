@@ -76,8 +76,8 @@ void main()
 }
 ";
 
-            if(GameCore.CurrentGameMode == GameCore.GameMode.iOS
-               || GameCore.CurrentGameMode == GameCore.GameMode.Android)
+            if(GameCore.CurrentGameMode == GameCore.GameMode.IOS
+               || GameCore.CurrentGameMode == GameCore.GameMode.ANDROID)
             {
                 baseSource = baseSource.Insert(0, "precision mediump float;\r\n");
             }

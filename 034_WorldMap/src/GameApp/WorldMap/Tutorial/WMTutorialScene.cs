@@ -4,7 +4,7 @@ namespace WorldMap.Tutorial
 {
     public class WMTutorialScene : Scene
     {
-        public WMTutorialScene() : base("WorldMapTutorialScene", true)
+        public WMTutorialScene() : base("WorldMapTutorialScene", true, false)
         { }
 
         public override void Update(System.TimeSpan timeSinceLastUpdate)

@@ -14,7 +14,7 @@ using WorldMap.Interfaces.Popup;
 namespace WorldMap.Objects.Popup
 {
     [ObjectTag("WorldMapPopupUnlockables")]
-    public class WorldMapPopupUnlockables : CustomObject, IWorldMapUnlockables
+    public class WorldMapPopupUnlockables : CustomObject, IWorldMapUnlockables, IWorldMapSlotListener
     {
         private readonly Container _UnlockablesContainer;
         private readonly Vector2 _SlotSize;

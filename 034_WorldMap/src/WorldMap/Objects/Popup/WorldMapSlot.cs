@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Interfaces.Core;
-using Core.Interfaces.Town;
 using Core.Interfaces.WorldMap;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
@@ -160,7 +159,7 @@ namespace WorldMap.Objects.Popup
             _Listeners = new List<IWorldMapSlotListener>();
             Add(_InfoSprite = (Sprite) slot._InfoSprite.Copy());
             Add(_Lock = (Sprite) slot._Lock.Copy());
-            var bt = new Button(slot._Button.Z, slot._Button.GetSprite(Button.ButtonSprites.DEFAULT).Copy() as Sprite, null, null, null, null)
+            var bt = new Button(slot._Button.Z, slot._Button.GetSprite(Button.ButtonSprites.LIT).Copy() as Sprite, null, null, null, null)
             {ParentAnchor = slot._Button.ParentAnchor};
             Add(_Button = bt);
             Width = _Button.HitBoxWidth;

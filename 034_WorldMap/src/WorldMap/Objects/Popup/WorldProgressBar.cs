@@ -103,7 +103,7 @@ namespace WorldMap.Objects.Popup
             var containerObj = package.Values.FirstOrDefault(s => s.Item1.ToLowerInvariant().Equals("container"));
             if (containerObj == null)
             {
-                Logger.Log(Logger.LogType.Error, $"{typeof(WorldProgressBar)} requires a {typeof(Container)}");
+                Logger.Log(Logger.LogType.ERROR, $"{typeof(WorldProgressBar)} requires a {typeof(Container)}");
                 throw new ArgumentNullException(nameof(_BarContainer), "There needs to be a Container defined for the bar!");
             }
             
@@ -144,12 +144,12 @@ namespace WorldMap.Objects.Popup
 
             if (_FillSprite == null)
             {
-                Logger.Log(Logger.LogType.Error, $"There needs to be a sprite with the name {Name}Fill");
+                Logger.Log(Logger.LogType.ERROR, $"There needs to be a sprite with the name {Name}Fill");
                 throw new ArgumentNullException(nameof(_FillSprite), $"There needs to be a sprite with the name {Name}Fill");
             }
 
-            if (_PercentText == null) Logger.Log(Logger.LogType.Warning, $"No TextPrinter with name {Name}PercentText was found, so the percentage display is inactive");
-            if (_Bubbles == null) Logger.Log(Logger.LogType.Warning, $"No CPUParticleSystem with name {Name}Bubbles was found, bubbles disabled.");
+            if (_PercentText == null) Logger.Log(Logger.LogType.WARNING, $"No TextPrinter with name {Name}PercentText was found, so the percentage display is inactive");
+            if (_Bubbles == null) Logger.Log(Logger.LogType.WARNING, $"No CPUParticleSystem with name {Name}Bubbles was found, bubbles disabled.");
             _FillSprite.ClipperState = true;
             SetProgress(0f);
         }

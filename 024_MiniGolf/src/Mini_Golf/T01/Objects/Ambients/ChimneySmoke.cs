@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Kraken.Core;
-using Kraken.Core.AppStates;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics;
@@ -11,8 +10,6 @@ using Kraken.Core.Graphics.Sprites.Effects;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.ErrorManagement.Exceptions;
-using Kraken.Core.Graphics.Sprites.Mesh;
-using Core.Interfaces.Towns.Objects.BuildMenu;
 using Kraken.Core.GameLogic;
 using OpenTK;
 

@@ -61,7 +61,7 @@ namespace T01.Objects.Ambients
             }
 
             Add(this._Explosion = explosion);
-            this._Explosion?.AddEndAction(a => Dispose());
+            this._Explosion?.AddEndAction(a => Dispose(), false);
 
             this._RightLimit = xLimit;
         }
@@ -119,12 +119,12 @@ namespace T01.Objects.Ambients
 
         public IAmbient Clone()
         {
-            var buttonSize = _Button.GetSprite(Button.ButtonSprites.Default).Size;
+            var buttonSize = _Button.GetSprite(Button.ButtonSprites.LIT).Size;
 
-            var buttonSprite = _Button.GetSprite(Button.ButtonSprites.Default).Copy() as Sprite;
+            var buttonSprite = _Button.GetSprite(Button.ButtonSprites.LIT).Copy() as Sprite;
             buttonSprite.Size = buttonSize;
 
-            _Button.GetSprite(Button.ButtonSprites.Default).Size = buttonSize;
+            _Button.GetSprite(Button.ButtonSprites.LIT).Size = buttonSize;
             var button = new Button(_Button.Z, buttonSprite, null, null) {ParentAnchor = _Button.ParentAnchor};
 
             return new Crow(_Sprite.Copy() as AnimSprite, button, _Explosion.Copy() as AnimSprite, _RightLimit);

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Core.Common.Helper;
-using Core.Common.Numbers;
 using Core.Common.Objects.Shaders;
-using Core.Common.UIX.Sprites;
 using Core.Interfaces.Towns.Objects.Buildings;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;

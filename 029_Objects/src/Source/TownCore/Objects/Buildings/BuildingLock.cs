@@ -7,7 +7,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Easings;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Numbers;
 using OpenTK;

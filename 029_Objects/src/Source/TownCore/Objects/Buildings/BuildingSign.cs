@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Core.Common.Objects.Shaders;
-using Core.Common.UIX.Sprites;
-using Core.Common.UIX.Text;
 using Core.Interfaces.Towns.Objects.Buildings.Sign;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
@@ -12,7 +10,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using Kraken.Core.Layout.LayoutTypes;
 using OpenTK;
 
 namespace TownCore.Objects.Buildings

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Core.Common.Helper;
-using Core.Common.UIX.Sprites;
 using Core.Interfaces.Core;
 using Core.Interfaces.Towns.Objects.Buildings;
 using Kraken.Core;
@@ -56,7 +55,7 @@ namespace TownCore.Objects.Buildings
         {
             if (!_CostSet || !_StarsSet) return;
 
-            _Notifier.Invoke(s => s.OnBuildingSelected(Id, true));
+            _Notifier.Invoke<IBuildingListener>(s => s.OnBuildingSelected(Id, true));
         }
 
         public void SetCost(long cost)

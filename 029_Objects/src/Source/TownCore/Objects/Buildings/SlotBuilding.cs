@@ -1,6 +1,4 @@
 using Core.Common.Helper;
-using Core.Common.Numbers;
-using Core.Common.UIX.Sprites;
 using Core.Interfaces.Core;
 using Core.Interfaces.Towns.Objects.Buildings;
 using System;
@@ -84,7 +82,7 @@ namespace TownCore.Objects.Buildings
                 {
                     anim.Fps = -anim.Fps;
                     anim.CurrentFrame = anim.Fps > 0 ? anim.LowerFrameBound : anim.UpperFrameBound;
-                });
+                }, false);
             }
 
             _LevelUnlock = Get<BuildingLevelUnlock>();
@@ -108,7 +106,7 @@ namespace TownCore.Objects.Buildings
         private void OnSlotReleased(ClickableObject obj)
         {
             if (!_UnlockStatusSet) return;
-            _Notifier.Invoke(s => s.OnBuildingSelected(Id, _Unlocked));
+            _Notifier.Invoke<IBuildingListener>(s => s.OnBuildingSelected(Id, _Unlocked));
         }
 
         public void SetCost(long cost)

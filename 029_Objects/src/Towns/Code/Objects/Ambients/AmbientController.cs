@@ -52,7 +52,7 @@ namespace TownCore.Objects.Ambients
             {
                 return;
             }
-            if (PalGateway.ActivePal.PerformanceIndex == BasePal.PlatformPerformanceIndex.Desktop)
+            if (PalGateway.ActivePal.PerformanceIndex == BasePal.PlatformPerformanceIndex.HIGH)
             {
                 CreateAmbient();
             }

@@ -10,7 +10,7 @@ using Kraken.Core.Graphics.Sprites;
 namespace TownCore.Objects.Ambients
 {
     [ObjectTag("SignLights")]
-    public sealed class SignLights : CustomObject, ISignLights
+    public sealed class SignLights : CustomObject, ISignLights, ILightPatternListener
     {
         private readonly List<ILightPattern> _Patterns;
         private TimeSpan _TimeTilLightChange;

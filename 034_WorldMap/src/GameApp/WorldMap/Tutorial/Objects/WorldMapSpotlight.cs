@@ -1,5 +1,4 @@
 using System;
-using Core.Common.UI.UserComponents.Core.LayoutParams;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;

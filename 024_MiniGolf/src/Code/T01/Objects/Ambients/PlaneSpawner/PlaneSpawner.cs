@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Interfaces.Towns.Objects.Ambients;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Assets.PackageData.Abstract;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.GameLogic;
 using OpenTK;

@@ -15,7 +15,7 @@ namespace T01.Objects.Ambients
         {
             this._Animation = base.Get<AnimSprite>();
 
-            this._Animation.AddEndAction(this.OnAnimationComplete);
+            this._Animation.AddEndAction(this.OnAnimationComplete, false);
 
             this._SpinButton = base.Get<Button>();
 
@@ -26,13 +26,13 @@ namespace T01.Objects.Ambients
 
         private void OnAnimationComplete(AnimSprite obj)
         {
-            if (this._Animation.EndBehaviour == AnimSprite.EndAnimBehaviour.Repeatedly)
+            if (this._Animation.EndBehaviour == AnimSprite.EndAnimBehaviour.LOOP_AT_END)
             {
                 this._TurnCount++;
 
                 if (this._TurnCount >= this._NumberOfTurns)
                 {
-                    this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.Hold;
+                    this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
                 }
             }
             else
@@ -51,7 +51,7 @@ namespace T01.Objects.Ambients
             this._TurnCount = 0;
 
             this._Animation.Restart();
-            this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.Hold;
+            this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate) { }

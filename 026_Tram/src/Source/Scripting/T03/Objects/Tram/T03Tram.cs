@@ -94,7 +94,7 @@ namespace T03.Objects.Tram
             {
                 return;
             }
-            _Notifier.Invoke(s => s.OnBuildingSelected(Id));
+            _Notifier.Invoke<IBuildingListener>(s => s.OnBuildingSelected(Id, true));
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)

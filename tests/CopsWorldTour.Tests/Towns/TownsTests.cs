@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Core.Common.Objects.Input;
+using Core.Data.Server.Town;
+using Core.Data.Server.User;
+using Core.Data.Server.Wrappers;
+using Core.Interfaces.Towns.Objects.Buildings;
+using Kraken.Core.Assets;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Input;
+using Kraken.Core.Layout;
+using OpenTK;
+using TownCore.Objects.Buildings;
+using TownCore.Objects.Movement;
+using TownCore.Scenes;
+using WorldMap.Scenes;
+using Xunit;
+
+namespace CopsWorldTour.Tests.Towns
+{
+	public class TownsTests
+	{
+		static TownsTests()
+		{
+			CustomObjectStorage.Register(new[] { typeof(TownMover).Assembly, typeof(WorldMapScene).Assembly, typeof(DraggableArea).Assembly });
+		}
+
+		/// <summary>
+		/// A finger presses the draggable area, slides to another point in moves of 100 pixels a frame apart and lifts;
+		/// the area eases the map after it until it settles. The check runs after every frame
+		/// </summary>
+		private static void Drag(string area, Vector2 from, Vector2 to, Action check)
+		{
+			var listener = InputManager.GetInputListenerByName(area);
+			int moves = (int)Math.Ceiling((to - from).Length / 100);
+			listener.OnMousePress(1, from, out _);
+			for (int i = 1; i <= moves + 120; i++)
+			{
+				if (i <= moves) listener.OnMouseMove(1, Vector2.Lerp(from, to, i / (float)moves));
+				if (i == moves) listener.OnMouseRelease(1, to);
+				((GameObject)listener).Update(TimeSpan.FromSeconds(1 / 60.0));
+				check();
+			}
+		}
+
+		/// <summary>
+		/// Loads the layout nodes (containers and scenes) as the game's asset packs bring them in
+		/// </summary>
+		private static void LoadPack(string name, string layout)
+		{
+			var pack = new AssetPack();
+			foreach (var node in XElement.Parse(layout).Elements())
+				pack.AddParsedPackage(node.Name == "Scene" ? Scene.XMLToParsedPackage(node) : Container.XMLToParsedPackage(node));
+			string file = Path.GetTempFileName();
+			pack.Save(file, false);
+			AssetPack.LoadAssetPack(File.ReadAllBytes(file), name);
+			File.Delete(file);
+		}
+
+		private static string DraggableArea(string name, string container) =>
+			$"<CustomObject Type='DraggableArea' ReferenceName='{name}'><ContainerName>{container}</ContainerName><Z>0</Z><MinimumDragDistance>10</MinimumDragDistance><DragMultiplier>10</DragMultiplier></CustomObject>";
+
+		[Fact]
+		public void TownMoverKeepsTheStreetBetweenItsLimitAndTheStartWhileDragged()
+		{
+			var xml = XElement.Parse(
+				"<Scene><Container ReferenceName='TownTouch'><Dimensions X='1920' Y='1080'/></Container>" +
+				"<Anchor ReferenceName='TownSky'/><Anchor ReferenceName='TownStreet'/>" +
+				"<CustomObject Type='TownMover' ReferenceName='TownMover'><XLimit>-2400</XLimit><TargetStartPosition X='960' Y='540'/>" +
+				DraggableArea("TownDrag", "TownTouch") +
+				"<CustomObject Type='AnchorScalar' ReferenceName='SkyScalar'><AnchorName>TownSky</AnchorName><Scale>0.5</Scale></CustomObject>" +
+				"<CustomObject Type='AnchorScalar' ReferenceName='StreetScalar'><AnchorName>TownStreet</AnchorName><Scale>1</Scale></CustomObject>" +
+				"</CustomObject></Scene>");
+			new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(xml) }.GetAllObjects().OfType<TownMover>().Single().SetEnabled(true);
+			Anchor sky = Anchor.GetAnchorByName("TownSky"), street = Anchor.GetAnchorByName("TownStreet");
+
+			void InsideLimits()
+			{
+				Assert.InRange(street.XOffset, -2400f, 0f);
+				Assert.Equal((int)(street.XOffset * 0.5f), sky.XOffset, 1f);
+			}
+
+			for (int i = 0; i < 2; i++) Drag("TownDrag", new Vector2(1900, 500), new Vector2(100, 500), InsideLimits);
+			Assert.Equal((-2400f, -1200f), (street.XOffset, sky.XOffset));
+
+			for (int i = 0; i < 2; i++) Drag("TownDrag", new Vector2(100, 500), new Vector2(1900, 500), InsideLimits);
+			Assert.Equal((0f, 0f), (street.XOffset, sky.XOffset));
+		}
+
+		[Fact]
+		public void WorldMapSceneReadsItsLayoutAndItsMoverWrapsTheMapAcrossTheScreenAndClampsItVertically()
+		{
+			LoadPack("WorldMapTest",
+				"<Layout><Container ReferenceName='ScreenContainer'><Dimensions X='1920' Y='1080'/></Container>" +
+				"<Scene ReferenceName='WorldMapScene'><Anchor ReferenceName='WorldRoot'><ParentAnchor>ScreenContainerTL</ParentAnchor></Anchor>" +
+				string.Concat(Enumerable.Range(0, 3).Select(i => $"<Anchor ReferenceName='WorldColumnAnchor-{i}'><ParentAnchor>WorldRoot</ParentAnchor><Offset X='{i * 1000}' Y='0'/></Anchor>")) +
+				"<CustomObject Type='WorldMapMover' ReferenceName='WorldMapMover'><MapWidth>3000</MapWidth><MapHeight>2000</MapHeight>" +
+				"<MaxColumnX>1920</MaxColumnX><MinColumnX>-1000</MinColumnX><MinYOffset>0</MinYOffset><TopBarOffset>0</TopBarOffset>" +
+				DraggableArea("WorldMapDrag", "ScreenContainer") + "</CustomObject></Scene></Layout>");
+
+			var scene = new WorldMapScene { CanMove = true };
+			Anchor root = Anchor.GetAnchorByName("WorldRoot");
+
+			void ScreenCovered()
+			{
+				float[] columns = Enumerable.Range(0, 3).Select(i => scene.GetObjectFromScene<Anchor>($"WorldColumnAnchor-{i}").X).ToArray();
+				Assert.True(columns.Min() <= 0 && columns.Max() + 1000 >= 1920, "the columns leave a gap: " + string.Join(", ", columns));
+				Assert.InRange(root.YOffset, 1080f - 2000f, 0f);
+			}
+
+			for (int i = 0; i < 12; i++) Drag("WorldMapDrag", new Vector2(1900, 500), new Vector2(100, 500), ScreenCovered);
+			for (int i = 0; i < 12; i++) Drag("WorldMapDrag", new Vector2(100, 500), new Vector2(1900, 500), ScreenCovered);
+
+			for (int i = 0; i < 2; i++) Drag("WorldMapDrag", new Vector2(900, 1000), new Vector2(900, 100), ScreenCovered);
+			Assert.Equal(1080f - 2000f, root.YOffset);
+			for (int i = 0; i < 2; i++) Drag("WorldMapDrag", new Vector2(900, 100), new Vector2(900, 1000), ScreenCovered);
+			Assert.Equal(0f, root.YOffset);
+		}
+
+		private static List<GameObject> Children(CustomObject parent) =>
+			(List<GameObject>)typeof(CustomObject).GetField("_GameObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(parent);
+
+		private sealed class Listener : IBuildingListener
+		{
+			public readonly List<(string, bool)> Selected = new List<(string, bool)>();
+			public void OnBuildingSelected(string id, bool available) => Selected.Add((id, available));
+		}
+
+		private static string SlotBuilding(string id) =>
+			$"<CustomObject Type='GameBuilding' ReferenceName='{id}'><Id>{id}</Id><ParentAnchor>T01Street</ParentAnchor><DoorPosition X='0' Y='0'/>" +
+			$"<Sprite ReferenceName='{id}House'><Texture>Frame/0.png</Texture></Sprite><Button ReferenceName='{id}Button'><ButtonSprite Type='LIT'><SpriteName>Frame/0.png</SpriteName></ButtonSprite></Button>" +
+			$"<CustomObject Type='BuildingLevelUnlock' ReferenceName='{id}Level'><ShimmerTexture>Frame/0.png</ShimmerTexture>" +
+			$"<Sprite ReferenceName='{id}Level-Background'><Texture>Frame/0.png</Texture></Sprite><TextPrinter ReferenceName='{id}LevelText'><Text>Level {{0}}</Text></TextPrinter></CustomObject></CustomObject>";
+
+		private static string Character(string name, string keys) =>
+			$"<CustomObject Type='Character' ReferenceName='{name}'><StartKey>{name}Run</StartKey><AnimSprite ReferenceName='{name}Run'><TexturePack PackName='Frame' NumFrames='16'/></AnimSprite></CustomObject>" +
+			string.Concat(keys.Split(',').Select(k => $"<{k}Anim>{name}Run</{k}Anim>"));
+
+		[Fact]
+		public void TownSlotBuildingsLockAndShowTheirLevelFromTheServersTownProgression()
+		{
+			//The engine's start, headless: the Android layer's system types, its texture store, and a window for the sprites
+			RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
+			TextureManager.StaticInit();
+			GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
+			GraphicsManager.StaticInit();
+			for (int i = 0; i < 16; i++) TextureManager.LoadTexture($"Frame/{i}.png", null, 64, 64);
+			LoadPack("T01Test",
+				"<Layout><Scene ReferenceName='T01Scene'><Container ReferenceName='T01Touch'><Dimensions X='1920' Y='1080'/></Container><Anchor ReferenceName='T01Street'/>" +
+				"<CustomObject Type='TownMover' ReferenceName='T01Mover'><XLimit>-2400</XLimit>" + DraggableArea("T01Drag", "T01Touch") + "</CustomObject>" +
+				"<CustomObject Type='TownRobber' ReferenceName='T01Robber'>" + Character("Robber", "Idle,StartRun,Run,EndRun") + "</CustomObject>" +
+				"<CustomObject Type='TownBonzo' ReferenceName='T01Bonzo'>" + Character("Bonzo", "Idle,Bark,StartRun,Run,EndRun") + "</CustomObject>" +
+				SlotBuilding("G01") + SlotBuilding("G02") + "</Scene></Layout>");
+			var town = new TownScene("T01");
+			var listener = new Listener();
+			foreach (var building in town.GetObjectsFromScene<SlotBuilding>()) building.RegisterListener(listener);
+
+			var slots = new List<SlotStaticData> { new SlotStaticData("G01", "Cash Cops", "n1"), new SlotStaticData("G02", "Bank Job", "n2") };
+			var townData = new TownData("T01", new TownStaticData("T01", "London", slots, new List<string>(), new List<string>(), new List<long>(), new List<long> { 0, 3 }, new List<long> { 1, 2 }, "Normal"),
+				new TownProgressionData("T01", new List<bool> { true, false }, new List<long>(), new List<long>(), true));
+			var progression = new UserProgressionData("T01", 5, 100, 40, 0, false, new[] { "T00", "T01" }, 0, 0, 0);
+			town.SetTownData(townData, progression, 10);
+			town.SetEnabled(true);
+
+			foreach (var id in new[] { "G01", "G02" })
+			{
+				var button = (Button)InputManager.GetInputListenerByName(id + "Button");
+				button.Update(TimeSpan.FromSeconds(1));
+				button.OnMousePress(1, button.HitBox.Center(), out _);
+				button.OnMouseRelease(1, button.HitBox.Center());
+			}
+			Assert.Equal(new List<(string, bool)> { ("G01", true), ("G02", false) }, listener.Selected);
+
+			//The locked slot shows its level lock: its unlock level plus the levels of the towns before this one
+			BuildingLevelUnlock LevelLock(string id) => Children(town.GetObjectFromScene<SlotBuilding>(id)).OfType<BuildingLevelUnlock>().Single();
+			Assert.False(LevelLock("G01").Visible);
+			Assert.True(LevelLock("G02").Visible);
+			Assert.Equal("Level 13", Children(LevelLock("G02")).OfType<TextPrinter>().Single().Text);
+		}
+	}
+}
