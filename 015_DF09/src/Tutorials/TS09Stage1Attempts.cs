@@ -44,7 +44,7 @@ namespace HF09.Stage1.Tutorials
                 _TextBox.ChangeSize(Vector2.Zero, _TData1.TextChangeTime);
                 _PointHand.Stop();
                 EndState = true;
-            }, _Callbacks, TimedCallback.CallbackLevel.IndependentLevel);
+            }, _Callbacks, TimedCallback.CallbackLevel.Game);
         }
 
         protected override void OnExit()

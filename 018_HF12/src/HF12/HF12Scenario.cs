@@ -1,5 +1,4 @@
 using Core.Common.Attributes.Heist;
-using Core.Common.Core;
 using Core.Common.Helper;
 using Core.Data.Server.Responses;
 using Core.Data.Server.Town;
@@ -19,6 +18,7 @@ using HF12.Stage4;
 using Kraken.Core.Layout;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace HF12
 {
@@ -121,7 +121,7 @@ namespace HF12
 
         public void Dispose()
         {
-            Stages?.ForEach(s => s.Dispose());
+            Stages?.ToList().ForEach(s => s.Dispose());
 
             foreach (var scene in ActiveScenes.Values)
             {

@@ -1,5 +1,4 @@
 using System;
-using Kraken.Containers;
 using Kraken.Core;
 using Kraken.Core.Layout;
 

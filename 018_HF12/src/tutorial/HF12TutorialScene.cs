@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using Core.Interfaces.Core;
 using Kraken.Core;
-using Kraken.Core.Cameras.ViewPort;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Viewport;
 using Kraken.Core.Layout;
-using Kraken.Core.Round;
 
 namespace HF12.Scenes
 {

@@ -4,7 +4,7 @@ namespace HF07.Stage2.Interfaces {
 
     using HeistCore.Interfaces.CoinPile;
 
-    public interface IBreakableContainer : IStagable, IResettable, IHitbox, INotifier<IBreakableContainerListener> {
+    public interface IBreakableContainer : IStagable, IResettable, IHitbox, Kraken.Core.Interfaces.INameable, Kraken.Core.Interfaces.IVisible, INotifier<IBreakableContainerListener> {
         void SetActive(bool active);
 
         ICoinPile GetCoinPile();

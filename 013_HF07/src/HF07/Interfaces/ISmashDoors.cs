@@ -1,7 +1,7 @@
 namespace HF07.Stage1.Interfaces {
     using Core.Interfaces.Core;
 
-    public interface ISmashDoors : IResettable, IStagable, INotifier<ISmashDoorsListener> {
+    public interface ISmashDoors : IResettable, IStagable, Kraken.Core.Interfaces.IVisible, INotifier<ISmashDoorsListener> {
 
         bool Opened { get; }
 

@@ -24,7 +24,7 @@ namespace HF09.Stage2.Objects
         public HF09Stage2HelicopterRope(ParsedPackage package) : base(package)
         {
             _Anchor = Get<Anchor>(Name + "-Anchor");
-            Add(_BottomRopeAnchor = new Anchor(Name + "-BottomRopeAnchor", _Anchor));
+            Add(_BottomRopeAnchor = new Anchor(Name + "-BottomRopeAnchor", _Anchor, 0, 0));
             _Rope = Get<Sprite>(Name + "-Rope");
 
             Length = GetValue<float>("RopeLength");

@@ -21,7 +21,7 @@ using IResettable = Core.Interfaces.Core.IResettable;
 namespace HF09.Stage1.Objects
 {
     [ObjectTag("HF09Stage1Helicopter")]
-    public sealed class HF09Stage1Helicopter : CustomObject, IStage1Helicopter
+    public sealed class HF09Stage1Helicopter : CustomObject, IStage1Helicopter, IInputListener
     {
         private readonly Anchor _Anchor;
         private readonly Vector2 _InitialOffset;

@@ -28,7 +28,7 @@ namespace HF11.Stage2.Tutorial
         public TimeSpan ShowTextDuration => TimeSpan.FromSeconds(_ShowTextSeconds);
         public TimeSpan HandDisappearTime => TimeSpan.FromSeconds(_HandDisappearTime);
 
-        public HF11TutorialData2(ParsedPackage package) : base(package, hidden:true)
+        public HF11TutorialData2(ParsedPackage package) : base(package)
         {
             TapAcceleratorText = LanguageManager.GetString(GetValue<string>("TapAcceleratorTextKey"));
             OnGreenText = LanguageManager.GetString(GetValue<string>("OnGreenTextKey"));

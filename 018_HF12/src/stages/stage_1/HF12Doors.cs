@@ -69,8 +69,8 @@ namespace HF12.Stage1.Objects
                     _RightDoor.Visible = false;
                     _OnComplete?.Invoke();
                 }), true);
-                _LeftDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.StayOnLastFrame;
-                _RightDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.StayOnLastFrame;
+                _LeftDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
+                _RightDoor.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
             }
             else
             {

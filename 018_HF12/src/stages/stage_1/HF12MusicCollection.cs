@@ -6,7 +6,6 @@ using HF12.Stage1.Interfaces;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Audio;
-using Kraken.Core.Binaries.Packaging;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Interfaces;
@@ -57,7 +56,7 @@ namespace HF12.Stage1.Objects
         {
             if (_SoundIndex >= _Sounds.Length)
             {
-                Logger.Log(Logger.LogType.Normal, $"{Name} cannot play a track because all songs have been played");
+                Logger.Log(Logger.LogType.NOTICE, $"{Name} cannot play a track because all songs have been played");
                 return;
             }
 

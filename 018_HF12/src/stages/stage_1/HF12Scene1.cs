@@ -3,9 +3,7 @@ using System.Linq;
 using Core.Interfaces.Core;
 using Kraken.Core;
 using Kraken.Core.Audio;
-using Kraken.Core.Cameras.ViewPort;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Viewport;
 using Kraken.Core.Layout;
 
 namespace HF12.Scenes

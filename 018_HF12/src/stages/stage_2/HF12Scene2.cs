@@ -3,14 +3,10 @@ using System.Linq;
 using Core.Interfaces.Core;
 using HF12.Stage2.Interfaces;
 using Kraken;
-using Kraken.Containers;
 using Kraken.Core;
 using Kraken.Core.Audio;
-using Kraken.Core.Cameras.ViewPort;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Viewport;
 using Kraken.Core.Layout;
-using Kraken.Core.Round;
 
 
 namespace HF12.Scenes

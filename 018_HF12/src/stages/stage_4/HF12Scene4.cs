@@ -3,11 +3,8 @@ using System.Linq;
 using Core.Interfaces.Core;
 using Kraken.Core;
 using Kraken.Core.Audio;
-using Kraken.Core.Cameras.ViewPort;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Viewport;
 using Kraken.Core.Layout;
-using Kraken.Core.Round;
 
 namespace HF12.Scenes
 {

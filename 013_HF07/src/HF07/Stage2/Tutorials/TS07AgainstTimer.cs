@@ -1,11 +1,9 @@
 using Core.Common.Attributes.Heist;
 using Core.Common.Helper;
 using Core.Common.Objects.Audio;
-using Core.Common.Objects.Heist;
 using Core.Common.Objects.Tutorials;
 using Core.Interfaces.Core.Audio;
 using HeistCore;
-using HeistCore.Common.Objects.Heist.Tutorials;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HF07.Scenes;
 using HF07.Stage1;
@@ -49,10 +47,10 @@ namespace HF07.Stage2.Tutorials
 
             _TextBox.ChangeText(_Data.TimerInRealPlayText, _Data.TextChangeTime);
 
-            new TimedCallback(_Data.TextChangeTime + _Data.WaitTextTime, EndTime: () =>
+            new TimedCallback(_Data.TextChangeTime + _Data.WaitTextTime, endCall: () =>
             {
                 this.EndState = true;
-            }, _Callbacks, TimedCallback.CallbackLevel.On);
+            }, _Callbacks, TimedCallback.CallbackLevel.Game);
         }
 
         protected override void OnExit()

@@ -1,4 +1,3 @@
-using HeistCore.Common.Objects.Heist.States;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Common.Attributes.Heist;
@@ -41,7 +40,7 @@ namespace HF07.Stage2.Tutorials
 
             _Popup.Visible = true;
 
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(false);
         }
 
         private void OnDimissed(BasePopup obj)

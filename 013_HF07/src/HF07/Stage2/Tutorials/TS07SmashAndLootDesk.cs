@@ -4,7 +4,6 @@ using Core.Common.Objects.Tutorials;
 using Core.Interfaces.Core.Audio;
 using HeistCore.States;
 using HeistCore.Interfaces.Tutorial.TapHand;
-using HF07.Interfaces;
 using HF07.Scenes;
 using Kraken.Core.Events;
 using OpenTK;

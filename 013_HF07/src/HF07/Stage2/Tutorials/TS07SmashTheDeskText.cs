@@ -1,9 +1,6 @@
 using HF07.Scenes;
 using Core.Common.Helper;
-using Core.Common.Objects.Heist;
-using Core.Common.Objects.Heist.Tutorials;
 using Core.Common.Objects.Tutorials;
-using HeistCore.Common.Objects.Heist.Tutorials;
 using HeistCore.States;
 using Kraken.Core;
 using Kraken.Core.Events;
@@ -39,10 +36,10 @@ namespace HF07.Stage2.Tutorials
 
             _TextBox.ChangeText(_Data.SmashInBlueText, _Data.TextChangeTime, () =>
             {
-                new TimedCallback(_Data.WaitTextTime, EndTime: () =>
+                new TimedCallback(_Data.WaitTextTime, endCall: () =>
                 {
                     this.EndState = true;
-                }, _Callbacks, TimedCallback.CallbackLevel.On);
+                }, _Callbacks, TimedCallback.CallbackLevel.Game);
             });
         }
 

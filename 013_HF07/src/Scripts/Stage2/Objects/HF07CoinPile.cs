@@ -13,7 +13,6 @@ using Kraken.Core.Events;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Layout;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
@@ -23,7 +22,7 @@ using Color = System.Drawing.Color;
 namespace HF07.Stage2.Objects
 {
 	[ObjectTag("HF07CoinPile")]
-	public sealed class HF07CoinPile : CustomObject, ICoinPile {
+	public sealed class HF07CoinPile : CustomObject, ICoinPile, IInputListener {
 		
 		private string _Callbacks;
 		

@@ -14,7 +14,6 @@ using Kraken.Core.Events;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Layout;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
@@ -23,7 +22,7 @@ using Color = System.Drawing.Color;
 
 namespace HF07.Stage2.Objects {
 	[ObjectTag("HF07OfficeBreakable")]
-	public sealed class HF07OfficeBreakable : CustomObject, IBreakableContainer, ICoinPileListener {
+	public sealed class HF07OfficeBreakable : CustomObject, IBreakableContainer, ICoinPileListener, IInputListener {
 		private readonly string _Callbacks;
 		private readonly ICoinPile _CoinPile;
 

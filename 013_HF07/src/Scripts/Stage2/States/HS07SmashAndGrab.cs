@@ -6,7 +6,6 @@ using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Heist.UI.Gold;
 using Core.Interfaces.Heist.UI.Timer;
 using HeistCore.Interfaces.WinDisplay;
-using Kraken.Core.Graphics.Layout;
 using Core.Common.Helper;
 using HeistCore.States;
 using Kraken.Core.Layout;

@@ -9,7 +9,6 @@ namespace HF07.Stage1.Objects {
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.Layout;
     using Core.Interfaces.Core.Audio;
-    using Kraken.Core.Assets.Keys;
     using OpenTK;
 
 
@@ -64,7 +63,7 @@ namespace HF07.Stage1.Objects {
                                 }
 
                                 topDust[i1].Visible = true;
-                            });
+                            }, false);
                 }
 
                 this._OpenDoors = this.GetAll<AnimSprite>(s => s.Name.StartsWith(this.Name + "-OpenDoor"))
@@ -143,7 +142,7 @@ namespace HF07.Stage1.Objects {
 
                 this.DoorsOpened();
             } else {
-                this._OpenDoors.First().AddEndAction(s => this.DoorsOpened());
+                this._OpenDoors.First().AddEndAction(s => this.DoorsOpened(), true);
 
                 foreach (var door in this._OpenDoors) {
                     door.Visible = true;

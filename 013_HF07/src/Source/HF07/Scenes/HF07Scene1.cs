@@ -11,7 +11,7 @@ namespace HF07.Scenes {
 
     public class HF07Scene1 : Scene {
 
-        private readonly Tweener _Tweener = new Tweener(dirtyCheck: true);
+        private readonly Tweener _Tweener = new Tweener(true);
 
         public ITransition Transition { get; private set; }
 

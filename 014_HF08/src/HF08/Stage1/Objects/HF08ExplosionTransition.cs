@@ -38,7 +38,7 @@ namespace HF08.Stage1.Objects
 
         public void Start()
         {
-            _ = _ExplosionAnim.AddFrameAction(7, e => FadeOut());
+            _ExplosionAnim.AddFrameAction(7, e => FadeOut(), true);
 
             _ExplosionAnim.Visible = true;
             _ExplosionAnim.Playing = true;

@@ -23,7 +23,7 @@ namespace HF09.Stage3.Objects
 	/// interaction triggered by the user input.
 	/// </summary>
 	[ObjectTag("HF09Stage3Helicopter")]
-	public sealed class HF09Stage3Helicopter : CustomObject, IStage3Helicopter
+	public sealed class HF09Stage3Helicopter : CustomObject, IStage3Helicopter, IInputListener
 	{
 		#region Fields
 

@@ -1,4 +1,3 @@
-using HeistReaders.ObjectCreation.Objects.Shapes;
 using HF09.Scenes;
 using HF09.Stage3.Interfaces;
 using Core.Common.Helper;

@@ -44,7 +44,7 @@ namespace HF10.Stage1.Objects.ShopKeeperAnimations
 			_HeadAnim.AddEndAction(anim =>
 			{
 				CompleteAction?.Invoke();
-			});
+			}, true);
 
 			_HeadAnim.Playing = true;
 		}

@@ -20,7 +20,7 @@ using OpenTK;
 namespace HF12.Stage1.Objects
 {
     [ObjectTag("HF12Cash")]
-    public sealed class HF12Cash : CustomObject, ICollectible
+    public sealed class HF12Cash : CustomObject, ICollectible, IInputListener
     {
         private readonly Sprite _CashSprite;
         private readonly IGlint _Glint;
@@ -31,7 +31,7 @@ namespace HF12.Stage1.Objects
         private readonly List<ICollectibleListener> _Listeners = new List<ICollectibleListener>();
 
         public HF12Cash(ParsedPackage package)
-            : base(package, compileFields: true, compileObjects: false)
+            : base(package)
         {
             _CashSprite = Get<Sprite>();
             TouchPriority = _CashSprite.Z;

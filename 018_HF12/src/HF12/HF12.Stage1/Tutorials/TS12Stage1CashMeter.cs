@@ -60,7 +60,7 @@ namespace HF12.Stage1.Tutorials
         {
             base.OnExit();
 
-            TimedCallbackManager.CancelGroup(CALLBACKS, suppressCompleteCallback: false);
+            TimedCallbackManager.CancelGroup(CALLBACKS);
             _Hand.Visible = false;
             _Hand.Stop();
             _TxtBox.ChangeSize(Vector2.Zero, TimeSpan.Zero);

@@ -6,7 +6,6 @@ using Core.Common.Attributes.Heist;
 using Core.Common.Helper;
 using Core.Interfaces.Core.Animations;
 using Core.Interfaces.Interaction;
-using Core.Scenes.Heist.Interfaces;
 using HF12.Scenes;
 using HF12.Stage1.Interfaces;
 using HF12.Stage1.States;
@@ -99,7 +98,7 @@ namespace HF12.Stage1.Tutorials
 
             _Tweener.TargetCancel(_Hand);
 
-            TimedCallbackManager.CancelGroup(CALLBACKS, suppressCompleteCallback: false);
+            TimedCallbackManager.CancelGroup(CALLBACKS);
             _Hand.Visible = false;
 
             foreach (var collectible in _Collectibles)

@@ -95,7 +95,7 @@ namespace HF12.Stage2.Objects
         #endregion
 
         public HF12SafeDial(ParsedPackage package)
-            : base(package, compileFields: true, compileObjects: false)
+            : base(package)
         {
             _Dial = Get<Sprite>(Name + "-Dial");
             _Glow = Get<Sprite>(Name + "-Glow");

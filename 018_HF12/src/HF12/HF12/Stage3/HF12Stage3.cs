@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using Core.Interfaces.Animations;
 using Core.Interfaces.Core.Animations;
 using Core.Interfaces.Heist.States;
 using HeistCore.Interfaces.Tutorial;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.Interfaces.Tutorial.TapHand;
 using HeistCore.States.Heist;
-using HeistCore.States.Interaction;
 using Core.Interfaces.Heist;
 using HF12.Stage3.States;
 using HF12.Stage3.Tutorials;

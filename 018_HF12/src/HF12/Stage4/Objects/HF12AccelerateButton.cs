@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 
 namespace HF12.Stage4.Objects
 {
@@ -34,7 +33,7 @@ namespace HF12.Stage4.Objects
         {
             this.FLASH_CALLBACKS = this.Name + "_FlashCallbacks";
             this._Button = this.Get<Button>();
-            this._LitSprite = this._Button.GetSprite(Button.ButtonSprites.Unlit);
+            this._LitSprite = this._Button.GetSprite(Button.ButtonSprites.LIT);
             this._FlashShader.HSVOffset = this.GetValue<OpenTK.Vector3>("ShaderOffset");
             this._Button.State = this.GetValue<Button.ButtonState>("ButtonInitialState");
 
@@ -43,7 +42,7 @@ namespace HF12.Stage4.Objects
         public void SetActive(bool active)
         {
             this._Button.InputEnabled = active;
-            this._Button.State = active ? Button.ButtonState.Unlit : Button.ButtonState.Disabled;
+            this._Button.State = active ? Button.ButtonState.ON : Button.ButtonState.INACTIVE;
         }
 
         private void _Button_OnPress(ClickableObject obj)

@@ -1,6 +1,5 @@
 using HeistCore.Interfaces.Alarm;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
@@ -60,7 +59,7 @@ namespace HF12.Stage4.Objects
             for (var i = 0; i < this._AlarmSprites.Count; i++)
             {
                 var sprite = this._AlarmSprites[i];
-                this._Tweener.Tween(sprite, new { Alpha = 1f }, this._FlashDuration, offset: i * this._FlashDuration).Repeat().Reflect();
+                this._Tweener.Tween(sprite, new { Alpha = 1f }, this._FlashDuration, delay: i * this._FlashDuration).Repeat().Reflect();
                 sprite.Visible = true;
             }
 

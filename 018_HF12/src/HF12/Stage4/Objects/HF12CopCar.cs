@@ -3,7 +3,6 @@ using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Layout;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Glide.Tween;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Core.Interfaces.Core.Audio;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Sprites;
 using System;
 using Kraken.Core.Graphics.Glide;

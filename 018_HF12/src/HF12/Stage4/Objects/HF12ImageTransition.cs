@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 
 namespace HF12.Stage4.Objects
 {
@@ -115,7 +114,7 @@ namespace HF12.Stage4.Objects
 
         public void Reset()
         {
-            this._TextBox.ChangeSize(Vector2.Zero);
+            this._TextBox.ChangeSize(Vector2.Zero, TimeSpan.Zero);
             this._Tweener.TargetCancel(this._Black);
             this._Black.Alpha = 0;
             this._Black.Visible = false;

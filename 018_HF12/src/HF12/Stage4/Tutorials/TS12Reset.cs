@@ -1,5 +1,4 @@
 using Core.Common.Attributes.Heist;
-using Core.Common.Core;
 using Core.Common.Objects.Animations.Popups;
 using Core.Interfaces.Core;
 using HeistCore;
@@ -38,7 +37,7 @@ namespace HF12.Stage4.Tutorials
             _Popup = PopupController.Instance.Create<RealPlayConfirmationPopup>();
             _Popup.OnDimissed += OnDismissed;
             _Popup.Visible = true;
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(false);
         }
 
         private void OnDismissed(BasePopup obj)

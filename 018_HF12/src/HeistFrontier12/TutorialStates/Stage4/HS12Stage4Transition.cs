@@ -2,7 +2,6 @@ using Core.Common.Attributes.Heist;
 using Core.Common.Helper;
 using Core.Interfaces.Core.Animations;
 using Core.Interfaces.Heist.UI.Attempts;
-using Core.Interfaces.Heist.UI.MessageBox;
 using HeistCore;
 using HeistCore.States;
 using HF12.Scenes;
@@ -11,7 +10,6 @@ using HF12.Stage4.Objects;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using OpenTK.Graphics;
-using OpenTK.Math;
 
 
 namespace HF12.Stage4.Tutorials

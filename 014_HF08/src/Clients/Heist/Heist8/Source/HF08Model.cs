@@ -87,7 +87,7 @@ namespace HF08
 
         public long GetNextItemValue(Stage2.Data.TramHeistData.ValueTier tier)
         {
-            if (tier == Stage2.Data.TramHeistData.ValueTier.Low)
+            if (tier == Stage2.Data.TramHeistData.ValueTier.LOW)
                 return _LowTierValues[_LowTierIndex];
 
             // Default to high value
@@ -97,7 +97,7 @@ namespace HF08
         public void ItemCollected(Stage2.Data.TramHeistData.ValueTier tier)
         {
             // Update value
-            if (tier == Stage2.Data.TramHeistData.ValueTier.Low)
+            if (tier == Stage2.Data.TramHeistData.ValueTier.LOW)
             {
                 CurrentWin += _LowTierValues[_LowTierIndex++];
             }

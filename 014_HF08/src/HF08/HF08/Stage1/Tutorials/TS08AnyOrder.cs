@@ -7,7 +7,6 @@ using HeistCore.States;
 using HF08.Scenes;
 using HF08.Stage1.Interfaces;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using OpenTK;
 
 namespace HF08.Stage1.Tutorials

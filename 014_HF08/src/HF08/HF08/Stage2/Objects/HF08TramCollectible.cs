@@ -13,7 +13,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using OpenTK;
-using CoreOrders = Core.Common.Constants.Orders;
 using GameObject = Kraken.Core.GameLogic.GameObject;
 
 namespace HF08.Stage2.Objects

@@ -71,7 +71,7 @@ namespace HF08.Stage2.States
 
         private void StartTramExplosion()
         {
-            _WheelSmoke.AddFrameAction(5, anim => _SparksComplete = true);
+            _WheelSmoke.AddFrameAction(5, anim => _SparksComplete = true, true);
 
             _SparksAnimRight.AddEndAction(anim =>
             {
@@ -80,13 +80,13 @@ namespace HF08.Stage2.States
                 _WheelSmoke.Playing = true;
                 _WheelSmoke.Visible = true;
                 _ExplosionSfx.Play();
-            });
+            }, true);
             _SparksAnimLeft.AddEndAction(anim =>
             {
                 _SparksAnimRight.Playing = true;
                 _SparksAnimRight.Visible = true;
                 _ExplosionSfx.Play();
-            });
+            }, true);
 
             _SparksAnimLeft.Playing = true;
             _SparksAnimLeft.Visible = true;

@@ -15,7 +15,7 @@ using OpenTK;
 namespace HF10.Stage1.Objects
 {
 	[ObjectTag("HF10Clothes")]
-	public sealed class HF10Clothes : CustomObject, IClothes
+	public sealed class HF10Clothes : CustomObject, IClothes, IInputListener
 	{
 		private readonly List<IClothesListener> _Listeners = new List<IClothesListener>();
 		private readonly Sprite _Sprite;

@@ -108,7 +108,7 @@ namespace HF10.Stage1.States
 				_Timer.Stop();
 				_Alarm.Start();
 
-				var callback = new TimedCallback(TimeSpan.FromSeconds(2), () => { EndState = true; }, null, TimedCallback.CallbackLevel.Persistent);
+				var callback = new TimedCallback(TimeSpan.FromSeconds(2), () => { EndState = true; }, null, TimedCallback.CallbackLevel.Game);
 				return;
 			}
 
@@ -125,7 +125,7 @@ namespace HF10.Stage1.States
 
 			_Timer.Stop();
 			var timerCallback = new TimedCallback(TimeSpan.FromSeconds(.2),
-				() => { EndState = true; }, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
+				() => { EndState = true; }, CALLBACKS, TimedCallback.CallbackLevel.Game);
 		}
 
 		public void OnAlert()
@@ -134,13 +134,13 @@ namespace HF10.Stage1.States
 			_ShopKeeper.Idle(timeout);
 
 			var timerCallback = new TimedCallback(TimeSpan.FromSeconds(timeout),
-				() => { _ShopKeeper.Distract(); }, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
+				() => { _ShopKeeper.Distract(); }, CALLBACKS, TimedCallback.CallbackLevel.Game);
 		}
 
 		public void OnDistracted()
 		{
 			var timerCallback = new TimedCallback(TimeSpan.FromSeconds(GetDuration(_Model.DistractedRange)),
-				() => { _ShopKeeper.Return(GetDuration(_Model.PeekRange)); }, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
+				() => { _ShopKeeper.Return(GetDuration(_Model.PeekRange)); }, CALLBACKS, TimedCallback.CallbackLevel.Game);
 		}
 
 		public void TimerCompleted(TimeSpan endTime)

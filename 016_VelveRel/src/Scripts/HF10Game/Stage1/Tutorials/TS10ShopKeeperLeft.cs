@@ -47,7 +47,7 @@ namespace HF10.Stage1.Tutorials
 			_TxtBox.ChangeText(_Data.ShopKeeperLeftText, _Data.TextChangeTime);
 
 			var timerCallback = new TimedCallback(_Data.TextChangeTime + _Data.WaitTextTime,
-				() => { EndState = true; }, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
+				() => { EndState = true; }, CALLBACKS, TimedCallback.CallbackLevel.Game);
 		}
 
 		protected override void OnExit()

@@ -114,7 +114,7 @@ namespace HF10.Stage1.Tutorials
 					_Tweener.Tween(_TapHand, new { Position = pos }, _Data.HandTravelTime, 0).OnComplete(MoveToNextItem);
 				},
 				CALLBACKS,
-				TimedCallback.CallbackLevel.Persistent);
+				TimedCallback.CallbackLevel.Game);
 		}
 
 		public void Collected(IClothes clothes)

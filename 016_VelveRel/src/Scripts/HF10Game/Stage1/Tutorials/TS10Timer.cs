@@ -45,8 +45,8 @@ namespace HF10.Stage1.Tutorials
 					{
 						_TutorialScene.Visible = false;
 						EndState = true;
-					}, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
-				}, CALLBACKS, TimedCallback.CallbackLevel.Persistent);
+					}, CALLBACKS, TimedCallback.CallbackLevel.Game);
+				}, CALLBACKS, TimedCallback.CallbackLevel.Game);
 		}
 
 		protected override void OnExit()

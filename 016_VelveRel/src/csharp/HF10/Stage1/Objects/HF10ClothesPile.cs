@@ -16,7 +16,7 @@ using OpenTK;
 namespace HF10.Stage1.Objects
 {
 	[ObjectTag("HF10ClothesPile")]
-	public sealed class HF10ClothesPile : CustomObject, IClothes
+	public sealed class HF10ClothesPile : CustomObject, IClothes, IInputListener
 	{
 		private readonly Sprite[] _Sprites;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Common.Data;
 using Core.Common.Helper;
 using Core.Data;
 using Core.Interfaces.Core.Audio;
@@ -11,7 +10,6 @@ using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
@@ -22,7 +20,7 @@ using OpenTK;
 namespace HF11.Stage1.Objects
 {
     [ObjectTag(nameof(HF11F1Wheel))]
-    public sealed class HF11F1Wheel : CustomObject, IF1Wheel
+    public sealed class HF11F1Wheel : CustomObject, IF1Wheel, IInputListener
     {
         private static readonly Random _Random = new Random(Environment.TickCount);
         private readonly Tweener _Tweener = new Tweener(true);
@@ -211,7 +209,7 @@ namespace HF11.Stage1.Objects
             }
 
             TimedCallbackManager.CancelGroup(_FlickerCallbackGroup, false);
-            _Wheel.ApplyTimedShader(_FlickerShader, _FlickerDuration, _FlickerCallbackGroup);
+            SpriteExtensions.ApplyTimedShader(_Wheel, _FlickerShader, _FlickerDuration, _FlickerCallbackGroup);
             
             for (int i = _Listeners.Count - 1; i >= 0; i--)
             {

@@ -64,7 +64,7 @@ namespace HF11.Stage1.Objects
         {
             if (_SoundIndex >= _Sounds.Length)
             {
-                Logger.Log(Logger.LogType.Warning, $"{Name} cannot play a track because all songs have been played");
+                Logger.Log(Logger.LogType.WARNING, $"{Name} cannot play a track because all songs have been played");
                 return;
             }
 

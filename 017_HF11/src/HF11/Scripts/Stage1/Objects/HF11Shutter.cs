@@ -7,7 +7,6 @@ using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Layout;
 using OpenTK;
 

@@ -11,8 +11,6 @@ using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Glide.Interopolations;
-using Kraken.Core.Graphics.Glide.Tween;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -245,7 +243,7 @@ namespace HF11.Stage2.Objects
                            }, speed);
 
             _Tweener.Tween(_RevSfx,
-                           new { Pitch = MathHelper.Lerp(_MinRevPitch, _MaxRevPitch, Progress) }, speed);
+                           new { Pitch = Core.Common.Helper.MathMethods.Lerp(_MinRevPitch, _MaxRevPitch, Progress) }, speed);
         }
 
         public void Reset()

@@ -1,7 +1,6 @@
 using HeistCore.Data.Tutorial;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.Interfaces.ObjectCreation.Attributes;
 using Kraken.Core.Language;
 
 namespace HF12.Stage2.Tutorials

@@ -2,7 +2,6 @@ using System;
 using Core.Common.Helper;
 using Core.Common.Objects.Tutorials;
 using Core.Interfaces.Heist.UI.Attempts;
-using Core.Interfaces.Heist.UI.Collection;
 using Core.Interfaces.Heist.UI.Timer;
 using HF12.Scenes;
 using HF12.Stage2.Interfaces;

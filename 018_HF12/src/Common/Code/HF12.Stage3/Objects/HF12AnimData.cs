@@ -1,7 +1,6 @@
 using HF12.Stage3.Interfaces;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.Interfaces.ObjectCreation.Attributes;
 using Kraken.Core.Graphics.Sprites;
 using OpenTK;
 using System;

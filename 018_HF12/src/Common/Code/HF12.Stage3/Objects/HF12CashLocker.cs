@@ -4,7 +4,6 @@ using Core.Interfaces.Core.Audio;
 using HF12.Stage3.Interfaces;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.Interfaces.ObjectCreation.Attributes;
 using Kraken.Core.Graphics.Sprites;
 
 namespace HF12.Stage3.Objects
@@ -46,7 +45,7 @@ namespace HF12.Stage3.Objects
                 {
                     listener.OnLockerOpened();
                 }
-            });
+            }, true);
 
             _HandleTurnAnim.AddEndAction(anim =>
             {
@@ -54,7 +53,7 @@ namespace HF12.Stage3.Objects
                 _DoorOpenAnim.Visible = true;
                 _DoorOpenAnim.Restart();
                 _DoorOpenSfx.Play();
-            });
+            }, true);
 
             _HandleTurnAnim.Visible = true;
             _HandleTurnAnim.Restart();

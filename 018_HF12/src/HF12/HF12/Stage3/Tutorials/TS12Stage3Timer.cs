@@ -1,17 +1,13 @@
 using System;
 using Core.Common.Helper;
-using Core.Common.Interaction;
-using Core.Common.Layout;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Core.Animations;
 using HeistCore.Interfaces.Tutorial;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.Interfaces.Tutorial.TapHand;
 using HeistCore.States;
-using HeistCore.States.Interaction;
 using HF12.Scenes;
 using HeistCore.States.Heist;
-using Kraken.Core.Common.Debug;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;
 using OpenTK;

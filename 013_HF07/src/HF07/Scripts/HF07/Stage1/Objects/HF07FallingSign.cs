@@ -1,17 +1,12 @@
 using System;
 using Core.Common.Helper;
 using Core.Interfaces.Core;
-using Core.Interfaces.Heist.HintSystem;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
 using OpenTK;
-using Core.Common.Objects.Hotspots;
-using Core.Common.Stages.States.Hotspot;
-using Core.Common.Stages.States.Idle;
-using Core.Common.Stages.States.HintSystem;
 
 namespace HF07.Stage1.Objects
 {

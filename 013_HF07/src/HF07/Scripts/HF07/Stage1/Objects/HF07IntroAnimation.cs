@@ -39,7 +39,7 @@ namespace HF07.Stage1.Objects
 		{
 		    _Animation = Get<AnimSprite>(nameof(HF07IntroAnimation));
             _Animation.CurrentFrame = 0;
-			_Animation.AddEndAction(s => FadeToOffice());
+			_Animation.AddEndAction(s => FadeToOffice(), true);
 			_Animation.Playing = true;
 			_Animation.Visible = true;
             _DoorsOpenedSoundEffect.Play();

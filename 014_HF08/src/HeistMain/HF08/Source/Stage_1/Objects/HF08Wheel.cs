@@ -218,11 +218,11 @@ namespace HF08.Stage1.Objects
                 {
                     foreach (var spr in this._Sprites.Where(s => s.Visible))
                     {
-                        spr.SetCustomShader();
+                        spr.SetCustomShader(null);
                     }
                 },
                 GLOW_CALLBACKS,
-                TimedCallback.CallbackLevel.Scene);
+                TimedCallback.CallbackLevel.Game);
 
             foreach (var listener in this._Listeners)
             {
@@ -287,7 +287,7 @@ namespace HF08.Stage1.Objects
             TimedCallbackManager.CancelGroup(GLOW_CALLBACKS);
             foreach (var sprite in this._Sprites)
             {
-                sprite.SetCustomShader();
+                sprite.SetCustomShader(null);
             }
 
             // if the stage was skipped, show all damage
@@ -309,7 +309,7 @@ namespace HF08.Stage1.Objects
                 {
                     this._Listeners[i].OnBreak(this);
                 }
-            });
+            }, true);
 
             // break sparks left
             this._BreakSparksLeft.AddEndAction(anim =>
@@ -317,7 +317,7 @@ namespace HF08.Stage1.Objects
                 this._BreakSparksRight.Visible = true;
                 this._BreakSparksRight.Restart();
                 this._BreakSfx.Play();
-            });
+            }, true);
 
             // break sparks right
             this._BreakSparksRight.AddEndAction(anim =>
@@ -325,7 +325,7 @@ namespace HF08.Stage1.Objects
                 this._BreakSmoke.Visible = true;
                 this._BreakSmoke.Restart();
                 this._BreakSfx.Play();
-            });
+            }, true);
 
             // start the left break sparks
             this._BreakSparksLeft.Visible = true;
@@ -440,7 +440,7 @@ namespace HF08.Stage1.Objects
 
             foreach (var sprite in this._Sprites)
             {
-                sprite.SetCustomShader();
+                sprite.SetCustomShader(null);
             }
 
             foreach (var copy in this._SparkCopies)

@@ -22,7 +22,7 @@ using OpenTK;
 namespace HF09.Stage2.Objects
 {
 	[ObjectTagAttribute("HF09Stage2Helicopter")]
-	public sealed class HF09Stage2Helicopter : CustomObject, IStage2Helicopter
+	public sealed class HF09Stage2Helicopter : CustomObject, IStage2Helicopter, IInputListener
 	{
 		private readonly string _Callbacks;
 

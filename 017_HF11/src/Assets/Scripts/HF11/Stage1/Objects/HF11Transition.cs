@@ -15,7 +15,7 @@ namespace HF11.Stage1.Objects
         private readonly Sprite _BlackSprite;
         private readonly float _TransitionDurationInSeconds;
 
-        private readonly Tweener _Tweener = new Tweener(realtime: true);
+        private readonly Tweener _Tweener = new Tweener(true);
         private readonly List<ITransitionListener> _Listeners = new List<ITransitionListener>();
 
         public HF11Transition(ParsedPackage package)

@@ -28,7 +28,7 @@ namespace HF11.Stage1.Objects
         private readonly NinePatchTextBox _TextBox;
         private readonly string _Text;
 
-        private readonly Tweener _Tweener = new Tweener(realtime: true);
+        private readonly Tweener _Tweener = new Tweener(true);
         private readonly List<IF1ImageTransitionListener> _Listeners = new List<IF1ImageTransitionListener>();
 
         public HF11TransitionImage(ParsedPackage package)

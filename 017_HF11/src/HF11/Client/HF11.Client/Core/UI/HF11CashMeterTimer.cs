@@ -2,12 +2,10 @@ namespace HF11.UI
 {
     using System;
     using System.Collections.Generic;
-    using Core.Common.CustomAttributes;
     using HeistCore.Information;
     using Kraken.Core.Assets.PackageData;
     using Kraken.Core.Graphics;
     using Kraken.Core.Graphics.Glide;
-    using Kraken.Core.Graphics.Glide.Tween;
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.GameLogic;
     using HF11.UI.Interfaces;
@@ -71,13 +69,11 @@ namespace HF11.UI
             this.Playing = true;
 
             this._Tweener.Tween(this._ProgressBar,
-                    new {Colour = this._FlashColour}, this._FlashTweenDuration,
-                    startTweening: true)
+                    new {Colour = this._FlashColour}, this._FlashTweenDuration)
                 .Repeat()
                 .Reflect();
 
-            this._Tweener.Tween(this, new {VisualCash = 0}, (float) this._Duration.TotalSeconds,
-                startTweening: true)
+            this._Tweener.Tween(this, new {VisualCash = 0}, (float) this._Duration.TotalSeconds)
                 .OnComplete(() =>
                 {
                     this._Tweener.TargetCancel(this._ProgressBar);
@@ -147,8 +143,7 @@ namespace HF11.UI
                 this.Cash = this.MaxCash;
             }
 
-            this._Tweener.Tween(this, new {VisualCash = this.Cash}, (float) updateTime.TotalSeconds,
-                startTweening: true);
+            this._Tweener.Tween(this, new {VisualCash = this.Cash}, (float) updateTime.TotalSeconds);
         }
 
         public void Reset()

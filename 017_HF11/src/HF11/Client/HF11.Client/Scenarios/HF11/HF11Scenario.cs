@@ -3,7 +3,6 @@ namespace HF11
     using System;
     using System.Collections.Generic;
     using Core.Common.Attributes.Heist;
-    using Core.Common.CustomAttributes;
     using Core.Data.Server.Town;
     using Core.Interfaces;
     using Core.Interfaces.Heist;

@@ -1,7 +1,6 @@
 namespace HF11.Stage2.Objects
 {
     using System;
-    using Core.Common.CustomAttributes;
     using Kraken.Core.GameLogic;
     using Kraken.Core.Graphics.Glide;
     using Kraken.Core.Graphics.Sprites;
@@ -40,7 +39,7 @@ namespace HF11.Stage2.Objects
         {
             this._Car.SetWorldScaleOrigin(this._EscapeOrigin);
             this._Tweener.Tween(this._Car, new { ColumnIndex = 0, RowIndex = 0 },
-                    this._EscapeTime, startTweening: true)
+                    this._EscapeTime)
                 .Ease(this._EscapeEase)
                 .OnComplete(() =>
                     {

@@ -1,11 +1,8 @@
 using System;
-using Core.Common.Extensions;
 using Core.Common.Objects.Tutorials;
 using Core.Data.Server.Responses;
-using HeistCore.Helpers;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.States;
-using HeistCore.Tutorial;
 using Kraken.Core.Events;
 using OpenTK;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Common.Extensions;
 using Core.Common.Objects.Tutorials;
 using Core.Data.Server.Responses;
 using Core.Interfaces.Core.Audio;
@@ -9,7 +8,6 @@ using Core.Interfaces.Heist;
 using Core.Interfaces.Interaction;
 using HeistCore.Interfaces.Tutorial.TapHand;
 using HeistCore.States;
-using HeistCore.Tutorial;
 using HF08.Stage2.Interfaces;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Glide;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Core.Common.Extensions;
 using Core.Common.Objects.Animations.Popups;
 using Core.Data.Server.Responses;
 using Core.Interfaces.Core;
@@ -36,7 +35,7 @@ namespace HF08.Stage2.Tutorials
             _Popup = PopupController.Instance.Create<RealPlayConfirmationPopup>();
             _Popup.OnDimissed += OnDimissed;
             _Popup.Visible = true;
-            _Popup.StartAnimatingIn();
+            _Popup.StartAnimatingIn(false);
         }
 
         private void OnDimissed(BasePopup obj)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Core.Common.Attributes.Heist;
-using Core.Common.Extensions;
 using Core.Data.Server.Responses;
 using Core.Interfaces.Core.Audio;
 using Core.Interfaces.Heist.UI.ProgressBar;
@@ -66,7 +65,7 @@ namespace HF08.Stage2.Tutorials
             _WheelSmoke.AddFrameAction(5, anim =>
             {
                 _SparksComplete = true;
-            });
+            }, true);
 
             _SparksAnimRight.AddEndAction(anim =>
             {
@@ -75,14 +74,14 @@ namespace HF08.Stage2.Tutorials
                 _WheelSmoke.Playing = true;
                 _WheelSmoke.Visible = true;
                 _ExplosionSfx.Play();
-            });
+            }, true);
 
             _SparksAnimLeft.AddEndAction(anim =>
             {
                 _SparksAnimRight.Playing = true;
                 _SparksAnimRight.Visible = true;
                 _ExplosionSfx.Play();
-            });
+            }, true);
 
             _SparksAnimLeft.Playing = true;
             _SparksAnimLeft.Visible = true;
@@ -98,7 +97,7 @@ namespace HF08.Stage2.Tutorials
         {
             HeistUI.SetConfiguration("HF08UIConfig-TutorialStage2");
             _DamageBar.Reset();
-            _DamageBar.SetProgress(0);
+            _DamageBar.SetProgress(0, TimeSpan.Zero);
 
             _ToScene.Visible = true;
 
@@ -136,7 +135,7 @@ namespace HF08.Stage2.Tutorials
             base.OnExit();
 
             _DamageBar.Reset();
-            _DamageBar.SetProgress(0);
+            _DamageBar.SetProgress(0, TimeSpan.Zero);
 
             _ExplosionTransition?.DeregisterListener(this);
             _ExplosionTransition.Skip();

@@ -6,6 +6,7 @@ using HeistCore.States;
 using HF12.Scenes;
 using HF12.Stage2.Interfaces;
 using Kraken.Core;
+using Core.Common.Helper;
 
 namespace HF12.Stage2.States
 {

@@ -38,9 +38,9 @@ namespace HF12.Stage2.Tutorials
             _TextBox.ChangeText(_Data2.FillToOpenSafeText, _Data2.TextChangeTime);
 
             new TimedCallback(
-                timeToInvoke: _Data2.TextChangeTime + _Data2.WaitTextTime,
-                callback: Easy,
-                CallbackGroup: Callbacks);
+                waitTime: _Data2.TextChangeTime + _Data2.WaitTextTime,
+                endCall: Easy,
+                groupName: Callbacks);
         }
 
         private void Easy()
@@ -50,16 +50,16 @@ namespace HF12.Stage2.Tutorials
             _TextBox.ChangeText(_Data2.EasyText, _Data2.TextChangeTime);
 
             new TimedCallback(
-                timeToInvoke: _Data2.TextChangeTime + _Data2.WaitTextTime,
-                callback: () =>
+                waitTime: _Data2.TextChangeTime + _Data2.WaitTextTime,
+                endCall: () =>
                 {
                     _TextBox.ChangeSize(Vector2.Zero, _Data2.TextChangeTime);
                     new TimedCallback(
-                        timeToInvoke: _Data2.TextChangeTime,
-                        callback: () => this.EndState = true,
-                        CallbackGroup: Callbacks);
+                        waitTime: _Data2.TextChangeTime,
+                        endCall: () => this.EndState = true,
+                        groupName: Callbacks);
                 },
-                CallbackGroup: Callbacks);
+                groupName: Callbacks);
         }
 
         protected override void OnExit()

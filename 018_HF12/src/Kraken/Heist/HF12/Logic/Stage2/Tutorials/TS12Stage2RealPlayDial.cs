@@ -42,17 +42,17 @@ namespace HF12.Stage2.Tutorials
             _TextBox.ChangeText(_Data2.RealPlayDialText, _Data2.TextChangeTime);
 
             new TimedCallback(
-                timeToInvoke: _Data2.WaitTextTime + _Data2.TextChangeTime,
-                callback: () =>
+                waitTime: _Data2.WaitTextTime + _Data2.TextChangeTime,
+                endCall: () =>
                 {
                     _TextBox.ChangeText(_Data2.DialPastGreenText, _Data2.TextChangeTime); 
 
                     new TimedCallback(
-                        timeToInvoke: _Data2.WaitTextTime + _Data2.TextChangeTime,
-                        callback: ShowDialError,
-                        CallbackGroup: Callbacks);
+                        waitTime: _Data2.WaitTextTime + _Data2.TextChangeTime,
+                        endCall: ShowDialError,
+                        groupName: Callbacks);
                 },
-                CallbackGroup: Callbacks);
+                groupName: Callbacks);
         }
 
         protected override void OnExit()
@@ -76,9 +76,9 @@ namespace HF12.Stage2.Tutorials
             _Dial.FailedAttempt();
             
             new TimedCallback(
-                timeToInvoke: TimeSpan.FromSeconds(_Data2.ShowDialErrorSeconds),
-                callback: () => this.EndState = true,
-                CallbackGroup: Callbacks);
+                waitTime: TimeSpan.FromSeconds(_Data2.ShowDialErrorSeconds),
+                endCall: () => this.EndState = true,
+                groupName: Callbacks);
         }
 
         #region ISafeDialListener

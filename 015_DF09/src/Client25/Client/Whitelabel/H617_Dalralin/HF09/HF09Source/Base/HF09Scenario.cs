@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Core.Common.Attributes.Heist;
-using Core.Common.Heist;
 using Core.Data.Server.Responses;
 using Core.Data.Server.Town;
 using Core.Interfaces;

@@ -11,21 +11,16 @@ using Core.Interfaces.Heist.UI.Attempts;
 
 using HeistCore;
 using HeistCore.Data.Tutorial;
-using HeistCore.Data.UI.Sets.Attempts;
-using HeistCore.Component.Tutorial.Spotlight;
 using HeistCore.Interfaces.Tutorial.PointHand;
 using HeistCore.Popups;
 using HeistCore.States;
-using HeistCore.Tutorial;
 
 using HF09.Scenes;
 using HF09.Stage3.Interfaces;
-using Kraken.Core.Animations;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Language;
-using Kraken.Core.Tween;
 using OpenTK;
 
 namespace HF09.Stage3.Tutorials
@@ -292,8 +287,8 @@ namespace HF09.Stage3.Tutorials
                 _WinWindowDuration = TimeSpan.Zero;
             }
             _WinCondition = winCondition;
-            _Helicopter.Rope.Statue.SetGlow(_WinCondition);
-            _Plinth.SetGlow(_WinCondition);
+            _Helicopter.Rope.Statue.SetGlow(_WinCondition, false);
+            _Plinth.SetGlow(_WinCondition, false);
         }
 
         public void OnPressed(IStage3Helicopter helicopter)
@@ -313,8 +308,8 @@ namespace HF09.Stage3.Tutorials
 
         public void OnDropAttempt(IStage3Helicopter helicopter, bool success)
         {
-            _Helicopter.Rope.Statue.SetGlow(false);
-            _Plinth.SetGlow(false);
+            _Helicopter.Rope.Statue.SetGlow(false, false);
+            _Plinth.SetGlow(false, false);
 
             if (success)
             {

@@ -50,7 +50,7 @@ namespace HF10.Stage1.Tutorials
             if (_ShopKeeper.IsAlert())
                 OnAlert();
             else
-                _ShopKeeper.Return();
+                _ShopKeeper.Return(0f);
         }
 
         protected override void OnExit()
@@ -60,7 +60,7 @@ namespace HF10.Stage1.Tutorials
             _ShopKeeper.DeregisterListener(this);
 
             _Alarm.Stop();
-            _ShopKeeper.Idle();
+            _ShopKeeper.Idle(0f);
 
             TimedCallbackManager.CancelGroup(_Callbacks);
         }
