@@ -4,12 +4,9 @@ using System;
 using System.Collections.Generic;
 using Core.Interfaces.Core.Audio;
 using Core.Common.Helper;
-using Core.Common.Helper.Scenes;
 using Core.Interfaces;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.Data;
-using Core.Interfaces.Cosmos;
-using Core.Interfaces.PlayerCache;
 using Core.Interfaces.Scenes;
 using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Popups.Animators;
@@ -18,7 +15,6 @@ using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Language;
 using Kraken.Core.Layout;
-using Kraken.Core.Physics.World;
 using Kraken.Core.Platform;
 
 #endregion

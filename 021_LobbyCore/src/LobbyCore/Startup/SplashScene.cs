@@ -1,20 +1,14 @@
 #region
 
 using System;
-using Core.Common.Helper.Scenes;
 using Core.Interfaces;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Scenes;
 using Kraken.Core;
 using Kraken.Core.Assets;
-using Kraken.Core.Effects;
-using Kraken.Core.GameLogic.Templates;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Language;
 using Kraken.Core.Layout;
-using Kraken.Core.Mathematics.Interpolation;
-using Kraken.Core.Physics.World;
-using Kraken.Core.Timing;
 
 #endregion
 

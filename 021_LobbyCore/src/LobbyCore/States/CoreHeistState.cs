@@ -63,7 +63,7 @@ namespace LobbyCore.States.Heist
         {
             if (_Scenario != null)
             {
-                _Mediator.GetService<IGameUI>().Get<ICreditComponent>().AddCredit(_Scenario.Model.CurrentWin);
+                _Mediator.GetService<IGameUI>().Get<ICreditComponent>().AddCredit(_Scenario.Model.CurrentWin, TimeSpan.Zero);
             }
             _TownTransition = _Mediator.Create<IHeistToTownTransition>();
             _TownTransition.RegisterListener(this);

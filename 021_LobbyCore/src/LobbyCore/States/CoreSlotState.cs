@@ -49,7 +49,7 @@ namespace LobbyCore.States.Slot
         {
             base.OnEnter();
 
-            GraphicsManager.GetWindow().GetRenderEngine().SetClearColour(new Colour(0, 0, 0, 0));
+            GraphicsManager.GetWindow(0).GetRenderEngine().SetClearColour(new Colour(0, 0, 0, 0));
 
             _CreditWheelScene = _Mediator.GetService<ICreditWheelScene>();
             _CreditWheelScene.RegisterListener(this);
@@ -59,11 +59,11 @@ namespace LobbyCore.States.Slot
             _SlotInstance.RegisterListener(this);
 
             _PlayerJourneyRecord = _Mediator.GetService<IPlayerJourneyRecord>();
-            if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.ThirdSlotModal))
+            if (!_PlayerJourneyRecord.IsComplete(PlayerJourneyStep.SLOT))
             {
                 var playerJourneyPopupInstance = _Mediator.Create<IPlayerJourneyPopup>();
                 playerJourneyPopupInstance.RegisterListener(this);
-                playerJourneyPopupInstance.Display(PlayerJourneyStep.ThirdSlotModal);
+                playerJourneyPopupInstance.Display(PlayerJourneyStep.SLOT);
             }
             else
             {
@@ -73,7 +73,7 @@ namespace LobbyCore.States.Slot
 
         protected override void OnExit()
         {
-            GraphicsManager.GetWindow().GetRenderEngine().SetClearColour(new Colour(0, 0, 0, 1));
+            GraphicsManager.GetWindow(0).GetRenderEngine().SetClearColour(new Colour(0, 0, 0, 1));
 
             _SlotInstance.DeregisterListener(this);
 
@@ -101,7 +101,7 @@ namespace LobbyCore.States.Slot
         {
             switch (destination)
             {
-                case TravelDestination.Town:
+                case TravelDestination.TOWN:
                     _SlotToTownTransition = _Mediator.Create<ISlotToTownTransition>();
                     _SlotToTownTransition.RegisterListener(this);
                     var townId = string.IsNullOrEmpty(id) ? _TownId : id;

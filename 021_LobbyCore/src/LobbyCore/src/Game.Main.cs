@@ -61,7 +61,6 @@ using CALLANIX.Modules.Store.Controllers;
 using CALLANIX.Modules.Store.Instance;
 using CALLANIX.Modules.Store.Scenes;
 using CALLANIX.Modules.Store.States.Store;
-using Kraken.Core.Data;
 using AnnounceServer;
 using Marketing.Services;
 
@@ -86,7 +85,7 @@ namespace LobbyCore
 
 		protected override bool Init()
 		{
-			NativeEventDefinition.DefineAllEvents(typeof(Core.Common.Events.Defined));
+			NativeEventDefinition.DefineAllEvents(new[] { typeof(Core.Common.Events.Defined) });
 			GraphicsManager.RequestWindow(CreateWindowRequest());
 			GraphicsManager.StaticInit();
 

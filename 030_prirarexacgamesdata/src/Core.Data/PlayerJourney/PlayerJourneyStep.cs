@@ -46,5 +46,11 @@ namespace Core.Data.PlayerJourney
         /// </summary>
         [PlayerStepName("Highroller_Travel")]
         HIGHROLLER_TRAVEL,
+
+        /// <summary>
+        /// The popup that hands a returning legacy player the credits of their old account
+        /// </summary>
+        [PlayerStepName("CollectLegacyCredits")]
+        COLLECT_LEGACY_CREDITS,
     }
 }

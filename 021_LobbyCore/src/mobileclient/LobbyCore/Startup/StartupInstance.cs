@@ -1,3 +1,4 @@
+using Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using Core.Common.Objects.Development;
@@ -130,7 +131,7 @@ namespace LobbyCore.Startup
 				_StateFlowCompleted = true;
 				AttemptTravelToInitialTown();
 			};
-			_StartupStateStack.Start();
+			_StartupStateStack.Start(null);
 		}
 		
 

@@ -45,7 +45,7 @@ namespace LobbyCore.Startup.Loading
         }
         catch
         {
-          Logger.Log(Logger.LogType.Error, "Debug pack is not included, so debug objects were not created");
+          Logger.Log(Logger.LogType.ERROR, "Debug pack is not included, so debug objects were not created");
         }
       }
 

@@ -1,30 +1,21 @@
-using Common.Helper;
 using Core;
 using Core.Data.GameEvents;
 using Core.Data.Town;
-using Core.Data.User.Services.MissionsService;
 using Core.Interfaces.Core;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.Core.GameEvents;
 using Core.Interfaces.GameStructure;
-using Core.Interfaces.Plugins;
-using Core.Interfaces.User.Services.MissionsService;
 using Core.Interfaces.Server;
 using Core.Interfaces.Transitions;
 using Core.Interfaces.UI;
 using Core.Interfaces.UI.Popups;
 using Kraken.Core.Language;
-using Social.Core;
-using Social.Instance.Managers;
-using Common.Services;
-using Core.Data.User.Services.InboxService;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 using LobbyCore.States.Town;
 using LobbyCore.States.WorldMap;
 using System;
 using Core.Interfaces;
-using Core.Interfaces.Services;
 
 namespace LobbyCore.States.Startup
 {
@@ -58,7 +49,7 @@ namespace LobbyCore.States.Startup
 			_TownTransition = _Mediator.Create<IStartupToTownTransition>();
 			_TownTransition.RegisterListener(this);
 			_TownTransition.Start(_Mediator, _TownId);
-			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.HomeScreenLoaded);
+			_Mediator.GetService<IPlayerEventService>().TriggerEvent(PlayerEvent.Type.GAME_LAUNCH);
 		}
 
 		protected override void OnExit()

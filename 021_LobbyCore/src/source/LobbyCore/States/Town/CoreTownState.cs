@@ -6,24 +6,18 @@ using Core.Data.Server.Messages;
 using Core.Data.Server.Responses;
 using Core.Data.Server.Town;
 using Core.Data.Town;
-using Core.Data.Town.Sequences;
-using Core.Data.Town.Sequences.Instance.Casino;
 using Core.Interfaces.Core.Data;
 using Core.Interfaces.GameStructure;
 using Core.Interfaces.PlayerJourney;
-using Core.Interfaces.Services;
 using Core.Interfaces.Server;
 using Core.Interfaces.Towns;
 using Core.Interfaces.Towns.Instance;
-using Core.Interfaces.Towns.Sequences;
 using Core.Interfaces.Transitions;
 using Core.Interfaces.UI;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Popups;
-using Core.Interfaces.User;
 using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.DataManagement;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Language;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
@@ -119,15 +113,15 @@ namespace LobbyCore.States.Town
 					  {
 						   var playerJourney = _Mediator.GetService<IPlayerJourneyRecord>();
 
-						   if (!playerJourney.IsComplete(Core.Data.PlayerJourney.PlayerJourneyStep.CollectLegacyCredits))
+						   if (!playerJourney.IsComplete(Core.Data.PlayerJourney.PlayerJourneyStep.COLLECT_LEGACY_CREDITS))
 						   {
 								var journeyRecord = _Mediator.Create<IPlayerJourneyPopup>();
 								journeyRecord.OnStepComplete += step =>
 								 {
-									 playerJourney.Complete(Core.Data.PlayerJourney.PlayerJourneyStep.CollectLegacyCredits);
+									 playerJourney.Complete(Core.Data.PlayerJourney.PlayerJourneyStep.COLLECT_LEGACY_CREDITS);
 									 EnterTown();
 								 };
-								journeyRecord.Display(Core.Data.PlayerJourney.PlayerJourneyStep.CollectLegacyCredits);                              
+								journeyRecord.Display(Core.Data.PlayerJourney.PlayerJourneyStep.COLLECT_LEGACY_CREDITS);                              
 						   }
 						   else
 						   {
@@ -153,7 +147,7 @@ namespace LobbyCore.States.Town
 		{
 			switch (destination)
 			{
-				case TravelDestination.Slot:
+				case TravelDestination.SLOT:
 
 					_SlotData = _TownInstance.TownData.SlotData.FirstOrDefault(s => s.ID == id);
 					_SlotTransition = _Mediator.Create<ITownToSlotTransition>();
@@ -161,7 +155,7 @@ namespace LobbyCore.States.Town
 					_SlotTransition.Start(_Mediator, _SlotData.ID, _SlotData.NrgsId, _TownId);
 					break;
 
-				case TravelDestination.Heist:
+				case TravelDestination.HEIST:
 
 					_HeistData = _TownInstance.TownData.HeistData.FirstOrDefault(s => s.ID == id);
 					_HeistTransition = _Mediator.Create<ITownToHeistTransition>();
@@ -169,14 +163,14 @@ namespace LobbyCore.States.Town
 					_HeistTransition.Start(_Mediator, _TownId, _HeistData);
 					break;
 
-				case TravelDestination.WorldMap:
+				case TravelDestination.WORLD:
 
 					_WorldMapTransition = _Mediator.Create<ITownToWorldMapTransition>();
 					_WorldMapTransition.RegisterListener(this);
 					_WorldMapTransition.Start(_Mediator);
 					break;
 
-				case TravelDestination.Town:
+				case TravelDestination.TOWN:
 					_NextTown = id;
 					_TownToTownTransition = _Mediator.Create<ITownToTownTransition>();
 					_TownToTownTransition.RegisterListener(this);

@@ -1,12 +1,8 @@
 using System;
 using Core;
 using Core.Interfaces;
-using Core.Interfaces.Core.Utilities;
-using Core.Interfaces.Progression.Rule;
 using Kraken.Core.Audio;
-using Kraken.Core.DI;
 using Kraken.Core.GameLogic;
-using Kraken.Core.GameLogic.DataManagement;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Platform;
 using Kraken.Core.Platform.Pals;
@@ -43,7 +39,7 @@ namespace LobbyCore.States.Startup.Substates
 
             DataManager.SetGameValue("PowerSaverEnabled", powerSaveEnabled); //Make sure we actually set the value in the datamanager even if we haven't touched the tweaks panel. 
 
-            PalGateway.ActivePal.ForcePlatformIndex(powerSaveEnabled ? BasePal.PlatformPerformanceIndex.Low : BasePal.PlatformPerformanceIndex.High);
+            PalGateway.ActivePal.ForcePlatformIndex(powerSaveEnabled ? BasePal.PlatformPerformanceIndex.LOW : BasePal.PlatformPerformanceIndex.HIGH);
 
         }
         

@@ -8,11 +8,9 @@ using Core.Interfaces.Scenes;
 using Core.Interfaces.Server;
 using Core.Interfaces.UI.Popups;
 using Core.Interfaces.UI.Popups.Listeners;
-using Core.Interfaces.UI.Popups.PopupDefinitions;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Language;
-using Kraken.Core.SignalSystem;
 using Kraken.Core.SlotTemplate.States.DefaultStates;
 
 namespace LobbyCore.States.Startup.Substates
