@@ -16,7 +16,7 @@ namespace LobbyAndroid.Source
 
         public bool OnTouch(View v, MotionEvent e)
         {
-            var window = GraphicsManager.GetWindow();
+            var window = GraphicsManager.GetWindow(0);
             var index = ((int)e.Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
             index = e.ActionIndex;
             var id = e.GetPointerId(index);

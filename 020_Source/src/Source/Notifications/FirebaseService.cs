@@ -1,6 +1,5 @@
 using Firebase.Messaging;
 using Android.App;
-using Kraken.Android.Messenger;
 
 namespace LobbyAndroid.Source.Notifications
 {

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Widget;
+using Kraken.Android;
 using Kraken.Core.Platform;
 using System;
 

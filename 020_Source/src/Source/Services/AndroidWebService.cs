@@ -4,7 +4,6 @@ using Android.Net;
 using Android.OS;
 using Kraken.Android;
 using Kraken.Core.Platform;
-using Kraken.Core.Utility;
 using System;
 
 namespace LobbyAndroid.Source.Services

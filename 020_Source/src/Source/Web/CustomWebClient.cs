@@ -3,7 +3,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Webkit;
 using Android.Graphics;
-using Kraken.Core.Utility;
 using Kraken.Core.Events;
 using Android.Views;
 using Kraken.Core.Graphics;

@@ -8,7 +8,6 @@ using Android.Webkit;
 using Android.Widget;
 using Core;
 using Core.Interfaces;
-using Core.Interfaces.Core.Players;
 using Core.Interfaces.Platform.Services;
 using Core.Interfaces.Server;
 using Core.Interfaces.Slots.Messengers;

@@ -34,12 +34,12 @@ namespace LobbyAndroid
 
         protected override void RegisterPlatformTypes(ObjectMappings objectMappings)
         {
-            objectMappings.Register<IEmailService, AndroidEmailService>();
-            objectMappings.Register<IWebService, AndroidWebService>();
-            objectMappings.Register<ISocialService, AndroidSocialService>();
-            objectMappings.Register<IPlatformMessageService, AndroidPlatformMessageService>();
-            objectMappings.Register<IClipboardService, AndroidClipboardService>();
-            objectMappings.Register<IRatingService, AndroidRatingService>();
+            objectMappings.Register<IEmailService, AndroidEmailService>(true);
+            objectMappings.Register<IWebService, AndroidWebService>(true);
+            objectMappings.Register<ISocialService, AndroidSocialService>(true);
+            objectMappings.Register<IPlatformMessageService, AndroidPlatformMessageService>(true);
+            objectMappings.Register<IClipboardService, AndroidClipboardService>(true);
+            objectMappings.Register<IRatingService, AndroidRatingService>(true);
         }
 
         protected override GraphicsManager.WindowRequest CreateWindowRequest()
