@@ -84,7 +84,9 @@ namespace Kraken.Android
 		{
 			lock (_UserStorageLock)
 			{
-				using (var file = new FileStream(Path.Combine(_UserStorageFolder, fileIdetifier), FileMode.OpenOrCreate, FileAccess.Write))
+				string path = Path.Combine(_UserStorageFolder, fileIdetifier);
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				using (var file = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
 				{
 					file.Position = filePosition;
 					file.Write(data, 0, data.Length);
@@ -117,7 +119,9 @@ namespace Kraken.Android
 		{
 			lock (_UserStorageLock)
 			{
-				foreach (var file in Directory.GetFiles(_UserStorageFolder, fileStart + "*"))
+				string folder = Path.GetDirectoryName(Path.Combine(_UserStorageFolder, fileStart));
+				if (!Directory.Exists(folder)) return;
+				foreach (var file in Directory.GetFiles(folder, Path.GetFileName(fileStart) + "*"))
 					File.Delete(file);
 			}
 		}

@@ -45,7 +45,7 @@ namespace Social.Scenes
 
         private Action _OnAnimationComplete;
 
-        public SocialPopup() : base("SocialPopup", true)
+        public SocialPopup() : base("SocialPopup", true, false)
         {
             //Setup fade to have same ratio as screen
             GetObjectFromScene<Sprite>("SocialFade").Size = Container.GetContainerByName("ScreenContainer").Bounds.Zw;

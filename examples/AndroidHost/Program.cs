@@ -3,6 +3,7 @@
 // touches typed on standard input ("tap X Y") to the game view as MotionEvents. The engine's log goes to
 // standard output, as Android's log would.
 using System;
+using System.Globalization;
 using System.IO;
 using Android.Content;
 using Android.Runtime;
@@ -15,10 +16,12 @@ namespace AndroidHost
 {
 	public static class Program
 	{
+		/// <param name="args">the app's assets folder, its files folder, the device's language (en-GB)</param>
 		public static void Main(string[] args)
 		{
 			Context.HostAssetsFolder = Path.GetFullPath(args.Length > 0 ? args[0] : Context.HostAssetsFolder);
 			Context.HostFilesFolder = Path.GetFullPath(args.Length > 1 ? args[1] : Context.HostFilesFolder);
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo(args.Length > 2 ? args[2] : "en-GB");
 			Logger.HookLogEvent((type, message) => Console.WriteLine($"[{type}] {message}"));
 
 			var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);

@@ -102,6 +102,8 @@ namespace CopsWorldTour.Tests.Server
 
 			public Run(int failures)
 			{
+				Kraken.Core.SystemTypes.IOInstance ??= new MemoryIo();
+				Kraken.Core.GameLogic.DataManager.StaticInit();
 				var mappings = new ObjectMappings();
 				mappings.Register<IVersionHandler, AppVersion>(true);
 				mappings.Register<IClientGuidStorage, GuidStorage>(true);

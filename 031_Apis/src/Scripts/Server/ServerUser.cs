@@ -213,10 +213,10 @@ namespace Server {
                 UserProgressionData = userProgression.ToData();
 
                 lock(_UserProgressionCallbacks) {
-                    _UserProgressionCallbacks.Invoke<Action<UserProgressionData>>(s => {
+                    var pending = new List<Action<UserProgressionData>>(); _UserProgressionCallbacks.Invoke<Action<UserProgressionData>>(pending.Add); _UserProgressionCallbacks.Clear(); // a callback may ask again
+                    pending.ForEach(s => {
                         s?.Invoke(userProgression.ToData());
                     });
-                    _UserProgressionCallbacks.Clear();
                 }
             });
         }

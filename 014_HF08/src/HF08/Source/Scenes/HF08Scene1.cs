@@ -21,7 +21,7 @@ namespace HF08.Scenes
 
         /// <summary>Initializes a new instance of the <see cref="HF08Scene1" /> class.</summary>
         public HF08Scene1()
-            : base("HF08Scene1", true)
+            : base("HF08Scene1", true, false)
         {
             this.Wheels = this.GetAll<IWheel>().ToArray();
             this.BlackTransition = this.Get<ITransition>();

@@ -41,7 +41,7 @@ namespace HF08.Scenes
 
         /// <summary>Initializes a new instance of the <see cref="HF08Scene2" /> class.</summary>
         public HF08Scene2()
-            : base("HF08Scene2", true)
+            : base("HF08Scene2", true, false)
         {
             this.LeftSparks = this.Get<AnimSprite>("HF08TransitionSparks-Left");
             this.CenterSparks = this.Get<AnimSprite>("HF08TransitionSparks-Center");

@@ -32,7 +32,7 @@ namespace HF08.Scenes
 
         /// <summary>Initializes a new instance of the <see cref="HF08Scene3" /> class.  </summary>
         public HF08Scene3()
-            : base("HF08Scene3", true)
+            : base("HF08Scene3", true, false)
         {
             this.AllCollectibles = this.GetAll<ITramCollectible>().ToList();
             this.CollectSfx = this.Get<ISoundEffect>("HF08CollectSfx");

@@ -41,7 +41,7 @@ namespace HF08.Scenes
 
         /// <summary>Initializes a new instance of the <see cref="HF08TutorialScene" /> class.</summary>
         public HF08TutorialScene()
-            : base("HF08TutorialScene", true)
+            : base("HF08TutorialScene", true, false)
         {
             this.TextBoxLower = this.Get<NinePatchTextBox>("HF08Text");
             this.TapHand = this.Get<ITapHand>();

@@ -112,6 +112,7 @@ namespace LobbyCore.Startup
 
 		private void OnClientAnnounced(AnnounceCompatibilityResponse announceResponse)
 		{
+			Kraken.Core.ErrorManagement.Logger.Log($"Startup: announced, server {announceResponse.Project}/{announceResponse.EndPoint}");
 			_Mediator.GetService<IServer>().Initialise(_Mediator, announceResponse.Project, announceResponse.EndPoint, false);
 
 			StartLoadingStates(announceResponse.ClientCompatibility);

@@ -75,7 +75,7 @@ namespace Core.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please tell us what happened:.
+        ///   Looks up a localized string similar to Please tell us what happened:{0}{1}{2}Player ID: {3}{4}App version: {5}.
         /// </summary>
         public static string Support_Email_Message {
             get {

@@ -36,7 +36,7 @@ namespace CALLANIX.Modules.Store.Scenes
 
 
 		#region PurchaseConfirmPopup
-		public PurchaseConfirmPopup() : base("PurchaseConfirm", true)
+		public PurchaseConfirmPopup() : base("PurchaseConfirm", true, false)
 		{
 			_DisplayAnimator = this.Get<IPopupAnimator>("PurchaseDisplayAnimator");
 			_DisplayAnimator.Initialise(_SceneDescriptorGameObjectReference);

@@ -52,7 +52,7 @@ namespace CALLANIX.Modules.Store.Scenes
 
 
 		#region StorePopup
-		public StorePopup() : base("StorePopup", true)
+		public StorePopup() : base("StorePopup", true, false)
 		{
 			_DisplayAnimator = this.Get<IPopupAnimator>("StoreDisplayAnimator");
 			_DisplayAnimator.Initialise(_SceneDescriptorGameObjectReference);

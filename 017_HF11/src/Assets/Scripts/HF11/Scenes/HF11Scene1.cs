@@ -8,7 +8,7 @@ namespace HF11.Scenes
     public class HF11Scene1 : Scene, IResettable
     {
         public HF11Scene1()
-            : base("HF11Scene1", true)
+            : base("HF11Scene1", true, false)
         {
         }
 

@@ -8,7 +8,7 @@ namespace HF11.Scenes
     public class HF11Scene2 : Scene, IResettable
     {
         public HF11Scene2()
-            : base("HF11Scene2", true)
+            : base("HF11Scene2", true, false)
         {
         }
 

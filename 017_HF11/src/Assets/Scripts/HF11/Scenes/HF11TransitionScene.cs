@@ -8,7 +8,7 @@ namespace HF11.Scenes
     public class HF11TransitionScene : Scene, IResettable
     {
         public HF11TransitionScene()
-            : base("HF11TransitionScene", true)
+            : base("HF11TransitionScene", true, false)
         {
         }
 

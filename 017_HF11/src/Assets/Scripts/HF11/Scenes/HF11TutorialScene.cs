@@ -8,7 +8,7 @@ namespace HF11.Scenes
     public class HF11TutorialScene : Scene, IResettable
     {
         public HF11TutorialScene()
-            : base("HF11TutorialScene", true)
+            : base("HF11TutorialScene", true, false)
         {
         }
 

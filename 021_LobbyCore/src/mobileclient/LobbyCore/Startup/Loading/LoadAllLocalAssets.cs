@@ -51,6 +51,7 @@ namespace LobbyCore.Startup.Loading
 
       loadingTracker.OnComplete(delegate
       {
+        Logger.Log("Startup: local packs loaded");
         loadingCompleted(_DebugScene);
       });
 

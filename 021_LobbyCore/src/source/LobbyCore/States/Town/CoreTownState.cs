@@ -141,6 +141,7 @@ namespace LobbyCore.States.Town
 			_TownInstance = _Mediator.GetService<ITownInstance>();
 			_TownInstance.RegisterListener(this);
 			_TownInstance.Start();
+			Kraken.Core.ErrorManagement.Logger.Log($"CoreTownState: town {_TownId}, buildings " + string.Join(", ", _TownInstance.TownData.SlotData.Select(s => $"{s.ID} ({(s.Unlocked ? "open" : "locked")})").Concat(_TownInstance.TownData.HeistData.Select(h => $"{h.ID} (heist)"))));
 		}
 
 		public void OnTownComplete(TravelDestination destination, string id = "")

@@ -28,6 +28,7 @@ namespace LobbyCore.States.Startup.Substates
             UpdateMasterVolume();
 
             UpdatePowerSaving();
+            Kraken.Core.ErrorManagement.Logger.Log("Startup: initial settings applied");
 
             EndState = true;
         }

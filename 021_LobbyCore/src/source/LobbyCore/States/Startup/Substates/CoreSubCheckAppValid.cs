@@ -41,6 +41,7 @@ namespace LobbyCore.States.Startup.Substates
 
         private void CheckAppValidity()
         {
+            Kraken.Core.ErrorManagement.Logger.Log($"Startup: version check, app {_CurrentVersion}, server accepts {_ClientCompatibility?.MinVersion} to {_ClientCompatibility?.MaxVersion}");
             if (_ClientCompatibility == null || _CurrentVersion < _ClientCompatibility.MinVersion) 
             {
                 _PlayerAlert = _Mediator.GetService<IPlayerAlert>();
@@ -104,10 +105,12 @@ namespace LobbyCore.States.Startup.Substates
             _GdprPopup.AcceptButton.OnRelease += OnGdprAccept;
             _GdprPopup.RegisterListener(this);
             _GdprPopup.Display();
+            Kraken.Core.ErrorManagement.Logger.Log("Startup: GDPR popup shown");
         }
         
         public void OnGdprAccept(Kraken.Core.Input.ClickableObject button)
         {
+            Kraken.Core.ErrorManagement.Logger.Log("Startup: GDPR accepted");
             _GdprPopup.Dismiss();
             DataManager.SetGameValue(GDPR_DATA, true);
         }

@@ -31,7 +31,7 @@ namespace HF06.Scenes
         /// Erstellt die Spiel-Szene
         /// </summary>
         [ObjectBuilder.Attributes.ContentReadingConstructor]
-        public HF06Scene() : base("HF06Scene", true)
+        public HF06Scene() : base("HF06Scene", true, false)
         {
         }
 

@@ -28,7 +28,7 @@ namespace HF06.Scenes
         /// Erstellt die Tutorial-Szene und holt das Textfeld
         /// </summary>
         [ContentReadingConstructor]
-        public HF06TutorialScene() : base("HF06TutorialScene", true)
+        public HF06TutorialScene() : base("HF06TutorialScene", true, false)
         {
             TextBox = this.Get<NinePatchTextBox>("HF06Text");
         }
