@@ -1,10 +1,16 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using Core;
 using Core.Common.Controllers;
 using Core.Data.Notifications;
+using Core.Data.PlayerJourney;
 using Core.Interfaces;
+using Core.Interfaces.GameStructure;
 using Core.Mediator;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
+using PlayerJourney.Data;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Core
@@ -51,6 +57,31 @@ namespace CopsWorldTour.Tests.Core
 			Assert.Equal(3, reloaded.GetCount(PlayerNotifications.TOWN_AVAILABLE));
 			reloaded.Consume(PlayerNotifications.TOWN_AVAILABLE, 5);
 			Assert.Equal(0, new CorePlayerNotifications().GetCount(PlayerNotifications.TOWN_AVAILABLE));
+		}
+
+		[Fact]
+		public void PlayerJourneyRecordKeepsACompletedStepThroughTheDataManager()
+		{
+			SystemTypes.IOInstance ??= new MemoryIo();
+			DataManager.StaticInit();
+			DataManager.SetGameValue("PlayerJourneyData", null);
+			//The record as Game registers it: a service that loads itself when the mediator makes it
+			var mappings = new ObjectMappings();
+			mappings.Register<IPlayerJourneyRecord, PlayerJourneyRecord>(true, playerRec => { playerRec.Load(); });
+			var record = new Mediator(mappings).GetService<IPlayerJourneyRecord>();
+			PlayerJourneyStep[] Completed(IPlayerJourneyRecord r) => Enum.GetValues<PlayerJourneyStep>().Where(r.IsComplete).ToArray();
+			Assert.Empty(Completed(record));
+			record.Complete(PlayerJourneyStep.HIGHROLLER_TRAVEL);
+
+			//A new record sees the step complete (and not HIGHROLLER, whose name starts its name), and so does one after the engine reads its saved data back, as at the next start
+			var reloaded = new PlayerJourneyRecord();
+			reloaded.Load();
+			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(reloaded));
+			((EngineData)typeof(DataManager).GetField("_EngineData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DataStore.Clear();
+			typeof(DataManager).GetMethod("LoadFromUserStorage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			var restarted = new PlayerJourneyRecord();
+			restarted.Load();
+			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(restarted));
 		}
 	}
 }

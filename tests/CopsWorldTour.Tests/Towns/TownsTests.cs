@@ -5,11 +5,22 @@ using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Core;
+using Core.Common.Controllers;
+using Core.Common.Helper;
 using Core.Common.Objects.Input;
+using Core.Data.Server.HighRoller;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
 using Core.Data.Server.Wrappers;
+using Core.Interfaces.HighRoller;
+using Core.Interfaces.Server;
+using Core.Interfaces.Server.Town;
+using Core.Interfaces.Server.User;
 using Core.Interfaces.Towns.Objects.Buildings;
+using Core.Mediator;
+using CopsWorldTour.Tests.Lobby;
+using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
@@ -134,8 +145,8 @@ namespace CopsWorldTour.Tests.Towns
 			public void OnBuildingSelected(string id, bool available) => Selected.Add((id, available));
 		}
 
-		private static string SlotBuilding(string id) =>
-			$"<CustomObject Type='GameBuilding' ReferenceName='{id}'><Id>{id}</Id><ParentAnchor>T01Street</ParentAnchor><DoorPosition X='0' Y='0'/>" +
+		private static string SlotBuilding(string id, string town = "T01", string parts = "") =>
+			$"<CustomObject Type='GameBuilding' ReferenceName='{id}'><Id>{id}</Id><ParentAnchor>{town}Street</ParentAnchor><DoorPosition X='0' Y='0'/>{parts}" +
 			$"<Sprite ReferenceName='{id}House'><Texture>Frame/0.png</Texture></Sprite><Button ReferenceName='{id}Button'><ButtonSprite Type='LIT'><SpriteName>Frame/0.png</SpriteName></ButtonSprite></Button>" +
 			$"<CustomObject Type='BuildingLevelUnlock' ReferenceName='{id}Level'><ShimmerTexture>Frame/0.png</ShimmerTexture>" +
 			$"<Sprite ReferenceName='{id}Level-Background'><Texture>Frame/0.png</Texture></Sprite><TextPrinter ReferenceName='{id}LevelText'><Text>Level {{0}}</Text></TextPrinter></CustomObject></CustomObject>";
@@ -144,22 +155,50 @@ namespace CopsWorldTour.Tests.Towns
 			$"<CustomObject Type='Character' ReferenceName='{name}'><StartKey>{name}Run</StartKey><AnimSprite ReferenceName='{name}Run'><TexturePack PackName='Frame' NumFrames='16'/></AnimSprite></CustomObject>" +
 			string.Concat(keys.Split(',').Select(k => $"<{k}Anim>{name}Run</{k}Anim>"));
 
+		private static bool _EngineStarted;
+
+		/// <summary>
+		/// Starts the engine headless (the Android layer's system types, its texture store, and a window for the sprites),
+		/// then loads a town's scene with its mover, robber, Bonzo and the given buildings, and builds it
+		/// </summary>
+		private static TownScene LoadTown(string id, string buildings)
+		{
+			if (!_EngineStarted)
+			{
+				_EngineStarted = true;
+				RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
+				TextureManager.StaticInit();
+				GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
+				GraphicsManager.StaticInit();
+				for (int i = 0; i < 16; i++) TextureManager.LoadTexture($"Frame/{i}.png", null, 64, 64);
+			}
+			LoadPack(id + "Test",
+				$"<Layout><Scene ReferenceName='{id}Scene'><Container ReferenceName='{id}Touch'><Dimensions X='1920' Y='1080'/></Container><Anchor ReferenceName='{id}Street'/>" +
+				$"<CustomObject Type='TownMover' ReferenceName='{id}Mover'><XLimit>-2400</XLimit>" + DraggableArea(id + "Drag", id + "Touch") + "</CustomObject>" +
+				$"<CustomObject Type='TownRobber' ReferenceName='{id}Robber'>" + Character("Robber" + id, "Idle,StartRun,Run,EndRun") + "</CustomObject>" +
+				$"<CustomObject Type='TownBonzo' ReferenceName='{id}Bonzo'>" + Character("Bonzo" + id, "Idle,Bark,StartRun,Run,EndRun") + "</CustomObject>" +
+				buildings + "</Scene></Layout>");
+			return new TownScene(id);
+		}
+
+		/// <summary>
+		/// Taps each building's button
+		/// </summary>
+		private static void Tap(params string[] ids)
+		{
+			foreach (var id in ids)
+			{
+				var button = (Button)InputManager.GetInputListenerByName(id + "Button");
+				button.Update(TimeSpan.FromSeconds(1));
+				button.OnMousePress(1, button.HitBox.Center(), out _);
+				button.OnMouseRelease(1, button.HitBox.Center());
+			}
+		}
+
 		[Fact]
 		public void TownSlotBuildingsLockAndShowTheirLevelFromTheServersTownProgression()
 		{
-			//The engine's start, headless: the Android layer's system types, its texture store, and a window for the sprites
-			RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
-			TextureManager.StaticInit();
-			GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
-			GraphicsManager.StaticInit();
-			for (int i = 0; i < 16; i++) TextureManager.LoadTexture($"Frame/{i}.png", null, 64, 64);
-			LoadPack("T01Test",
-				"<Layout><Scene ReferenceName='T01Scene'><Container ReferenceName='T01Touch'><Dimensions X='1920' Y='1080'/></Container><Anchor ReferenceName='T01Street'/>" +
-				"<CustomObject Type='TownMover' ReferenceName='T01Mover'><XLimit>-2400</XLimit>" + DraggableArea("T01Drag", "T01Touch") + "</CustomObject>" +
-				"<CustomObject Type='TownRobber' ReferenceName='T01Robber'>" + Character("Robber", "Idle,StartRun,Run,EndRun") + "</CustomObject>" +
-				"<CustomObject Type='TownBonzo' ReferenceName='T01Bonzo'>" + Character("Bonzo", "Idle,Bark,StartRun,Run,EndRun") + "</CustomObject>" +
-				SlotBuilding("G01") + SlotBuilding("G02") + "</Scene></Layout>");
-			var town = new TownScene("T01");
+			var town = LoadTown("T01", SlotBuilding("G01") + SlotBuilding("G02"));
 			var listener = new Listener();
 			foreach (var building in town.GetObjectsFromScene<SlotBuilding>()) building.RegisterListener(listener);
 
@@ -170,13 +209,7 @@ namespace CopsWorldTour.Tests.Towns
 			town.SetTownData(townData, progression, 10);
 			town.SetEnabled(true);
 
-			foreach (var id in new[] { "G01", "G02" })
-			{
-				var button = (Button)InputManager.GetInputListenerByName(id + "Button");
-				button.Update(TimeSpan.FromSeconds(1));
-				button.OnMousePress(1, button.HitBox.Center(), out _);
-				button.OnMouseRelease(1, button.HitBox.Center());
-			}
+			Tap("G01", "G02");
 			Assert.Equal(new List<(string, bool)> { ("G01", true), ("G02", false) }, listener.Selected);
 
 			//The locked slot shows its level lock: its unlock level plus the levels of the towns before this one
@@ -184,6 +217,56 @@ namespace CopsWorldTour.Tests.Towns
 			Assert.False(LevelLock("G01").Visible);
 			Assert.True(LevelLock("G02").Visible);
 			Assert.Equal("Level 13", Children(LevelLock("G02")).OfType<TextPrinter>().Single().Text);
+		}
+
+		/// <summary>
+		/// The only test that sets GlobalCore's mediator (it takes one a process): the building's credit lock asks it for the server and the high-roller service
+		/// </summary>
+		[Fact]
+		public void HighRollerSlotBuildingUnlocksWhenTheCreditReachesTheSlotsMinimumStake()
+		{
+			SystemTypes.IOInstance ??= new MemoryIo();
+			DataManager.StaticInit();
+			//The server: a high-roller town T05 whose slot G09 takes a stake of 500 at least, a level-5 player with 400 credit;
+			//it tells its listeners of new credit the way the server's user service does, through a Notifier
+			var world = new SlotFake.World();
+			var listeners = new Notifier<object>();
+			var credit = new UserCreditData(400, 0, 0);
+			var progression = new UserProgressionData("T05", 5, 100, 40, 0, false, new[] { "T05" }, 0, 0, 0);
+			var townStatic = new TownStaticData("T05", "Vegas", new List<SlotStaticData> { new SlotStaticData("G09", "Gold Rush", "n9") }, new List<string>(), new List<string>(), new List<long>(), new List<long> { 0 }, new List<long> { 5 }, "HighRoller");
+			var townData = new TownData("T05", townStatic, new TownProgressionData("T05", new List<bool> { false }, new List<long>(), new List<long>(), true));
+			world.Answers["INotifier`1.RegisterListener"] = a => { listeners.Register(a[0]); return null; };
+			world.Answers["IServerTown.GetAllTownsData"] = a => { ((Action<List<TownStaticData>>)a[0])(new List<TownStaticData> { townStatic }); return null; };
+			world.Answers["IServerTown.GetFullTownData"] = a => { listeners.Invoke<IServerTownFullListener>(l => l.OnTownFullDataUpdated(townData)); return null; };
+			world.Answers["IServerTown.GetTownStakeData"] = a => { ((Action<string, List<StakeData>>)a[1])("T05", new List<StakeData> { new StakeData(500, 5000, 1000) }); return null; };
+			world.Answers["IServerSlot.GetUserDefaultStakes"] = a => { ((Action<StakeData>)a[0])(new StakeData(10, 1000, 100)); return null; };
+			world.Answers["IServerUser.GetUserProgression"] = a => { ((Action<UserProgressionData>)a[0])(progression); return null; };
+			world.Answers["IServerUser.GetHighRollerThreshold"] = a => { ((Action<HighRollerThresholdData>)a[0])(new HighRollerThresholdData(300, 5)); return null; };
+			world.Answers["IServerUser.GetUserCredit"] = a => { ((Action<UserCreditData>)a[0])(credit); return null; };
+
+			//The mappings as Game makes them, the server as the startup gives it, and the high-roller service started as StartupToTownTransition does
+			var mappings = new ObjectMappings();
+			mappings.Register<IHighRollerService, CoreHighRollerService>(true, null);
+			GlobalCore.SetMappings<Mediator>(mappings);
+			((Mediator)GlobalCore.Mediator).Services[typeof(IServer)] = new Lazy<object>(() => world.Get<IServer>());
+			bool initialised = false;
+			GlobalCore.Mediator.GetService<IHighRollerService>().Initialise(GlobalCore.Mediator.GetService<IServer>(), () => initialised = true);
+			Assert.True(initialised);
+
+			var town = LoadTown("T05", SlotBuilding("G09", "T05", "<CustomObject Type='BuildingCreditLockController' ReferenceName='G09Credit'><SlotId>G09</SlotId></CustomObject>"));
+			var listener = new Listener();
+			town.GetObjectFromScene<SlotBuilding>("G09").RegisterListener(listener);
+			town.SetTownData(townData, progression, 10);
+			town.SetEnabled(true);
+
+			foreach (long coins in new long[] { 499, 500 })
+			{
+				Tap("G09");
+				credit = new UserCreditData(coins, 0, 0);
+				listeners.Invoke<IServerUserCreditListener>(l => l.OnDataUpdated(credit));
+			}
+			Tap("G09");
+			Assert.Equal(new List<(string, bool)> { ("G09", false), ("G09", false), ("G09", true) }, listener.Selected);
 		}
 	}
 }

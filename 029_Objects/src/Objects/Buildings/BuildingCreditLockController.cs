@@ -30,6 +30,8 @@ namespace TownCore.Objects.Buildings
 
         public void OnDataUpdated(UserCreditData credit)
         {
+            // The server's Notifier tells its latest listener first, so the service may not have this credit yet
+            (_HighRollerService as IServerUserCreditListener)?.OnDataUpdated(credit);
             SetBuildingLockStatus();
         }
 
