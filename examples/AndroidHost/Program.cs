@@ -46,6 +46,8 @@ namespace AndroidHost
 			}
 			activity.PerformPause();
 			activity.PerformDestroy();
+			// Android ends the app's process once its activity is gone
+			Environment.Exit(0);
 		}
 	}
 }
