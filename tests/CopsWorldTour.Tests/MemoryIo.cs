@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Kraken.Core.GameLogic;
 using Kraken.Core.Sys;
 
 namespace CopsWorldTour.Tests
@@ -39,5 +41,21 @@ namespace CopsWorldTour.Tests
 		}
 
 		public void Dispose() { }
+	}
+
+	/// <summary>
+	/// What a new start of the app does to the DataManager: its values in memory are gone, and it reads its saved data back
+	/// </summary>
+	public static class DataManagerRestart
+	{
+		public static void ForgetMemory()
+		{
+			((EngineData)typeof(DataManager).GetField("_EngineData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DataStore.Clear();
+		}
+
+		public static void LoadSaved()
+		{
+			typeof(DataManager).GetMethod("LoadFromUserStorage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		}
 	}
 }

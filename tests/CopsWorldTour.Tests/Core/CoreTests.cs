@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Core;
 using Core.Common.Controllers;
 using Core.Data.Notifications;
@@ -77,8 +76,8 @@ namespace CopsWorldTour.Tests.Core
 			var reloaded = new PlayerJourneyRecord();
 			reloaded.Load();
 			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(reloaded));
-			((EngineData)typeof(DataManager).GetField("_EngineData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DataStore.Clear();
-			typeof(DataManager).GetMethod("LoadFromUserStorage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			DataManagerRestart.ForgetMemory();
+			DataManagerRestart.LoadSaved();
 			var restarted = new PlayerJourneyRecord();
 			restarted.Load();
 			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(restarted));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
@@ -62,10 +61,9 @@ namespace CopsWorldTour.Tests.Engine
 			DataManager.StaticInit();
 			DataManager.SetGameValue("BestWin", 125000L);
 
-			var store = (EngineData)typeof(DataManager).GetField("_EngineData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			store.DataStore.Clear();
+			DataManagerRestart.ForgetMemory();
 			Assert.Null(DataManager.GetGameValue("BestWin"));
-			typeof(DataManager).GetMethod("LoadFromUserStorage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			DataManagerRestart.LoadSaved();
 
 			Assert.Equal(125000L, DataManager.GetGameValue("BestWin"));
 		}

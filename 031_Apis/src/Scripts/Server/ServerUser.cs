@@ -213,8 +213,7 @@ namespace Server {
                 UserProgressionData = userProgression.ToData();
 
                 lock(_UserProgressionCallbacks) {
-                    var pending = new List<Action<UserProgressionData>>(); _UserProgressionCallbacks.Invoke<Action<UserProgressionData>>(pending.Add); _UserProgressionCallbacks.Clear(); // a callback may ask again
-                    pending.ForEach(s => {
+                    _UserProgressionCallbacks.InvokeAndClear<Action<UserProgressionData>>(s => { // a callback may ask again
                         s?.Invoke(userProgression.ToData());
                     });
                 }

@@ -39,6 +39,17 @@ namespace Core.Common.Helper
             }
         }
 
+        /// <summary>
+        /// Takes every item out, then calls them as Invoke does: an item added while they are called stays for the next time
+        /// </summary>
+        public void InvokeAndClear<T1>(Action<T1> method) where T1 : T
+        {
+            var taken = new Notifier<T>();
+            taken._Items.AddRange(_Items);
+            _Items.Clear();
+            taken.Invoke(method);
+        }
+
         public void Clear()
         {
             _Items.Clear();
