@@ -1,5 +1,6 @@
 // Stands in for the Adjust analytics SDK binding (Com.Adjust.Sdk): nothing is sent; Adjust keeps the
-// config it was started with, whether the app is in front, and the events tracked (in TrackedEvents).
+// config it was started with, whether the app is in front, and the events tracked (in TrackedEvents),
+// each printed on a line of its own, as Adjust's log would show it.
 using System.Collections.Generic;
 using Android.Content;
 
@@ -31,6 +32,9 @@ namespace Com.Adjust.Sdk
 		public static void TrackEvent(AdjustEvent adjustEvent)
 		{
 			TrackedEvents.Add(adjustEvent);
+			System.Console.WriteLine("adjust: event " + adjustEvent.EventToken
+				+ (adjustEvent.Revenue.HasValue ? " revenue " + adjustEvent.Revenue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + adjustEvent.Currency : "")
+				+ (adjustEvent.OrderId != null ? " order " + adjustEvent.OrderId : ""));
 		}
 	}
 

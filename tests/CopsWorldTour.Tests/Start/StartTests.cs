@@ -77,6 +77,10 @@ namespace CopsWorldTour.Tests.Start
 				string town = WaitFor("CoreTownState: town");
 
 				Assert.Equal("[NOTICE] CoreTownState: town T01, buildings G01 (open), G02 (locked), G03 (locked), HF01 (heist), HF02 (heist), HF03 (heist)", town);
+
+				// the host's screen lists the town's buildings with the point a tap reaches them at, under the journey page
+				host.StandardInput.WriteLine("screen");
+				Assert.Equal("  tap 500 644  G01Button (Button) area 400,496 to 600,800 under PlayerJourneyPopup (PlayerJourneyPopupImpl)", WaitFor("G01Button"));
 			}
 			finally
 			{

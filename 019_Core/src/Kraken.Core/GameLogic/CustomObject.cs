@@ -101,7 +101,7 @@ namespace Kraken.Core.GameLogic
         /// <summary>
         /// All children and their children, nearest first
         /// </summary>
-        private IEnumerable<GameObject> Descendants()
+        internal IEnumerable<GameObject> Descendants()
         {
             var queue = new Queue<GameObject>(_GameObjects);
             while (queue.Count > 0)

@@ -67,6 +67,7 @@ namespace Android.App
 		public virtual void StartActivityForResult(Intent intent, int requestCode)
 		{
 			StartedIntents.Add(intent);
+			Console.WriteLine("intent: " + intent + " (for result " + requestCode + ")");
 		}
 
 		public virtual bool OnTouchEvent(MotionEvent e) => false;

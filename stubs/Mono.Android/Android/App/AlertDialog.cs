@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's Android.App.AlertDialog and its Builder: nothing is shown; a shown
-// dialog keeps its texts and button handlers, is recorded in ShownDialogs, and a button can be pressed.
+// dialog keeps its texts and button handlers, is recorded in ShownDialogs and printed with its buttons
+// numbered in the order they were set, and a button can be pressed (the host's `dialog N`).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -29,6 +30,9 @@ namespace Android.App
 		public bool IsShowing { get; private set; }
 
 		/// <summary>Host call: the user presses a button; the dialog closes and the button's handler runs.</summary>
+		/// <summary>Host call: the user presses the dialog's button of that number (1 for the first set).</summary>
+		public void Click(int number) => Click(new List<DialogButtonType>(ButtonTexts.Keys)[number - 1]);
+
 		public void Click(DialogButtonType which)
 		{
 			IsShowing = false;
@@ -83,6 +87,10 @@ namespace Android.App
 			{
 				var dialog = new AlertDialog(this) { IsShowing = true };
 				ShownDialogs.Add(dialog);
+				var line = new System.Text.StringBuilder("dialog: " + dialog.Title + ": " + dialog.Message);
+				int number = 1;
+				foreach (var text in dialog.ButtonTexts.Values) line.Append(" [").Append(number++).Append("] ").Append(text);
+				Console.WriteLine(line);
 				return dialog;
 			}
 		}

@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's Android.Content.Context: the app's package name, assets, files dir,
-// package manager and system services, and the activities started from it (recorded in StartedIntents).
+// package manager and system services, and the activities started from it (recorded in StartedIntents and
+// printed, a line each, as what Android would show).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +54,7 @@ namespace Android.Content
 		public virtual void StartActivity(Intent intent)
 		{
 			StartedIntents.Add(intent);
+			Console.WriteLine("intent: " + intent);
 		}
 	}
 }

@@ -67,5 +67,16 @@ namespace Android.Content
 		}
 
 		public string GetStringExtra(string name) => _Extras.TryGetValue(name, out var value) ? value : null;
+
+		/// <summary>What the intent asks for, as the host prints it: its action, data, type, package and extras.</summary>
+		public override string ToString()
+		{
+			var text = new System.Text.StringBuilder(Action ?? "(no action)");
+			if (Data != null) text.Append(" data ").Append(Data);
+			if (Type != null) text.Append(" type ").Append(Type);
+			if (Package != null) text.Append(" package ").Append(Package);
+			foreach (var extra in _Extras) text.Append(' ').Append(extra.Key).Append(" \"").Append(extra.Value).Append('"');
+			return text.ToString();
+		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stands in for Mono.Android's Android.Webkit types: WebView with its settings, clients, script callback
 // and the [JavascriptInterface] marker. No page is fetched or run: the web view keeps the URL it was
 // told to load (and reports the load as finished to its client at once), the scripts it was asked to
-// evaluate and the JavaScript interfaces added to it.
+// evaluate and the JavaScript interfaces added to it; each URL and script is printed, a line each.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -34,12 +34,14 @@ namespace Android.Webkit
 		public virtual void LoadUrl(string url)
 		{
 			Url = url;
+			Console.WriteLine("webview: load " + url);
 			WebViewClient?.OnPageFinished(this, url);
 		}
 
 		public virtual void EvaluateJavascript(string script, IValueCallback resultCallback)
 		{
 			EvaluatedScripts.Add(script);
+			Console.WriteLine("webview: script " + script);
 		}
 
 		public virtual void AddJavascriptInterface(Java.Lang.Object obj, string name)

@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Widget types the app uses: RelativeLayout (with its layout
-// params), ImageView and Toast. Nothing is drawn; a shown toast's text is recorded in Toast.ShownTexts.
+// params), ImageView and Toast. Nothing is drawn; a shown toast's text is recorded in Toast.ShownTexts and printed.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Util;
@@ -56,6 +56,7 @@ namespace Android.Widget
 		public void Show()
 		{
 			ShownTexts.Add(_Text);
+			System.Console.WriteLine("toast: " + _Text);
 		}
 	}
 
