@@ -11,7 +11,7 @@ namespace MidavikServer
 	///     The Midavik calls the client makes on its way from the start to the town, by HTTP method and REST path,
 	///     each building its JSON answer (the generated client's property names) from the game data and the player's state.
 	/// </summary>
-	public sealed class MidavikApi
+	public sealed partial class MidavikApi
 	{
 		private readonly GameData _Data;
 		private readonly Dictionary<string, Player> _Players = new Dictionary<string, Player>();
