@@ -26,6 +26,7 @@ namespace MidavikServer
 			public long Level;
 			public long LevelProgress;
 			public string Town;
+			public List<Bonus> Bonuses = new List<Bonus>();
 		}
 
 		public sealed class Stakes
@@ -43,6 +44,16 @@ namespace MidavikServer
 			public long UnlockLevel;
 			public long StakeMultiplier;
 			public Stakes Stakes;
+		}
+
+		/// <summary>A bonus message the server holds for a player (a legacy player's bonus, for one): claimed once by its code.</summary>
+		public sealed class Bonus
+		{
+			public string Code;
+			public string BonusID;
+			public long CashBonus;
+			public long KeyBonus;
+			public string Message;
 		}
 
 		public sealed class Heist

@@ -33,7 +33,8 @@ namespace MidavikServer
 				["GET users.gethighrollerthreshold"] = q => JObject.FromObject(_Data.HighRollerThreshold),
 				["GET users.getfreecreditwheels"] = q => JObject.FromObject(_Data.FreeCreditWheels),
 				["GET users.getfreecredittimers"] = q => FreeCreditTimers(GetPlayer(q["GUID"])),
-				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
+				["GET users.GetMessages"] = q => Messages(GetPlayer(q["Guid"])),
+				["GET users.RedeemMessageBonus"] = q => RedeemMessageBonus(GetPlayer(q["Guid"]), q["code"]),
 				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
 				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }
 			};

@@ -33,6 +33,9 @@ namespace MidavikServer
 
 		public Dictionary<string, TownProgress> Towns = new Dictionary<string, TownProgress>();
 
+		/// <summary>The bonus messages not claimed yet.</summary>
+		public List<GameData.Bonus> Bonuses;
+
 		/// <summary>A fresh player: the data file's starting credit and level, in its starting town, which is the one unlocked.</summary>
 		public Player(string guid, GameData data, long now)
 		{
@@ -46,6 +49,7 @@ namespace MidavikServer
 			CurrentTown = data.NewPlayer.Town;
 			UnlockedTowns.Add(data.NewPlayer.Town);
 			NextFreeCredit = now;
+			Bonuses = new List<GameData.Bonus>(data.NewPlayer.Bonuses);
 		}
 
 		public TownProgress Progress(GameData.Town town)
