@@ -1,7 +1,7 @@
 // Stand-in for the Midavik server's game data (towns, slot games, heists, stakes, wheels, thresholds): read from MidavikData.json.
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace MidavikServer
 {
@@ -89,9 +89,25 @@ namespace MidavikServer
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
 
+		/// <summary>
+		///     Reads a data file. A file that names a "Base" data file (beside it) holds only what it changes there: its keys
+		///     replace the base's, key by key (a run that begins elsewhere, e.g. a legacy player, or an older app).
+		/// </summary>
 		public static GameData Load(string file)
 		{
-			return JsonConvert.DeserializeObject<GameData>(File.ReadAllText(file));
+			return Read(file).ToObject<GameData>();
+		}
+
+		private static JObject Read(string file)
+		{
+			JObject data = JObject.Parse(File.ReadAllText(file));
+			if (data.Value<string>("Base") is string baseFile)
+			{
+				JObject merged = Read(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), baseFile));
+				merged.Merge(data, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+				return merged;
+			}
+			return data;
 		}
 
 		public Town FindTown(string id)
