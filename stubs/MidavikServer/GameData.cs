@@ -69,6 +69,12 @@ namespace MidavikServer
 			public long SuperMultiplier;
 		}
 
+		public sealed class WheelTimer
+		{
+			public long IntervalSeconds;
+			public long SpinsToSuperWheel;
+		}
+
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;
@@ -77,6 +83,7 @@ namespace MidavikServer
 		public Stakes DefaultStakes;
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
+		public WheelTimer FreeCreditWheelTimer;
 
 		public static GameData Load(string file)
 		{

@@ -33,6 +33,7 @@ namespace MidavikServer
 				["GET users.gethighrollerthreshold"] = q => JObject.FromObject(_Data.HighRollerThreshold),
 				["GET users.getfreecreditwheels"] = q => JObject.FromObject(_Data.FreeCreditWheels),
 				["GET users.getfreecredittimers"] = q => FreeCreditTimers(GetPlayer(q["GUID"])),
+				["GET users.claimfreecredit"] = q => ClaimFreeCredit(GetPlayer(q["GUID"]), int.Parse(q["type"])),
 				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
 				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
 				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }

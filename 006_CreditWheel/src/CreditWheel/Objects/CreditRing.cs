@@ -160,6 +160,12 @@ namespace CreditWheel.Objects
 
         public void SetData(List<WheelSegmentData> data)
         {
+            foreach (Sprite oldSegment in _Segments)
+            {
+                _GameObjects.Remove(oldSegment);
+                oldSegment.Dispose();
+            }
+            _Segments.Clear();
             _RotationStep = MathHelper.TwoPi / data.Count;
             float rotation = 0.0f;
             for (int i = 0; i < data.Count; i++)
