@@ -80,6 +80,12 @@ namespace MidavikServer
 			public long SuperMultiplier;
 		}
 
+		public sealed class WheelTimer
+		{
+			public long IntervalSeconds;
+			public long SpinsToSuperWheel;
+		}
+
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;
@@ -88,6 +94,7 @@ namespace MidavikServer
 		public Stakes DefaultStakes;
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
+		public WheelTimer FreeCreditWheelTimer;
 
 		/// <summary>
 		///     Reads a data file. A file that names a "Base" data file (beside it) holds only what it changes there: its keys
