@@ -69,6 +69,17 @@ namespace MidavikServer
 			public long SuperMultiplier;
 		}
 
+		/// <summary>A level the player reaches by levelling up: the XP it takes to the next one, and its rewards.</summary>
+		public sealed class LevelRewards
+		{
+			public long Level;
+			public long LevelProgress;
+			public long Coins;
+			public long Keys;
+			public long Towns;
+			public long MaxStake;
+		}
+
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;
@@ -77,6 +88,9 @@ namespace MidavikServer
 		public Stakes DefaultStakes;
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
+		/// <summary>A slot game's page address: {0} the game, {1} the platform.</summary>
+		public string SlotGameURL;
+		public List<LevelRewards> Levels = new List<LevelRewards>();
 
 		public static GameData Load(string file)
 		{

@@ -34,8 +34,11 @@ namespace MidavikServer
 				["GET users.getfreecreditwheels"] = q => JObject.FromObject(_Data.FreeCreditWheels),
 				["GET users.getfreecredittimers"] = q => FreeCreditTimers(GetPlayer(q["GUID"])),
 				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
-				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
-				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }
+				["GET games.GetStakesTable"] = q => Stakes(PlayerStakes(GetPlayer(q["GUID"]), q["Game"])),
+				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) },
+				["GET games.GetGameURL"] = q => GameURL(q["Game"], q["Platform"]),
+				["POST games.StartSlotSession"] = q => StartSlotSession(GetPlayer(q["GUID"]), q["Game"]),
+				["GET users.GetLevelUpBonus"] = q => LevelUpBonus(GetPlayer(q["GUID"]))
 			};
 		}
 

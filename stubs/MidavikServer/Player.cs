@@ -33,6 +33,12 @@ namespace MidavikServer
 
 		public Dictionary<string, TownProgress> Towns = new Dictionary<string, TownProgress>();
 
+		/// <summary>The slot game of the session the player started last.</summary>
+		public string SlotSession;
+
+		/// <summary>The max stake the player's levels reached (0: the data's default stakes).</summary>
+		public long MaxStake;
+
 		/// <summary>A fresh player: the data file's starting credit and level, in its starting town, which is the one unlocked.</summary>
 		public Player(string guid, GameData data, long now)
 		{

@@ -33,7 +33,7 @@ namespace Core.Common.Transitions
     /// <summary>
     /// The primary transition from town to slot
     /// </summary>
-    public class TownToSlotTransition : ITownToSlotTransition, ILoadingTransitionListener, ISlotListener, ISlotMessageListener
+    public class TownToSlotTransition : ITownToSlotTransition, ILoadingTransitionListener, ISlotListener, ISlotMessageListener, ISlotStateListener, ISlotStakeListener, ISlotActionListener
     {
         /// <summary>
         /// The mediator used by the transition
