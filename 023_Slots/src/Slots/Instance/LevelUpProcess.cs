@@ -43,8 +43,7 @@ namespace Slots.Instance
                 //STOP Auto-Spins and call the first visual display update
                 Mediator.GetService<ISlotMessenger>().StopAutoplays();
                 IServer server = Mediator.GetService<IServer>();
-                server.User.GetLevelUpBonus(OnLevelUpReceived, false);
-                server.User.GetUserProgression(OnProgressReceived);
+                server.User.GetLevelUpBonus(OnLevelUpReceived, true);
                 Mediator.GetService<ISlotMessenger>().UpdateSlotCredit(false, OnSlotVisualCreditUpdated);
             }
             else
@@ -102,6 +101,7 @@ namespace Slots.Instance
         private void OnLevelUpReceived(LevelUpData data)
         {
             Mediator.GetService<IServer>().Slot.GetSlotStakes(OnStakeReceived, _SlotInstance.Id, false);
+            Mediator.GetService<IServer>().User.GetUserProgression(OnProgressReceived);
 
             _LevelUpData = data;
             if (!_LevelUpData.Success)
