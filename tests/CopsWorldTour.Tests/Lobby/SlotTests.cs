@@ -4,6 +4,7 @@ using Core.Common.Slots;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
 using Core.Interfaces;
+using Core.Interfaces.Slots;
 using Core.Interfaces.Slots.Web;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
@@ -67,6 +68,35 @@ namespace CopsWorldTour.Tests.Lobby
 
 			Assert.Equal(new object[] { 500L, TimeSpan.FromSeconds(0.5), true }, LastCall("ICreditComponent.AddCredit"));
 			Assert.Equal(10300, slot.CreditData.Coins);
+		}
+
+		[Fact]
+		public void ARoundThatSpendsTheLastXpClaimsTheLevelFromTheServerAndCollectShowsItsRewards()
+		{
+			//200 XP left: one spin at the 200 stake levels up; the server's claim raises the level, the credit, the keys and the max stake
+			_World.Answers["IServerUser.GetUserProgression"] = a => Answer(a, new UserProgressionData("T01", 3, 5000, 200, 0, false, new[] { "T01" }, 0, 0, 0));
+			_World.Answers["ISlotMessenger.UpdateSlotCredit"] = a => { ((Action)a[1])(); return null; };
+			var claim = new LevelUpData(true, 4, 0, new UserCreditData(9800, 5, 0), 5000, new UserCreditData(14800, 7, 0), 2, null, new StakeData(100, 2000, 200), new StakeChangesData(false, true, false));
+			_World.Answers["IServerUser.GetLevelUpBonus"] = a =>
+			{
+				_World.Answers["IServerUser.GetUserProgression"] = p => Answer(p, new UserProgressionData("T01", 4, 6000, 6000, 0, false, new[] { "T01" }, 0, 0, 0));
+				_World.Answers["IServerSlot.GetSlotStakes"] = p => Answer(p, claim.Stakes);
+				return Answer(a, claim);
+			};
+			var (_, web) = OpenSlot();
+
+			web.StateChanged("Spinning");
+			web.StateChanged("WinAnimations");
+			web.StateChanged("BeforeSpin");
+
+			Assert.Same(claim, LastCall("ILevelUpPopup.SetData")[0]);
+			Assert.Equal(4, ((UserProgressionData)LastCall("IXpComponent.SetDisplayLevel")[0]).Level);
+
+			_World.Calls.SelectMany(c => c.Args).OfType<ILevelUpPopupListener>().Last().OnCollect();
+
+			Assert.Equal(new object[] { 14800L, TimeSpan.Zero, false }, LastCall("ICreditComponent.SetCredit"));
+			Assert.Equal(new object[] { 7L, TimeSpan.Zero, false }, LastCall("IKeysComponent.SetKeys"));
+			Assert.Equal(new object[] { 100L, 2000L }, LastCall("ISlotMessenger.SetStakeLimits"));
 		}
 
 		[Fact]
