@@ -84,6 +84,15 @@ namespace MidavikServer
 		{
 			public long IntervalSeconds;
 			public long SpinsToSuperWheel;
+		/// <summary>A level the player reaches by levelling up: the XP it takes to the next one, and its rewards.</summary>
+		public sealed class LevelRewards
+		{
+			public long Level;
+			public long LevelProgress;
+			public long Coins;
+			public long Keys;
+			public long Towns;
+			public long MaxStake;
 		}
 
 		public AnnounceData Announce;
@@ -95,6 +104,9 @@ namespace MidavikServer
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
 		public WheelTimer FreeCreditWheelTimer;
+		/// <summary>A slot game's page address: {0} the game, {1} the platform.</summary>
+		public string SlotGameURL;
+		public List<LevelRewards> Levels = new List<LevelRewards>();
 
 		/// <summary>
 		///     Reads a data file. A file that names a "Base" data file (beside it) holds only what it changes there: its keys

@@ -37,8 +37,11 @@ namespace MidavikServer
 				["GET users.RedeemMessageBonus"] = q => RedeemMessageBonus(GetPlayer(q["Guid"]), q["code"]),
 				["GET users.claimfreecredit"] = q => ClaimFreeCredit(GetPlayer(q["GUID"]), int.Parse(q["type"])),
 				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
-				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
-				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }
+				["GET games.GetStakesTable"] = q => Stakes(PlayerStakes(GetPlayer(q["GUID"]), q["Game"])),
+				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) },
+				["GET games.GetGameURL"] = q => GameURL(q["Game"], q["Platform"]),
+				["POST games.StartSlotSession"] = q => StartSlotSession(GetPlayer(q["GUID"]), q["Game"]),
+				["GET users.GetLevelUpBonus"] = q => LevelUpBonus(GetPlayer(q["GUID"]))
 			};
 		}
 
