@@ -84,6 +84,8 @@ namespace MidavikServer
 		{
 			public long IntervalSeconds;
 			public long SpinsToSuperWheel;
+		}
+
 		/// <summary>A level the player reaches by levelling up: the XP it takes to the next one, and its rewards.</summary>
 		public sealed class LevelRewards
 		{
@@ -104,6 +106,7 @@ namespace MidavikServer
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
 		public WheelTimer FreeCreditWheelTimer;
+
 		/// <summary>A slot game's page address: {0} the game, {1} the platform.</summary>
 		public string SlotGameURL;
 		public List<LevelRewards> Levels = new List<LevelRewards>();
