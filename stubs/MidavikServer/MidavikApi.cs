@@ -121,9 +121,9 @@ namespace MidavikServer
 			return response;
 		}
 
-		private static JObject Credit(Player player)
+		private JObject Credit(Player player)
 		{
-			return new JObject { ["GUID"] = player.Guid, ["C1"] = player.C1, ["C2"] = player.C2, ["C3"] = player.C3 };
+			return new JObject { ["GUID"] = player.Guid, ["C1"] = player.C1, ["C2"] = player.C2, ["C3"] = TownUnlocks(player) };
 		}
 
 		private static JObject FreeCreditTimers(Player player)
@@ -205,10 +205,13 @@ namespace MidavikServer
 			};
 		}
 
-		/// <summary>Moves the player to an unlocked town; a locked (or unknown) town fails and the player stays where it is.</summary>
+		/// <summary>
+		///     Moves the player to a town, spending one of its town unlocks on a town it has not unlocked; a locked town
+		///     without an unlock to spend (or an unknown town) fails and the player stays where it is.
+		/// </summary>
 		private JToken RequestTownTravel(Player player, string townId)
 		{
-			bool success = _Data.FindTown(townId) != null && player.UnlockedTowns.Contains(townId);
+			bool success = _Data.FindTown(townId) != null && UnlockTown(player, townId);
 			if (success)
 			{
 				player.CurrentTown = townId;

@@ -33,6 +33,9 @@ namespace MidavikServer
 
 		public Dictionary<string, TownProgress> Towns = new Dictionary<string, TownProgress>();
 
+		/// <summary>The town unlocks the player has spent on towns (users.requesttowntravel).</summary>
+		public long TownUnlocksSpent;
+
 		/// <summary>A fresh player: the data file's starting credit and level, in its starting town, which is the one unlocked.</summary>
 		public Player(string guid, GameData data, long now)
 		{
