@@ -29,7 +29,7 @@ namespace MidavikServer
 		}
 
 		/// <summary>Claims a bonus by its code: its coins and keys go to the player's credit; a code the player doesn't hold (or claimed already) fails.</summary>
-		private static JToken RedeemMessageBonus(Player player, string code)
+		private JToken RedeemMessageBonus(Player player, string code)
 		{
 			GameData.Bonus bonus = player.Bonuses.FirstOrDefault(b => b.Code == code);
 			if (bonus != null)

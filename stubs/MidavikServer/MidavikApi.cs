@@ -36,7 +36,6 @@ namespace MidavikServer
 				["GET users.GetMessages"] = q => Messages(GetPlayer(q["Guid"])),
 				["GET users.RedeemMessageBonus"] = q => RedeemMessageBonus(GetPlayer(q["Guid"]), q["code"]),
 				["GET users.claimfreecredit"] = q => ClaimFreeCredit(GetPlayer(q["GUID"]), int.Parse(q["type"])),
-				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
 				["GET games.GetStakesTable"] = q => Stakes(PlayerStakes(GetPlayer(q["GUID"]), q["Game"])),
 				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) },
 				["GET games.GetGameURL"] = q => GameURL(q["Game"], q["Platform"]),
@@ -127,9 +126,9 @@ namespace MidavikServer
 			return response;
 		}
 
-		private static JObject Credit(Player player)
+		private JObject Credit(Player player)
 		{
-			return new JObject { ["GUID"] = player.Guid, ["C1"] = player.C1, ["C2"] = player.C2, ["C3"] = player.C3 };
+			return new JObject { ["GUID"] = player.Guid, ["C1"] = player.C1, ["C2"] = player.C2, ["C3"] = TownUnlocks(player) };
 		}
 
 		private static JObject FreeCreditTimers(Player player)
@@ -211,10 +210,13 @@ namespace MidavikServer
 			};
 		}
 
-		/// <summary>Moves the player to an unlocked town; a locked (or unknown) town fails and the player stays where it is.</summary>
+		/// <summary>
+		///     Moves the player to a town, spending one of its town unlocks on a town it has not unlocked; a locked town
+		///     without an unlock to spend (or an unknown town) fails and the player stays where it is.
+		/// </summary>
 		private JToken RequestTownTravel(Player player, string townId)
 		{
-			bool success = _Data.FindTown(townId) != null && player.UnlockedTowns.Contains(townId);
+			bool success = _Data.FindTown(townId) != null && UnlockTown(player, townId);
 			if (success)
 			{
 				player.CurrentTown = townId;

@@ -40,6 +40,8 @@ namespace MidavikServer
 
 		/// <summary>The max stake the player's levels reached (0: the data's default stakes).</summary>
 		public long MaxStake;
+		/// <summary>The town unlocks the player has spent on towns (users.requesttowntravel).</summary>
+		public long TownUnlocksSpent;
 
 		/// <summary>A fresh player: the data file's starting credit and level, in its starting town, which is the one unlocked.</summary>
 		public Player(string guid, GameData data, long now)
