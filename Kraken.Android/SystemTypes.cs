@@ -1,4 +1,5 @@
 using Kraken.Core.GameLogic;
+using Kraken.Core.Platform.Rating;
 using CoreTypes = Kraken.Core.SystemTypes;
 
 namespace Kraken.Android
@@ -18,6 +19,7 @@ namespace Kraken.Android
 			CoreTypes.InputInputHandler = typeof(AndroidInputHandler);
 			CoreTypes.AssetsAssetLoader = typeof(AndroidAssetLoader);
 			CoreTypes.PurchaseHandler = typeof(AndroidPurchaseHandler);
+			RatingManager.Instance._Handler = new AndroidRatingHandler();
 
 			//No renderer or audio device is rebuilt: the engine's headless dummies stand for them
 			CoreTypes.GLFunctions = typeof(HeadlessGLFunctions);

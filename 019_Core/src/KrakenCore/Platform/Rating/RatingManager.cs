@@ -4,7 +4,7 @@ namespace Kraken.Core.Platform.Rating {
 		private static RatingManager _Instance;
 		public static RatingManager Instance => _Instance ?? ( _Instance = new RatingManager() );
 
-		private RatingHandler _Handler;
+		internal RatingHandler _Handler;
 
 		private RatingManager() {
 
