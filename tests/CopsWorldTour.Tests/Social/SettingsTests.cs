@@ -1,0 +1,46 @@
+using CALLANIX.Modules.UI.Popups.States;
+using Core.Interfaces;
+using Core.Interfaces.UI.Components;
+using Core.Interfaces.UI.Popups;
+using CopsWorldTour.Tests.Lobby;
+using Kraken.Core;
+using Kraken.Core.GameLogic;
+using Xunit;
+
+namespace CopsWorldTour.Tests.Social
+{
+	public class SettingsTests
+	{
+		[Fact]
+		public void SettingsKeepTheVolumesTheSlidersSetAndTheNotificationsToggleForTheNextStart()
+		{
+			SystemTypes.IOInstance ??= new MemoryIo();
+			SystemTypes.AudioManager ??= typeof(GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
+			DataManager.StaticInit();
+			DataManager.SetGameValue("SoundVolume", 1f);
+			DataManager.SetGameValue("MusicVolume", 1f);
+			DataManager.SetGameValue("NotificationsEnabled", null);
+
+			//The popup's own sliders and toggles: the sound and music sliders, and the two toggles, are each a thing of their own
+			var world = new SlotFake.World();
+			ISlider music = new SlotFake.World().Get<ISlider>();
+			IToggle notifications = new SlotFake.World().Get<IToggle>();
+			world.Answers["ISettingsPopup.get_MusicSlider"] = a => music;
+			world.Answers["ISettingsPopup.get_NotificationToggle"] = a => notifications;
+			var settings = new GSSettings();
+			settings.Start(world.Get<IMediator>());
+			var popup = world.Get<ISettingsPopup>();
+
+			//The sound knob dragged to 40%, the music knob to nothing, notifications turned off, and the popup closed
+			settings.OnSliderMove(popup.SoundSlider, 0.4f);
+			settings.OnSliderMove(music, 0f);
+			settings.OnToggle(notifications, false);
+			settings.OnPopupDismissed(popup);
+			DataManagerRestart.ForgetMemory();
+			DataManagerRestart.LoadSaved();
+
+			Assert.Equal((0.4f, 0f, false), ((float)DataManager.GetGameValue("SoundVolume"), (float)DataManager.GetGameValue("MusicVolume"), (bool)DataManager.GetGameValue("NotificationsEnabled")));
+			Assert.True(settings.IsComplete);
+		}
+	}
+}
