@@ -4,7 +4,6 @@ using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Popups;
 using CopsWorldTour.Tests.Lobby;
 using Kraken.Core;
-using Kraken.Core.GameLogic;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Social
@@ -15,7 +14,7 @@ namespace CopsWorldTour.Tests.Social
 		public void SettingsKeepTheVolumesTheSlidersSetAndTheNotificationsToggleForTheNextStart()
 		{
 			SystemTypes.IOInstance ??= new MemoryIo();
-			SystemTypes.AudioManager ??= typeof(GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
+			SystemTypes.AudioManager ??= typeof(Kraken.Core.GameLogic.GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
 			DataManager.StaticInit();
 			DataManager.SetGameValue("SoundVolume", 1f);
 			DataManager.SetGameValue("MusicVolume", 1f);
