@@ -3,7 +3,7 @@ using Core.Interfaces;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Popups;
 using CopsWorldTour.Tests.Lobby;
-using Kraken.Core;
+using Kraken.Core.GameLogic;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Social
@@ -13,8 +13,8 @@ namespace CopsWorldTour.Tests.Social
 		[Fact]
 		public void SettingsKeepTheVolumesTheSlidersSetAndTheNotificationsToggleForTheNextStart()
 		{
-			SystemTypes.IOInstance ??= new MemoryIo();
-			SystemTypes.AudioManager ??= typeof(Kraken.Core.GameLogic.GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
+			Kraken.Core.SystemTypes.IOInstance ??= new MemoryIo();
+			Kraken.Core.SystemTypes.AudioManager ??= typeof(GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
 			DataManager.StaticInit();
 			DataManager.SetGameValue("SoundVolume", 1f);
 			DataManager.SetGameValue("MusicVolume", 1f);
