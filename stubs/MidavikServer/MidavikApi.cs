@@ -31,6 +31,7 @@ namespace MidavikServer
 				["GET users.allTownData"] = q => new JObject { ["Towns"] = new JArray(_Data.Towns.Select(TownData)) },
 				["GET users.getcredit"] = q => Credit(GetPlayer(q["GUID"])),
 				["GET users.gethighrollerthreshold"] = q => JObject.FromObject(_Data.HighRollerThreshold),
+				["PUT users.confirmhighroller"] = q => ConfirmHighRoller(GetPlayer(q["GUID"])),
 				["GET users.getfreecreditwheels"] = q => JObject.FromObject(_Data.FreeCreditWheels),
 				["GET users.getfreecredittimers"] = q => FreeCreditTimers(GetPlayer(q["GUID"])),
 				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },

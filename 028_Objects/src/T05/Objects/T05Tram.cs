@@ -39,14 +39,14 @@ namespace T05.Objects
 				{
 					_Sprite.Offset = _OffscreenOffset;
 
-					_Tweener.Tween(_Sprite, new { Offset = _ParkedOffset.X }, _LeaveAnimationDuration, 0f, true)
+					_Tweener.Tween(_Sprite, new { XOffset = _ParkedOffset.X }, _LeaveAnimationDuration, 0f, true)
 						.Ease(Ease.CubeOut)
 						.OnComplete(OnTransitionComplete);
 				}
 
 				else
 				{
-					_Tweener.Tween(_Sprite, new { Offset = _XLimit }, _EnterAnimationDuration, 0f, true)
+					_Tweener.Tween(_Sprite, new { XOffset = _XLimit }, _EnterAnimationDuration, 0f, true)
 						.Ease(Ease.CubeInOut)
 						.OnComplete(OnTransitionComplete);
 				}

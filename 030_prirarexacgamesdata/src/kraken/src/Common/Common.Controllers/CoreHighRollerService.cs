@@ -125,7 +125,7 @@ namespace Core.Common.Controllers
         {
             foreach (var highRollerTown in data.Where(townStaticData => townStaticData.HighRoller))
             {
-                _ServerTown.GetFullTownData(highRollerTown.ID, null, false);
+                _ServerTown.GetFullTownData(highRollerTown.ID, OnTownFullDataUpdated, false);
             }
 
             if (!_Initialised)
