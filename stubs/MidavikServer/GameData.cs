@@ -69,6 +69,22 @@ namespace MidavikServer
 			public long SuperMultiplier;
 		}
 
+		/// <summary>A heist's play: its most paid, two-star fraction, fixed model values and random sequences (Choices ids, one sequence per length).</summary>
+		public sealed class HeistModel
+		{
+			public long MaxWin;
+			public double TwoStarThreshold;
+			public Dictionary<string, string> Values = new Dictionary<string, string>();
+			public Dictionary<string, RandomSequence> RandomSequences = new Dictionary<string, RandomSequence>();
+		}
+
+		public sealed class RandomSequence
+		{
+			public int Choices;
+			public List<int> Lengths;
+		}
+
+		public Dictionary<string, HeistModel> HeistModels = new Dictionary<string, HeistModel>();
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;

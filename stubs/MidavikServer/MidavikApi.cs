@@ -35,6 +35,8 @@ namespace MidavikServer
 				["GET users.getfreecredittimers"] = q => FreeCreditTimers(GetPlayer(q["GUID"])),
 				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
 				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
+				["GET games.playheist"] = q => PlayHeist(GetPlayer(q["GUID"]), q["heistID"]),
+				["GET games.claimheistvoucher"] = q => ClaimHeistVoucher(GetPlayer(q["GUID"]), q["VoucherKey"], q["ClaimedAmount"]),
 				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }
 			};
 		}

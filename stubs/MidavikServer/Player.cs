@@ -33,6 +33,9 @@ namespace MidavikServer
 
 		public Dictionary<string, TownProgress> Towns = new Dictionary<string, TownProgress>();
 
+		/// <summary>The heist vouchers not yet claimed: voucher id to the most its heist play may pay.</summary>
+		public Dictionary<string, long> HeistVouchers = new Dictionary<string, long>();
+
 		/// <summary>A fresh player: the data file's starting credit and level, in its starting town, which is the one unlocked.</summary>
 		public Player(string guid, GameData data, long now)
 		{

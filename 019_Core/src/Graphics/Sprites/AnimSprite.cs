@@ -221,7 +221,7 @@ namespace Kraken.Core.Graphics.Sprites
 				Fps = 24;
 			}
 
-			UpdateResume();
+			UpdateService.RegisterUpdateableObject(this);
 		}
 
 		/// <summary>
