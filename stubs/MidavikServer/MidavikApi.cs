@@ -41,12 +41,9 @@ namespace MidavikServer
 				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) },
 				["GET games.GetGameURL"] = q => GameURL(q["Game"], q["Platform"]),
 				["POST games.StartSlotSession"] = q => StartSlotSession(GetPlayer(q["GUID"]), q["Game"]),
-				["GET users.GetLevelUpBonus"] = q => LevelUpBonus(GetPlayer(q["GUID"]))
-				["GET users.GetMessages"] = q => new JObject { ["Bonuses"] = new JArray(), ["Promotions"] = new JArray() },
-				["GET games.GetStakesTable"] = q => Stakes(_Data.GameStakes(q["Game"])),
+				["GET users.GetLevelUpBonus"] = q => LevelUpBonus(GetPlayer(q["GUID"])),
 				["GET games.playheist"] = q => PlayHeist(GetPlayer(q["GUID"]), q["heistID"]),
-				["GET games.claimheistvoucher"] = q => ClaimHeistVoucher(GetPlayer(q["GUID"]), q["VoucherKey"], q["ClaimedAmount"]),
-				["GET games.GetTownStakesTable"] = q => new JObject { ["Stakes"] = new JArray(Town(q["Town"]).Games.Select(g => Stakes(_Data.GameStakes(g.ID)))) }
+				["GET games.claimheistvoucher"] = q => ClaimHeistVoucher(GetPlayer(q["GUID"]), q["VoucherKey"], q["ClaimedAmount"])
 			};
 		}
 
