@@ -69,6 +69,21 @@ namespace MidavikServer
 			public long SuperMultiplier;
 		}
 
+		public sealed class Product
+		{
+			public string ID;
+			public long Coins;
+			public long Keys;
+		}
+
+		public sealed class StoreData
+		{
+			public List<Product> Products = new List<Product>();
+			public int BestValue;
+			public int LimitedTimeOffer;
+			public double LimitedTimeOfferPercentage;
+		}
+
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;
@@ -77,6 +92,7 @@ namespace MidavikServer
 		public Stakes DefaultStakes;
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
+		public StoreData Store;
 
 		public static GameData Load(string file)
 		{

@@ -1,7 +1,9 @@
 // Stand-in for the game's server hosts: the announce service and the Midavik API (JSON over HTTP under /_ah/api/midavik/v1/) and the pack storage (files under /Content/).
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -88,7 +90,8 @@ namespace MidavikServer
 			{
 				if (path.StartsWith(ApiPath, StringComparison.Ordinal))
 				{
-					JToken answer = _Api.Call(request.HttpMethod, path.Substring(ApiPath.Length), request.QueryString);
+					NameValueCollection query = new NameValueCollection(request.QueryString) { ["Body"] = Body(request) };
+					JToken answer = _Api.Call(request.HttpMethod, path.Substring(ApiPath.Length), query);
 					status = answer == null ? 404 : 200;
 					body = Encoding.UTF8.GetBytes((answer ?? new JObject { ["error"] = "no such call" }).ToString(Formatting.None));
 				}
@@ -121,6 +124,20 @@ namespace MidavikServer
 			catch (Exception)
 			{
 				context.Response.Abort();
+			}
+		}
+
+		/// <summary>The request's body as text (the client gzips what it posts), or null when it has none.</summary>
+		private static string Body(HttpListenerRequest request)
+		{
+			if (!request.HasEntityBody)
+			{
+				return null;
+			}
+			Stream body = request.Headers["Content-Encoding"] == "gzip" ? new GZipStream(request.InputStream, CompressionMode.Decompress) : request.InputStream;
+			using (StreamReader reader = new StreamReader(body, Encoding.UTF8))
+			{
+				return reader.ReadToEnd();
 			}
 		}
 

@@ -25,6 +25,8 @@ namespace MidavikServer
 				["GET announce.announce"] = Announce,
 				["GET users.announceplus"] = q => AnnouncePlus(GetPlayer(q["GUID"])),
 				["GET users.getuserprogressiondata"] = q => Progression(GetPlayer(q["GUID"])),
+				["GET appdetails.getstoredata"] = q => StoreData(),
+				["POST users.confirmpurchase"] = q => ConfirmPurchase(GetPlayer(q["GUID"]), q["PKG"], q["Body"]),
 				["GET users.requesttowntravel"] = q => RequestTownTravel(GetPlayer(q["GUID"]), q["Town"]),
 				["GET users.gettowndata"] = q => TownData(Town(q["Town"])),
 				["GET users.gettownprogressiondata"] = q => TownProgression(GetPlayer(q["GUID"]), Town(q["Town"])),

@@ -1,7 +1,8 @@
 // Stand-in for Plugin.InAppBilling's CrossInAppBilling and its Android implementation: no store is
-// behind it, so it answers unpaid: it connects, offers no products, holds no purchases, and every
-// purchase fails with PurchaseError.PaymentInvalid. Only a test's own IInAppBilling set as Current answers otherwise.
+// behind it, so it answers unpaid: it connects, lists each product asked for at no price (nothing prices it),
+// holds no purchases, and every purchase fails with PurchaseError.PaymentInvalid. Only a test's own IInAppBilling set as Current answers otherwise.
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Plugin.InAppBilling.Abstractions;
 
@@ -20,7 +21,10 @@ namespace Plugin.InAppBilling
 		public Task DisconnectAsync() => Task.CompletedTask;
 
 		public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
-			Task.FromResult<IEnumerable<InAppBillingProduct>>(new InAppBillingProduct[0]);
+			Task.FromResult<IEnumerable<InAppBillingProduct>>(productIds.Select(id => new InAppBillingProduct
+			{
+				ProductId = id, Name = id, LocalizedPrice = "£0.00", CurrencyCode = "GBP", MicrosPrice = 0
+			}).ToList());
 
 		public Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType) =>
 			Task.FromResult<IEnumerable<InAppBillingPurchase>>(new InAppBillingPurchase[0]);
