@@ -12,7 +12,7 @@ namespace CopsWorldTour.Tests.Start
 {
 	public class StartTests
 	{
-		static int FreePort()
+		internal static int FreePort()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
