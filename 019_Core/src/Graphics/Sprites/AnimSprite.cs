@@ -68,7 +68,7 @@ namespace Kraken.Core.Graphics.Sprites
 		/// Positive: Forward playback
 		/// Negative: Reverse playback
 		/// </summary>
-		private double _AnimFps;
+		private double _AnimFps = 24;
 		/// <summary>
 		/// The current frame
 		/// </summary>
@@ -148,7 +148,7 @@ namespace Kraken.Core.Graphics.Sprites
 		/// Constructor
 		/// </summary>
 		/// <param name="package">The parsed package from the layout</param>
-		public AnimSprite(ParsedPackage package) : base(package)
+		public AnimSprite(ParsedPackage package) : base(package, true)
 		{
 			string tp = "";
 			int frameCount = -1;
