@@ -113,6 +113,22 @@ namespace MidavikServer
 		}
 
 		public Dictionary<string, HeistModel> HeistModels = new Dictionary<string, HeistModel>();
+
+		public sealed class Product
+		{
+			public string ID;
+			public long Coins;
+			public long Keys;
+		}
+
+		public sealed class StoreData
+		{
+			public List<Product> Products = new List<Product>();
+			public int BestValue;
+			public int LimitedTimeOffer;
+			public double LimitedTimeOfferPercentage;
+		}
+
 		public AnnounceData Announce;
 		public NewPlayerData NewPlayer;
 		public long LevelsPerCity;
@@ -122,6 +138,7 @@ namespace MidavikServer
 		public Wheels FreeCreditWheels;
 		public List<Town> Towns = new List<Town>();
 		public WheelTimer FreeCreditWheelTimer;
+		public StoreData Store;
 
 		/// <summary>A slot game's page address: {0} the game, {1} the platform.</summary>
 		public string SlotGameURL;

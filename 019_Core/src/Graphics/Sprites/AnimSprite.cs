@@ -68,7 +68,7 @@ namespace Kraken.Core.Graphics.Sprites
 		/// Positive: Forward playback
 		/// Negative: Reverse playback
 		/// </summary>
-		private double _AnimFps;
+		private double _AnimFps = 24;
 		/// <summary>
 		/// The current frame
 		/// </summary>
