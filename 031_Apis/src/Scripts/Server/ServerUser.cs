@@ -232,6 +232,7 @@ namespace Server {
             _Server.RemoteMethod<HighRollerCheckResponse>(() => {
                 return _Server.ServerService.Midavik.Users.Confirmhighroller(_Server.ClientGuid);
             }, response => {
+                OnMarkServiceDirty?.Invoke(typeof(Core.Interfaces.Server.Town.IServerTown));
                 onComplete?.Invoke(response.ToData());
             });
         }
