@@ -93,7 +93,6 @@ namespace MidavikServer
 			public long LevelProgress;
 			public long Coins;
 			public long Keys;
-			public long Towns;
 			public long MaxStake;
 		}
 

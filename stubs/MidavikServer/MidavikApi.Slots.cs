@@ -32,8 +32,9 @@ namespace MidavikServer
 		}
 
 		/// <summary>
-		///     Takes the player up to the next level of the data's Levels and adds its rewards to the player (coins, keys,
-		///     town unlocks, a higher max stake); a player at the last level has no bonus and stays.
+		///     Takes the player up to the next level of the data's Levels and adds its rewards to the player (coins, keys, a
+		///     higher max stake); the town unlocks the new level brings (every LevelsPerCity levels) are reported with them.
+		///     A player at the last level has no bonus and stays.
 		/// </summary>
 		private JToken LevelUpBonus(Player player)
 		{
@@ -44,12 +45,12 @@ namespace MidavikServer
 			}
 			JObject before = Credit(player);
 			long maxBefore = PlayerStakes(player, "standard").Max;
+			long unlocksBefore = TownUnlocks(player);
 			player.Level = next.Level;
 			player.KeyProgressionTotal = next.LevelProgress;
 			player.KeyProgressionRemaining = next.LevelProgress;
 			player.C1 += next.Coins;
 			player.C2 += next.Keys;
-			player.C3 += next.Towns;
 			player.MaxStake = Math.Max(player.MaxStake, next.MaxStake);
 			GameData.Stakes stakes = PlayerStakes(player, player.SlotSession ?? "standard");
 			return new JObject
@@ -58,7 +59,7 @@ namespace MidavikServer
 				["DidSucceed"] = true,
 				["LevelCreditBonus"] = next.Coins,
 				["LevelKeyBonus"] = next.Keys,
-				["LevelTicketBonus"] = next.Towns,
+				["LevelTicketBonus"] = TownUnlocks(player) - unlocksBefore,
 				["PreClaimUserCredit"] = before,
 				["PostClaimUserCredit"] = Credit(player),
 				["StakeRange"] = Stakes(stakes),

@@ -12,14 +12,17 @@ namespace MidavikServer
 			return player.C3 + (player.Level - 1) / _Data.LevelsPerCity - player.TownUnlocksSpent;
 		}
 
-		/// <summary>Whether the player has the town unlocked, spending one of its town unlocks on it if not; false when it has none.</summary>
+		/// <summary>
+		///     Whether the player has the town unlocked, spending one of its town unlocks on it if not; false when it has none,
+		///     and for a high-roller town, which only the high-roller confirmation opens.
+		/// </summary>
 		private bool UnlockTown(Player player, string townId)
 		{
 			if (player.UnlockedTowns.Contains(townId))
 			{
 				return true;
 			}
-			if (TownUnlocks(player) <= 0)
+			if (TownUnlocks(player) <= 0 || _Data.FindTown(townId)?.Type == "HighRoller")
 			{
 				return false;
 			}
