@@ -67,7 +67,7 @@ namespace Kraken.Android
 
 		public override void OpenUrlInExternalBrowser(Uri address)
 		{
-			KrakenActivity.GetSingleton().StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(address.ToString())));
+			KrakenActivity.GetSingleton().StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(address.OriginalString)));
 		}
 
 		#endregion

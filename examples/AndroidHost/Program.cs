@@ -1,5 +1,5 @@
 // The host's part of the app, played on the Android stand-in: what Android does for this app and no more.
-// It creates MainApplication and MainActivity, runs their lifecycle (OnCreate, OnResume), and hands the
+// It installs the app (its package name from its manifest), creates MainApplication and MainActivity, runs their lifecycle (OnCreate, OnResume), and hands the
 // touches typed on standard input ("tap X Y", or "down", "move" and "up X Y" for drags and holds) to the game
 // view as MotionEvents. "screen" prints what the game shows, "page METHOD VALUE" plays the slot page's part
 // (a call of the [JavascriptInterface] method of the object the app added to its web view, as the page's
@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -38,6 +39,7 @@ namespace AndroidHost
 		{
 			Context.HostAssetsFolder = Path.GetFullPath(args.Length > 0 ? args[0] : Context.HostAssetsFolder);
 			Context.HostFilesFolder = Path.GetFullPath(args.Length > 1 ? args[1] : Context.HostFilesFolder);
+			Context.HostPackageName = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root.Attribute("package").Value;
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo(args.Length > 2 ? args[2] : "en-GB");
 			Logger.HookLogEvent((type, message) => Console.WriteLine($"[{type}] {message}"));
 

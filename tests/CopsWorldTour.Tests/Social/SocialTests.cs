@@ -26,7 +26,7 @@ namespace CopsWorldTour.Tests.Social
 				RatingManager.Instance.RateApp();
 
 				var store = activity.StartedIntents.Single();
-				Assert.Equal((Intent.ActionView, "market://details/?id=com.lannenor.copsworldtour"), (store.Action, store.Data.ToString()));
+				Assert.Equal((Intent.ActionView, "market://details?id=com.lannenor.copsworldtour"), (store.Action, store.Data.ToString()));
 			}
 			finally
 			{
