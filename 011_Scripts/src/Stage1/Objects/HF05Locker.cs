@@ -158,7 +158,7 @@ namespace HF05.Stage1.Objects
                     _OpenListeners[i].LockerOpen(this);
                 }
 
-                _Tweener.Tween(_DoorNumber, new {Value = 0f, Scale = 1f}, 0.375f);
+                _Tweener.Tween(_DoorNumber, new {Scale = 1f}, 0.375f);
             }, true);
         }
 
