@@ -116,7 +116,7 @@ namespace HF06.Stage1.Objects
                 var shouldUseRequired = requiredBottleTakeIds.Any() && (shouldCheck <= requiredBottleTakeIds.Count || preferRequired);
 
                 var bottlesToSpawnUntilForcedForward = _RequiredForwardBottles - _BottlesForcedForward;
-                if (bottleNode.ID == frontNodeId && bottlesToSpawnUntilForcedForward > 0)
+                if (bottleNode.ID == frontNodeId && bottlesToSpawnUntilForcedForward > 0 && requiredBottleTakeIds.Any())
                 {
                     var nodesOnFront = 0;
                     for (var n = i; n < totalShelfBottles; n++)
@@ -203,6 +203,7 @@ namespace HF06.Stage1.Objects
                 bottle.Dispose();
 
             _Bottles.Clear();
+            InputManager.UnRegisterInputListener(this);
             CreateBottles(_PreviousRequiredBottleIDs, _PreviousForbiddenBottleIDs, _RequiredForwardBottles);
         }
 
