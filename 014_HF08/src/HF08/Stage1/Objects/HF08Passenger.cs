@@ -29,7 +29,7 @@ namespace HF08.Stage1.Objects
             _RunTimeInSeconds = GetValue<float>("MoveDuration");
             _Anchor = Get<Anchor>();
             _Anchor.Offset = _MoveFrom;
-            _Anim = (AnimSprite) GetSprites().First(s => s.Name.StartsWith("HF08PassengerAnim"));
+            _Anim = (AnimSprite) GetAll<Sprite>().First(s => s.Name.StartsWith("HF08PassengerAnim"));
         }
 
         public bool IsComplete { get; private set; }
