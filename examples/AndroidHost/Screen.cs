@@ -88,7 +88,7 @@ namespace AndroidHost
 			float scaleX = window?.GetWindowScaleX() ?? 1, scaleY = window?.GetWindowScaleY() ?? 1;
 			Vector2 offset = window?.GetViewOffset() ?? Vector2.Zero;
 
-			var taps = ordered.Where(Shown).ToDictionary(l => l, l => new Tap(l));
+			var taps = ordered.Where(Shown).Distinct().ToDictionary(l => l, l => new Tap(l));
 			for (int y = STEP / 2; y < Context.HostScreenHeight; y += STEP)
 			{
 				for (int x = STEP / 2; x < Context.HostScreenWidth; x += STEP)
