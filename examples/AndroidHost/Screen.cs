@@ -1,7 +1,8 @@
 // The host's `screen`: what the game shows, read from the engine's own objects on the game thread, since nothing
-// is drawn. Each scene that shows anything, by name, back to front; in it each shown object that takes a tap, with
-// the screen point a `tap` there reaches it at, the area it takes taps in, and the objects over it there that a tap
-// meets first (a popup takes every tap that its buttons don't); and the text each shown TextPrinter prints.
+// is drawn. Each scene that shows anything, by name, back to front; in it the game's own objects that it shows, each
+// shown object that takes a tap, with the screen point a `tap` there reaches it at, the area it takes taps in, and
+// the objects over it there that a tap meets first (a popup takes every tap that its buttons don't); and the text
+// each shown TextPrinter prints.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,6 +66,8 @@ namespace AndroidHost
 			foreach (Scene scene in scenes.Where(s => contents[s].Any(o => !o.IsDisposed() && o.Visible)))
 			{
 				text.Append("scene ").Append(scene.Name).AppendLine();
+				foreach (CustomObject shown in scene.GetObjectsFromScene<CustomObject>().Where(o => !(o is IInputListener) && !o.IsDisposed() && o.Visible))
+					text.Append("  shows ").Append(shown.Name).Append(" (").Append(shown.GetType().Name).Append(')').AppendLine();
 				foreach (Tap tap in taps.Where(t => (sceneOf.TryGetValue(t.Listener, out Scene s) ? s : t.Listener as Scene) == scene))
 					text.AppendLine(tap.ToString());
 				foreach (TextPrinter printer in contents[scene].OfType<TextPrinter>().Where(p => p.Visible && !string.IsNullOrWhiteSpace(p.Text)))
