@@ -1,6 +1,6 @@
 // The host's part of the app, played on the Android stand-in: what Android does for this app and no more.
-// It installs the app (its package name from its manifest), creates MainApplication and MainActivity, runs their lifecycle (OnCreate, OnResume), and hands the
-// touches typed on standard input ("tap X Y", or "down", "move" and "up X Y" for drags and holds) to the game
+// It installs the app (its package name from its manifest), creates MainApplication and MainActivity, runs
+// their lifecycle (OnCreate, OnResume), and hands the touches typed on standard input ("tap X Y", or "down", "move" and "up X Y" for drags and holds) to the game
 // view as MotionEvents. "screen" prints what the game shows, "page METHOD VALUE" plays the slot page's part
 // (a call of the [JavascriptInterface] method of the object the app added to its web view, as the page's
 // EventListener.js makes it), "dialog N" presses button N of the alert dialog shown. The engine's log goes

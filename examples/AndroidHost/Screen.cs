@@ -188,7 +188,6 @@ namespace AndroidHost
 		public void Update(TimeSpan timeSinceUpdate)
 		{
 			UpdateService.UnRegisterUpdateableObject(this);
-			if (_Done.IsSet) return;
 			try
 			{
 				_Action();

@@ -111,8 +111,6 @@ namespace MidavikServer
 			public List<int> Lengths;
 		}
 
-		public Dictionary<string, HeistModel> HeistModels = new Dictionary<string, HeistModel>();
-
 		public sealed class Product
 		{
 			public string ID;
@@ -138,6 +136,7 @@ namespace MidavikServer
 		public List<Town> Towns = new List<Town>();
 		public WheelTimer FreeCreditWheelTimer;
 		public StoreData Store;
+		public Dictionary<string, HeistModel> HeistModels = new Dictionary<string, HeistModel>();
 
 		/// <summary>A slot game's page address: {0} the game, {1} the platform.</summary>
 		public string SlotGameURL;

@@ -10,8 +10,6 @@ namespace MidavikServer
 {
 	public sealed partial class MidavikApi
 	{
-		private readonly Random _HeistRandom = new Random();
-
 		/// <summary>
 		///     Plays a heist: spends its key cost (refused when the keys are short), counts the play, and answers the instance
 		///     (the model XML the heist's HeistReaders parser reads, with TutorialActive on the first play) and a win voucher.
@@ -57,7 +55,7 @@ namespace MidavikServer
 				XElement stages = new XElement(sequences.Key);
 				foreach (int length in sequences.Value.Lengths)
 				{
-					List<int> sequence = Enumerable.Range(0, length).Select(i => ids[_HeistRandom.Next(ids.Count)]).ToList();
+					List<int> sequence = Enumerable.Range(0, length).Select(i => ids[_Random.Next(ids.Count)]).ToList();
 					ids.Remove(sequence[length - 1]);
 					stages.Add(new XElement("Stage", string.Join(",", sequence)));
 				}

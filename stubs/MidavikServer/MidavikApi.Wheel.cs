@@ -1,5 +1,4 @@
 // Stand-in for the Midavik server's free credit wheel (users.claimfreecredit): the spin's win, the player's timer and super-wheel count.
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -8,8 +7,6 @@ namespace MidavikServer
 	public sealed partial class MidavikApi
 	{
 		private const int WheelCreditType = 2;
-
-		private readonly Random _WheelRandom = new Random();
 
 		/// <summary>
 		///     Spins the player's next wheel (standard or super) once its timer has run out: a segment at random on each ring,
@@ -26,7 +23,7 @@ namespace MidavikServer
 				bool super = player.NextFreeCreditWheelSuper;
 				foreach (List<long> ring in super ? _Data.FreeCreditWheels.SuperWheel : _Data.FreeCreditWheels.StandardWheel)
 				{
-					multiplier = ring[_WheelRandom.Next(ring.Count)];
+					multiplier = ring[_Random.Next(ring.Count)];
 					if (multiplier > 0)
 					{
 						break;

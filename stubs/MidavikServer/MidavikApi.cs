@@ -15,6 +15,9 @@ namespace MidavikServer
 	{
 		private readonly GameData _Data;
 		private readonly Dictionary<string, Player> _Players = new Dictionary<string, Player>();
+
+		/// <summary>The chance the answers have (a heist's sequences, the wheel's segments).</summary>
+		private readonly Random _Random = new Random();
 		private readonly Dictionary<string, Func<NameValueCollection, JToken>> _Calls;
 
 		public MidavikApi(GameData data)
