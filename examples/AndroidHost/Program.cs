@@ -3,7 +3,8 @@
 // their lifecycle (OnCreate, OnResume), and hands the touches typed on standard input ("tap X Y", or "down", "move" and "up X Y" for drags and holds) to the game
 // view as MotionEvents. "screen" prints what the game shows, "page METHOD VALUE" plays the slot page's part
 // (a call of the [JavascriptInterface] method of the object the app added to its web view, as the page's
-// EventListener.js makes it), "dialog N" presses button N of the alert dialog shown. The engine's log goes
+// EventListener.js makes it), "dialog N" presses button N of the alert dialog shown, "install PACKAGE" installs
+// that app on the device (its share intents then find it). The engine's log goes
 // to standard output, as Android's log would.
 using System;
 using System.Globalization;
@@ -78,13 +79,17 @@ namespace AndroidHost
 					else
 						dialog.Click(number);
 				}
+				else if (parts[0] == "install" && parts.Length == 2)
+				{
+					activity.PackageManager.InstalledPackages.Add(parts[1]);
+				}
 				else if (parts[0] == "quit")
 				{
 					break;
 				}
 				else
 				{
-					Console.WriteLine("commands: tap|down|move|up X Y, screen, page METHOD VALUE, dialog N, quit");
+					Console.WriteLine("commands: tap|down|move|up X Y, screen, page METHOD VALUE, dialog N, install PACKAGE, quit");
 				}
 			}
 			activity.PerformPause();

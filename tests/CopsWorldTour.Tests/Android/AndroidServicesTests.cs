@@ -50,11 +50,11 @@ namespace CopsWorldTour.Tests.Android
 				social.SendTweet("Twitter share", success => tweeted = success);
 				social.ShareToWhatsapp("Whatsapp share", null);
 
-				Assert.Equal(new[] { ("com.facebook.katana", "Facebook share"), ("com.whatsapp", "Whatsapp share") },
-					_Activity.StartedIntents.Select(i => (i.Package, i.GetStringExtra(Intent.ExtraText))));
-				Assert.All(_Activity.StartedIntents, i => Assert.Equal((Intent.ActionSend, "text/plain"), (i.Action, i.Type)));
+				var started = _Activity.StartedIntents.Single();
+				Assert.Equal((Intent.ActionSend, "text/plain", "com.facebook.katana", "Facebook share"),
+					(started.Action, started.Type, started.Package, started.GetStringExtra(Intent.ExtraText)));
 				Assert.False(tweeted);
-				Assert.Equal("Twitter not installed!", Toast.ShownTexts.Last());
+				Assert.Equal(new[] { "Twitter not installed!", "Whatsapp not installed!" }, Toast.ShownTexts.TakeLast(2));
 			}
 			finally
 			{

@@ -1,9 +1,14 @@
+using System.Runtime.CompilerServices;
 using CALLANIX.Modules.UI.Popups.States;
 using Core.Interfaces;
 using Core.Interfaces.UI.Components;
 using Core.Interfaces.UI.Popups;
 using CopsWorldTour.Tests.Lobby;
+using Kraken.Core.Audio;
 using Kraken.Core.GameLogic;
+using Kraken.Core.GameLogic.States;
+using Kraken.Core.Platform;
+using LobbyCore.States.Startup.Substates;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Social
@@ -11,7 +16,7 @@ namespace CopsWorldTour.Tests.Social
 	public class SettingsTests
 	{
 		[Fact]
-		public void SettingsKeepTheVolumesTheSlidersSetAndTheNotificationsToggleForTheNextStart()
+		public void SettingsKeepTheVolumesTheSlidersSetAndTheNotificationsToggleForTheNextStartWhichAppliesTheVolumes()
 		{
 			Kraken.Core.SystemTypes.IOInstance ??= new MemoryIo();
 			Kraken.Core.SystemTypes.AudioManager ??= typeof(GameCore).Assembly.GetType("Kraken.Core.Debugging.Dummy.Audio.AudioManager", true);
@@ -37,8 +42,15 @@ namespace CopsWorldTour.Tests.Social
 			settings.OnPopupDismissed(popup);
 			DataManagerRestart.ForgetMemory();
 			DataManagerRestart.LoadSaved();
+			//The next start applies them to the new start's audio device
+			RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
+			if (PalGateway.ActivePal == null)
+				PalGateway.SetPal();
+			AudioService.Instance.Dispose();
+			GameStateService.StartState(new CoreSubApplyInitialSettings(world.Get<IMediator>()));
 
 			Assert.Equal((0.4f, 0f, false), ((float)DataManager.GetGameValue("SoundVolume"), (float)DataManager.GetGameValue("MusicVolume"), (bool)DataManager.GetGameValue("NotificationsEnabled")));
+			Assert.Equal((0.4f, 0f), (AudioService.Instance.GetMasterVolume(), AudioService.Instance.GetCategoryVolume(AudioService.Category.MUSIC)));
 			Assert.True(settings.IsComplete);
 		}
 	}

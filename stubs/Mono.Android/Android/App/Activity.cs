@@ -66,6 +66,7 @@ namespace Android.App
 
 		public virtual void StartActivityForResult(Intent intent, int requestCode)
 		{
+			ThrowIfNotInstalled(intent);
 			StartedIntents.Add(intent);
 			Console.WriteLine("intent: " + intent + " (for result " + requestCode + ")");
 		}

@@ -1,6 +1,6 @@
 // Stands in for Mono.Android's Android.Content.Context: the app's package name, assets, files dir,
 // package manager and system services, and the activities started from it (recorded in StartedIntents and
-// printed, a line each, as what Android would show).
+// printed, a line each, as what Android would show; one that names a package not installed finds no activity).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,8 +53,16 @@ namespace Android.Content
 
 		public virtual void StartActivity(Intent intent)
 		{
+			ThrowIfNotInstalled(intent);
 			StartedIntents.Add(intent);
 			Console.WriteLine("intent: " + intent);
+		}
+
+		/// <summary>Android finds no activity for an intent that names a package that isn't installed</summary>
+		protected void ThrowIfNotInstalled(Intent intent)
+		{
+			if (intent.Package != null && !PackageManager.InstalledPackages.Contains(intent.Package))
+				throw new ActivityNotFoundException();
 		}
 	}
 }

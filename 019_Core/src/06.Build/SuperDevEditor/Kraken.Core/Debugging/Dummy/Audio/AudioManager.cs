@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using OpenTK;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
@@ -13,6 +14,8 @@ namespace Kraken.Core.Debugging.Dummy.Audio
 		#region Members
 
 		private bool _IsDisposed;
+		private float _MasterVolume;
+		private readonly Dictionary<AudioService.Category, float> _CategoryVolumes = new Dictionary<AudioService.Category, float>();
 		
 		#endregion
 
@@ -62,12 +65,12 @@ namespace Kraken.Core.Debugging.Dummy.Audio
 
 		public void SetMasterVolume(float vol)
 		{
-			
+			_MasterVolume = vol;
 		}
 
 		public float GetMasterVolume()
 		{
-			return 0f;
+			return _MasterVolume;
 		}
 
 		#endregion
@@ -88,7 +91,7 @@ namespace Kraken.Core.Debugging.Dummy.Audio
 
 		public void SetCategoryVolume(AudioService.Category cat, float mod)
 		{
-			
+			_CategoryVolumes[cat] = mod;
 	    }
 
 		#endregion
@@ -97,7 +100,7 @@ namespace Kraken.Core.Debugging.Dummy.Audio
 
 		public float GetCategoryVolume(AudioService.Category cat)
 		{
-			return 0f;
+			return _CategoryVolumes.GetValueOrDefault(cat);
 		}
 
 		#endregion
