@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using MidavikServer;
+using Sbatman.Serialize;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Start
@@ -31,63 +33,129 @@ namespace CopsWorldTour.Tests.Start
 			}
 		}
 
+		/// <summary>
+		/// The host on the app's assets as it installs them, with the server setting pointed at a server of its own, and a
+		/// files folder of its own
+		/// </summary>
+		private sealed class Host : IDisposable
+		{
+			public readonly string Files;
+			private readonly string _Root = Path.Combine(Path.GetTempPath(), "cwt-start-" + Guid.NewGuid().ToString("N"));
+			private readonly GameServer _Server;
+			private readonly Process _Process;
+			private readonly BlockingCollection<string> _Lines = new BlockingCollection<string>();
+
+			public Host(Action<string> saved = null)
+			{
+				string assets = Path.Combine(_Root, "Assets");
+				CopyFolder(Path.Combine(AppContext.BaseDirectory, "Assets"), assets);
+				string address = $"http://127.0.0.1:{FreePort()}/";
+				string ini = Path.Combine(assets, "Engine.ini");
+				File.WriteAllLines(ini, File.ReadAllLines(ini).Select(l => l.StartsWith("ServerAddress=") ? "ServerAddress=" + address : l));
+				Files = Path.Combine(_Root, "files");
+				Directory.CreateDirectory(Files);
+				saved?.Invoke(Files);
+
+				_Server = new GameServer(assets);
+				_Server.Start(address);
+				_Process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\" \"{assets}\" \"{Files}\"")
+				{
+					RedirectStandardInput = true,
+					RedirectStandardOutput = true,
+					UseShellExecute = false
+				});
+				_Process.OutputDataReceived += (s, e) => { if (e.Data != null) _Lines.Add(e.Data); };
+				_Process.BeginOutputReadLine();
+			}
+
+			public void Type(string line) => _Process.StandardInput.WriteLine(line);
+
+			/// <summary>
+			/// The line of the next screen that names an object
+			/// </summary>
+			public string Screen(string name)
+			{
+				Type("screen");
+				return WaitFor(name);
+			}
+
+			/// <summary>
+			/// Does a step every fifth of a second, for up to ten seconds, until what it returns is what is awaited
+			/// </summary>
+			public string Until(Func<string> step, Func<string, bool> awaited)
+			{
+				string result = step();
+				for (int tries = 0; !awaited(result) && tries < 50; tries++)
+				{
+					Thread.Sleep(200);
+					result = step();
+				}
+				return result;
+			}
+
+			public string WaitFor(string text, int seconds = 90)
+			{
+				var timeout = DateTime.UtcNow.AddSeconds(seconds);
+				while (DateTime.UtcNow < timeout)
+					if (_Lines.TryTake(out string line, TimeSpan.FromSeconds(1)) && line.Contains(text)) return line;
+				throw new TimeoutException("The start never logged: " + text);
+			}
+
+			public void Dispose()
+			{
+				_Process.Kill(true);
+				_Server.Stop();
+				Directory.Delete(_Root, true);
+			}
+		}
+
 		[Fact]
 		public void TheAppStartsThroughMainActivityAcceptsGdprByATapAndReachesTheTownWithTheServersBuildings()
 		{
-			// The app's assets as the host installs them, with the server setting pointed at this test's server
-			string root = Path.Combine(Path.GetTempPath(), "cwt-start-" + Guid.NewGuid().ToString("N"));
-			string assets = Path.Combine(root, "Assets");
-			CopyFolder(Path.Combine(AppContext.BaseDirectory, "Assets"), assets);
-			string address = $"http://127.0.0.1:{FreePort()}/";
-			string ini = Path.Combine(assets, "Engine.ini");
-			File.WriteAllLines(ini, File.ReadAllLines(ini).Select(l => l.StartsWith("ServerAddress=") ? "ServerAddress=" + address : l));
-
-			var server = new GameServer(assets);
-			server.Start(address);
-			var lines = new BlockingCollection<string>();
-			var host = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\" \"{assets}\" \"{Path.Combine(root, "files")}\"")
+			using var host = new Host();
+			host.WaitFor("Startup: local packs loaded");
+			host.WaitFor("Startup: version check");
+			host.WaitFor("Startup: GDPR popup shown");
+			// as a player would, tap the accept button until the popup, once it has animated in, takes it
+			for (int tries = 0; ; tries++)
 			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				UseShellExecute = false
+				host.Type("tap 960 800");
+				try { host.WaitFor("Startup: GDPR accepted", 2); break; }
+				catch (TimeoutException) when (tries < 20) { }
+			}
+			host.WaitFor("Startup: initial settings applied");
+			string town = host.WaitFor("CoreTownState: town");
+
+			Assert.Equal("[NOTICE] CoreTownState: town T01, buildings G01 (open), G02 (locked), G03 (locked), HF01 (heist), HF02 (heist), HF03 (heist)", town);
+
+			// the host's screen lists the town's buildings with the point a tap reaches them at, under the journey page once it opens
+			string g01 = host.Until(() => host.Screen("G01Button"), line => line.Contains("PlayerJourneyPopup"));
+			Assert.Matches(@"^  tap \d+ \d+  G01Button \(Button\) area 400,496 to 600,800 under .*PlayerJourneyPopup \(PlayerJourneyPopupImpl\)", g01);
+		}
+
+		[Fact]
+		public void AfterAnUpdateTheTownOpensUnderTheChangelogWhichItsConfirmButtonDismisses()
+		{
+			// the player's saved data as an earlier version of the app left it (DataManager's form): launched, GDPR accepted,
+			// and no changelog of this version seen
+			using var host = new Host(files =>
+			{
+				var saved = new Packet(9968, 128);
+				saved.Add(true);
+				saved.Add("ENG#HasFirstLaunched");
+				saved.Add(true);
+				saved.Add("GME#GDPRAccepted");
+				saved.Add(true);
+				byte[] bytes = saved.ToByteArray();
+				File.WriteAllBytes(Path.Combine(files, "EngineData"), BitConverter.GetBytes(bytes.Length).Concat(bytes).ToArray());
 			});
-			host.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
-			host.BeginOutputReadLine();
-			try
-			{
-				string WaitFor(string text, int seconds = 90)
-				{
-					var timeout = DateTime.UtcNow.AddSeconds(seconds);
-					while (DateTime.UtcNow < timeout)
-						if (lines.TryTake(out string line, TimeSpan.FromSeconds(1)) && line.Contains(text)) return line;
-					throw new TimeoutException("The start never logged: " + text);
-				}
+			host.WaitFor("CoreTownState: town");
+			string g01 = host.Until(() => host.Screen("G01Button"), line => line.Contains("AppUpdate"));
+			Assert.EndsWith("G01Button (Button) area 400,496 to 600,800 under AppUpdatePressHandler (PressHandler)", g01);
 
-				WaitFor("Startup: local packs loaded");
-				WaitFor("Startup: version check");
-				WaitFor("Startup: GDPR popup shown");
-				// as a player would, tap the accept button until the popup, once it has animated in, takes it
-				for (int tries = 0; ; tries++)
-				{
-					host.StandardInput.WriteLine("tap 960 800");
-					try { WaitFor("Startup: GDPR accepted", 2); break; }
-					catch (TimeoutException) when (tries < 20) { }
-				}
-				WaitFor("Startup: initial settings applied");
-				string town = WaitFor("CoreTownState: town");
-
-				Assert.Equal("[NOTICE] CoreTownState: town T01, buildings G01 (open), G02 (locked), G03 (locked), HF01 (heist), HF02 (heist), HF03 (heist)", town);
-
-				// the host's screen lists the town's buildings with the point a tap reaches them at, under the journey page
-				host.StandardInput.WriteLine("screen");
-				Assert.Matches(@"^  tap \d+ \d+  G01Button \(Button\) area 400,496 to 600,800 under .*PlayerJourneyPopup \(PlayerJourneyPopupImpl\)", WaitFor("G01Button"));
-			}
-			finally
-			{
-				host.Kill(true);
-				server.Stop();
-				Directory.Delete(root, true);
-			}
+			// tap the confirm button until the popup, once it has animated in, takes it and goes
+			g01 = host.Until(() => { host.Type("tap 960 800"); return host.Screen("G01Button"); }, line => !line.Contains("AppUpdate"));
+			Assert.DoesNotContain("AppUpdate", g01);
 		}
 	}
 }

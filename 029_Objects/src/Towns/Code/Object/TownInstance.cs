@@ -59,7 +59,7 @@ namespace TownCore.Instance
 
         public void Start()
         {
-            GameStateService.StartState(new GSTownMain(Mediator));
+            GameStateService.StartState(new GSAppUpdate(Mediator));
         }
 
         public void TownCompleted(TravelDestination destination, string id = "")
