@@ -73,6 +73,8 @@ namespace AndroidHost
 				foreach (TextPrinter printer in contents[scene].OfType<TextPrinter>().Where(p => p.Visible && !string.IsNullOrWhiteSpace(p.Text)))
 					text.Append("  text ").Append(printer.Name).Append(" \"").Append(printer.Text.Replace("\n", "\\n")).Append('"').AppendLine();
 			}
+			foreach (CustomObject shown in GameCore.GetGameObjects().OfType<CustomObject>().Where(o => !sceneOf.ContainsKey(o) && !(o is IInputListener) && !o.IsDisposed() && o.Visible))
+				text.Append("  shows ").Append(shown.Name).Append(" (").Append(shown.GetType().Name).Append(") (in no scene)").AppendLine();
 			foreach (Tap tap in taps.Where(t => !sceneOf.ContainsKey(t.Listener) && !(t.Listener is Scene)))
 				text.AppendLine(tap + " (in no scene)");
 			return text.ToString().TrimEnd();

@@ -30,10 +30,10 @@ namespace CopsWorldTour.Tests.Heists
 
 			Assert.True(played.Success);
 			Assert.Equal((100000L, 9L), (played.CreditData.Coins, played.CreditData.Keys));
-			Assert.Equal((3, 10000L), (model.MaxAttempts, model.CurrentWin));
-			Assert.Equal((true, 110000L), (claimed.Success, claimed.CreditData.Coins));
-			Assert.Equal((false, 110000L), (again.Success, again.CreditData.Coins));
-			Assert.Equal((140000L, 8L), (greedy.CreditData.Coins, greedy.CreditData.Keys));
+			Assert.Equal((5, 6000L), (model.MaxAttempts, model.CurrentWin));
+			Assert.Equal((true, 106000L), (claimed.Success, claimed.CreditData.Coins));
+			Assert.Equal((false, 106000L), (again.Success, again.CreditData.Coins));
+			Assert.Equal((136000L, 8L), (greedy.CreditData.Coins, greedy.CreditData.Keys));
 			for (int i = 0; i < 2; i++) Assert.True(InProcessServer.Answer<PlayHeistResponse>(done => heist.PlayHeist("HF03", done)).Success);
 			Assert.False(InProcessServer.Answer<PlayHeistResponse>(done => heist.PlayHeist("HF03", done)).Success);
 		}

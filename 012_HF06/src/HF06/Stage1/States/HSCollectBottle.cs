@@ -146,6 +146,10 @@ namespace HF06.Stage1.States
             long value = _Model.BottleCollected();
             _ValueCreator.Create(value, bottle.Position, Kraken.Core.Layout.LayoutOrders.GetZValue("HF06WinValue"));
             _Bonzo.HideBottle();
+            foreach (var shelf in _Shelves)
+            {
+                shelf.DeregisterListener(this);
+            }
             new TimedCallback(TimeSpan.FromSeconds(0.5), () => EndState = true, COLLECT_GROUP, TimedCallback.CallbackLevel.Game);
             _CashMeter.ChangeCash(value, TimeSpan.FromSeconds(0.3));
         }
