@@ -62,19 +62,23 @@ namespace AndroidHost
 
 			List<Tap> taps = FindTaps();
 			var text = new StringBuilder();
+			// the game's own objects that show (those that take a tap are listed with their taps)
+			void Shows(IEnumerable<CustomObject> objects, string where)
+			{
+				foreach (CustomObject shown in objects.Where(o => !(o is IInputListener) && !o.IsDisposed() && o.Visible))
+					text.Append("  shows ").Append(shown.Name).Append(" (").Append(shown.GetType().Name).Append(')').Append(where).AppendLine();
+			}
 			// a scene is shown while anything in it is: a popup shows its objects in a scene that stays hidden
 			foreach (Scene scene in scenes.Where(s => contents[s].Any(o => !o.IsDisposed() && o.Visible)))
 			{
 				text.Append("scene ").Append(scene.Name).AppendLine();
-				foreach (CustomObject shown in scene.GetObjectsFromScene<CustomObject>().Where(o => !(o is IInputListener) && !o.IsDisposed() && o.Visible))
-					text.Append("  shows ").Append(shown.Name).Append(" (").Append(shown.GetType().Name).Append(')').AppendLine();
+				Shows(scene.GetObjectsFromScene<CustomObject>(), "");
 				foreach (Tap tap in taps.Where(t => (sceneOf.TryGetValue(t.Listener, out Scene s) ? s : t.Listener as Scene) == scene))
 					text.AppendLine(tap.ToString());
 				foreach (TextPrinter printer in contents[scene].OfType<TextPrinter>().Where(p => p.Visible && !string.IsNullOrWhiteSpace(p.Text)))
 					text.Append("  text ").Append(printer.Name).Append(" \"").Append(printer.Text.Replace("\n", "\\n")).Append('"').AppendLine();
 			}
-			foreach (CustomObject shown in GameCore.GetGameObjects().OfType<CustomObject>().Where(o => !sceneOf.ContainsKey(o) && !(o is IInputListener) && !o.IsDisposed() && o.Visible))
-				text.Append("  shows ").Append(shown.Name).Append(" (").Append(shown.GetType().Name).Append(") (in no scene)").AppendLine();
+			Shows(GameCore.GetGameObjects().OfType<CustomObject>().Where(o => !sceneOf.ContainsKey(o)), " (in no scene)");
 			foreach (Tap tap in taps.Where(t => !sceneOf.ContainsKey(t.Listener) && !(t.Listener is Scene)))
 				text.AppendLine(tap + " (in no scene)");
 			return text.ToString().TrimEnd();
