@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Core;
 using Core.Common.Helper;
 using Core.Data.Server.Responses;
@@ -20,7 +19,6 @@ using Kraken.Core.Assets;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
-using Kraken.Core.Graphics;
 using Kraken.Core.Layout;
 using Xunit;
 
@@ -59,13 +57,7 @@ namespace CopsWorldTour.Tests.Heists
 		[Fact]
 		public void APressInTheHalfSecondAfterTheLastBottleLeavesThePubToItsEnd()
 		{
-			RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
-			if (GraphicsManager.GetWindow(0) == null)
-			{
-				TextureManager.StaticInit();
-				GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
-				GraphicsManager.StaticInit();
-			}
+			HeadlessEngine.Start();
 			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
 			string content = Path.Combine(AppContext.BaseDirectory, "Assets", "Content");
 			((MemoryIo)(SystemTypes.IOInstance ??= new MemoryIo())).Files["Z_Orders.xml"] = File.ReadAllBytes(Path.Combine(content, "XML", "Z_Orders.xml"));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -158,18 +157,14 @@ namespace CopsWorldTour.Tests.Towns
 		private static bool _EngineStarted;
 
 		/// <summary>
-		/// Starts the engine headless (the Android layer's system types, its texture store, and a window for the sprites),
-		/// then loads a town's scene with its mover, robber, Bonzo and the given buildings, and builds it
+		/// Starts the engine headless, then loads a town's scene with its mover, robber, Bonzo and the given buildings, and builds it
 		/// </summary>
 		private static TownScene LoadTown(string id, string buildings)
 		{
 			if (!_EngineStarted)
 			{
 				_EngineStarted = true;
-				RuntimeHelpers.RunClassConstructor(typeof(Kraken.Android.SystemTypes).TypeHandle);
-				TextureManager.StaticInit();
-				GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
-				GraphicsManager.StaticInit();
+				HeadlessEngine.Start();
 				for (int i = 0; i < 16; i++) TextureManager.LoadTexture($"Frame/{i}.png", null, 64, 64);
 			}
 			LoadPack(id + "Test",
