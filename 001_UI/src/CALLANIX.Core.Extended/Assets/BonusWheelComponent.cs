@@ -135,7 +135,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components.Wheel
                 SetAttract(true);
                 _AwardSoundEffect?.Play();
             }
-            else
+            else if (!creditAvailable)
             {
                 SetAttract(false);
             }
