@@ -47,8 +47,10 @@ namespace CALLANIX.Modules.UI.TopBar.Components.XP
             Kraken.Core.GameLogic.DataManager.SetGameValue(WasPrestigedVisualID, IsPrestiged);
             if (_XPPBar != null)
             {
-                _XPBar.Visible = !IsPrestiged;
-                _XPIcon.Visible = !IsPrestiged;
+                if (_XPBar != null)
+                    _XPBar.Visible = !IsPrestiged;
+                if (_XPIcon != null)
+                    _XPIcon.Visible = !IsPrestiged;
             }
 
             if (_XPPBar != null)
