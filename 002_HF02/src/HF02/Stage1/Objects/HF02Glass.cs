@@ -46,6 +46,14 @@ namespace HF02.Stage1.Objects
         public Rect HitBox => _Hitbox.GetGlobalRect();
         public void SetSmashed(bool smashed)
         {
+            if (!smashed)
+            {
+                if (IsSmashed)
+                {
+                    Reset();
+                }
+                return;
+            }
             if (IsSmashed)
             {
                 return;
