@@ -56,12 +56,16 @@ namespace AdjustAnalytics.Android
 			var replacement = "";
 			var options = RegexOptions.Multiline;
 
-			double.TryParse(
-				new Regex(pattern, options).Replace(localisedCurrencyPrice, replacement),
+			var sanitisedPrice = new Regex(pattern, options).Replace(localisedCurrencyPrice, replacement);
+			if (!double.TryParse(
+				sanitisedPrice,
 				NumberStyles.Float,
 				CultureInfo.CurrentCulture,
 				out var parsedPrice
-			);
+			) && !double.TryParse(sanitisedPrice, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedPrice))
+			{
+				double.TryParse(sanitisedPrice, NumberStyles.Number, CultureInfo.CurrentCulture, out parsedPrice);
+			}
 					
 			trackEvent.SetRevenue(parsedPrice,  purchase.CurrencyCode);
 					
