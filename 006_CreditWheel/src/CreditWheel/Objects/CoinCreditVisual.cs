@@ -43,7 +43,7 @@ namespace CreditWheel.Objects
 
         public void AddCredit(long increment, TimeSpan duration, bool playAudio = false)
         {
-            SetCredit(_DisplayValue + increment, duration, playAudio);
+            SetCredit((_IsCounting ? _TargetValue : _DisplayValue) + increment, duration, playAudio);
         }
 
         public void SetCredit(long newCredit, TimeSpan duration, bool playAudio = false)
