@@ -160,9 +160,11 @@ namespace HeistCore.UI.Time
 
 			_Playing = true;
 
-			foreach (Sprite blipSprite in _Blips.Select(s => s.Sprite))
+			var radarRadius = GetValue<int>("RadarRadius");
+			foreach (Blip blip in _Blips)
 			{
-				_Tweener.Tween(blipSprite, new { Offset = new Vector2(0, 0) }, (float)TotalTime.TotalSeconds, 0, true);
+				blip.Sprite.Offset = new Vector2((float)(radarRadius * Math.Cos(blip.Angle)), (float)(radarRadius * Math.Sin(blip.Angle)));
+				_Tweener.Tween(blip.Sprite, new { Offset = new Vector2(0, 0) }, (float)TotalTime.TotalSeconds, 0, true);
 			}
 		}
 
@@ -190,8 +192,8 @@ namespace HeistCore.UI.Time
 				_Last10SecondsSfx.Stop();
 				_Last10SecondsSfx.Play();
 			}
-			else
-				_BeepSfx.Volume = _TickTockVolume;
+
+			_BeepSfx.Volume = _TickTockVolume;
 		}
 
 		public void Stop()
