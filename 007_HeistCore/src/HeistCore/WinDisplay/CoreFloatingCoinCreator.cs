@@ -44,7 +44,7 @@ namespace HeistCore.WinDisplay
             _Coins.Add(coin);
             
             _Tweener.Tween(coin, new {Alpha=_TargetAlpha}, _TravelDuration);
-            _Tweener.Tween(coin, new {YOffset=YOffset+_MoveDistance}, _TravelDuration)
+            _Tweener.Tween(coin, new {YOffset=coin.YOffset+_MoveDistance}, _TravelDuration)
                     .OnComplete(()=> {
                                     coin.Dispose();
                                     _Coins.Remove(coin);
