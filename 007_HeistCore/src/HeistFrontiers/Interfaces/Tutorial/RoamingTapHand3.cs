@@ -150,6 +150,7 @@ namespace HeistCore.Information.Hands
         public void Stop()
         {
             _TapHand.Stop();
+            _Tweener.Cancel();
             TimedCallbackManager.CancelGroup(CALLBACKS, false);
         }
 
@@ -157,6 +158,7 @@ namespace HeistCore.Information.Hands
         {
             Visible = false;
             _TapHand.Stop();
+            _Tweener.Cancel();
             TimedCallbackManager.CancelGroup(CALLBACKS, false);
         }
 
