@@ -88,7 +88,7 @@ namespace HF05.Stage1.Tutorials
 			_RecordSequenceIndex++;
 			if (_RecordSequenceIndex < _Model.GetTutorialSequence().Length)
 			{
-				_Tweener.Tween(this, new { _HandPosition = GetCurrentTutorialLockerCenterPosition() }, 0.4f);
+				_Tweener.Tween(this, new { HandPosition = GetCurrentTutorialLockerCenterPosition() }, 0.4f);
 			}
 			new TimedCallback(System.TimeSpan.FromSeconds(0.3f), locker.StopHighlight, CALLBACKS);
 		}
