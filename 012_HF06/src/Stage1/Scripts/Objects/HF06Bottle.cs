@@ -214,6 +214,8 @@ namespace HF06.Stage1.Objects
       _MousePosition = new Vector2((float) dataArray[0], (float) dataArray[1]);
       Position = _MousePosition + _MouseOffset;
       _Held = false;
+      EventsService.UnHookEvent(Defined.Input.MouseMoved, MouseMoved);
+      EventsService.UnHookEvent(Defined.Input.MouseReleased, MouseReleased);
 
       for (int i = _Listeners.Count - 1; i >= 0; i--)
       {
