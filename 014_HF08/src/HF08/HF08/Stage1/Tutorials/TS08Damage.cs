@@ -16,6 +16,7 @@ namespace HF08.Stage1.Tutorials
         private HF08TutorialScene _TutorialScene;
         private IPointHand _DamagePointHand;
         private NinePatchTextBox _TxtBox;
+        private int _EnterToken;
         #endregion
         
         #region ENTER EXIT
@@ -40,21 +41,24 @@ namespace HF08.Stage1.Tutorials
             _DamagePointHand.Visible = true;
             _DamagePointHand.Start();
 
+            int token = ++_EnterToken;
             new TimedCallback(
                 TimeSpan.FromSeconds(3),
                 () =>
                 {
+                    if (token != _EnterToken) return;
                     _DamagePointHand.Stop();
                     _TxtBox.ChangeSize(
                         Vector2.Zero,
                         TimeSpan.FromSeconds(.2f),
-                        () => { EndState = true; });
+                        () => { if (token == _EnterToken) EndState = true; });
                 });
         }
 
         protected override void OnExit()
         {
             base.OnExit();
+            _EnterToken++;
             
             _DamagePointHand.Stop();
 
