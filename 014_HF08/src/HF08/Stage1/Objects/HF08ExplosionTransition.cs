@@ -24,6 +24,8 @@ namespace HF08.Stage1.Objects
 
         private readonly List<ITransitionListener> _Listeners = new List<ITransitionListener>();
         private readonly Tweener _Tweener = new Tweener(true);
+        private bool _Covered;
+        private bool _Completed;
 
         public HF08ExplosionTransition(ParsedPackage package) : base(package)
         {
@@ -38,6 +40,8 @@ namespace HF08.Stage1.Objects
 
         public void Start()
         {
+            _Covered = false;
+            _Completed = false;
             _ExplosionAnim.AddFrameAction(7, e => FadeOut(), true);
 
             _ExplosionAnim.Visible = true;
@@ -47,6 +51,9 @@ namespace HF08.Stage1.Objects
 
         private void FadeOut()
         {
+            if (_Covered)
+                return;
+            _Covered = true;
             _ScreenCover.Visible = true;
             foreach (ITransitionListener listener in _Listeners.ToList())
             {
@@ -55,6 +62,7 @@ namespace HF08.Stage1.Objects
 
             _ = _Tweener.Tween(_ScreenCover, new {Alpha = 0}, _FadeOutDuration, _FadeOutDelay).OnComplete(() =>
             {
+                _Completed = true;
                 foreach (ITransitionListener listener in _Listeners.ToList())
                 {
                     listener.OnTransitionComplete(this);
@@ -64,10 +72,30 @@ namespace HF08.Stage1.Objects
 
         public void Skip()
         {
+            _Tweener.Cancel();
             _ExplosionAnim.Playing = false;
             _ExplosionAnim.Visible = false;
+            _ExplosionAnim.CurrentFrame = 0;
             _ScreenCover.Alpha = 1;
             _ScreenCover.Visible = false;
+
+            if (!_Covered)
+            {
+                _Covered = true;
+                foreach (ITransitionListener listener in _Listeners.ToList())
+                {
+                    listener.OnScreenCovered(this);
+                }
+            }
+
+            if (!_Completed)
+            {
+                _Completed = true;
+                foreach (ITransitionListener listener in _Listeners.ToList())
+                {
+                    listener.OnTransitionComplete(this);
+                }
+            }
         }
 
         public void RegisterListener(ITransitionListener listener)
