@@ -80,7 +80,7 @@ namespace HF09.Stage3.Objects
                 return;
             }
             _MissSounds = _MissSoundsRef.ToList();
-            _MissSounds.Remove(_LastMissSfx);
+            if (_MissSounds.Count > 1) _MissSounds.Remove(_LastMissSfx);
 
         }
 
