@@ -81,6 +81,7 @@ namespace HF09.Stage1.Objects
             _Tweener.Cancel();
             _Rope.Rotation = 0f;
             _Hook.Rotation = 0f;
+            _Swinging = false;
         }
     }
 }
