@@ -319,6 +319,7 @@ namespace HF09.Stage2.Objects
 		public void Reset()
 		{
 		    CurrentStage = 0;
+			Progress = 0;
 			_OscPoint = _StartingOffset;
 			_Main.SetCustomShader(null);
 			_Tweener.Cancel();
