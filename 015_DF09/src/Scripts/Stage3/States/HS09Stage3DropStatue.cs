@@ -48,6 +48,8 @@ namespace HF09.Stage3.States
 
 			#region Setup
 			_Model = GetModel<HF09Model>();
+			_WinCondition = false;
+			_WinWindowDuration = TimeSpan.FromSeconds(_Model.Stage3WinHangSeconds) + TimeSpan.FromTicks(1);
 
 			_LiftScene = GetScene<HF09Scene2>();
 			_DropScene = GetScene<HF09Scene3>();
@@ -126,7 +128,7 @@ namespace HF09.Stage3.States
 		{
 			bool setWinCondition = _Helicopter.Progress >= _MinWinProgress && _Helicopter.Progress <= _MaxWinProgress;
 
-			if(!_WinCondition && setWinCondition)
+			if(_WinCondition && !setWinCondition)
 			{
 				_WinWindowDuration = TimeSpan.Zero;
 			}
