@@ -159,6 +159,7 @@ namespace HF10.Stage1.States
 		protected override void OnExit()
 		{
 			base.OnExit();
+			TimedCallbackManager.CancelGroup(CALLBACKS, false);
 			GetScene<HF10Scene1>().Get<ISoundEffect>("HF10BackgroundMusic").Stop();
 			_Alarm.Stop();
 			_Timer.DeregisterListener(this);
