@@ -66,6 +66,7 @@ namespace HF10.Stage1.Objects.ShopKeeperAnimations
         public void Stop()
         {
             _HeadAnim.Playing = false;
+            if (_HeadAnim.Fps < 0) _HeadAnim.Fps *= -1;
             _HeadAnim.RemoveAllFrameActions();
             TimedCallbackManager.CancelGroup(CALLBACKS);
         }
