@@ -53,7 +53,7 @@ namespace HF10.Stage1.Objects
 
 		public void SetActive(bool active)
 		{
-			InputEnabled = true;
+			InputEnabled = active && !Collected;
 		}
 
 		public void SetMinHitBox(Vector2 size)
