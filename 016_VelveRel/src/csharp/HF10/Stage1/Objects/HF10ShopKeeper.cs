@@ -112,6 +112,8 @@ namespace HF10.Stage1.Objects
 		{
 			if (State != ShopKeeperData.State.ALERT) return;
 
+			TimedCallbackManager.CancelGroup(CALLBACKS);
+
 			var behaviour = (ShopKeeperData.Behaviour)(_BehaviourRandom.NextDouble() > _BehaviourChance ? 0 : 1);
 
 			switch (behaviour)
@@ -323,6 +325,7 @@ namespace HF10.Stage1.Objects
 			TimedCallbackManager.CancelGroup(CALLBACKS);
 			_CurrentAnimation.Stop();
 			SetCurrentAnimation(ALERT);
+			State = ShopKeeperData.State.ALERT;
 			_CurrentAnimation.Play();
 		}
 	}
