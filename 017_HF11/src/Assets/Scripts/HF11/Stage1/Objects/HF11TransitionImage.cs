@@ -31,6 +31,8 @@ namespace HF11.Stage1.Objects
         private readonly Tweener _Tweener = new Tweener(true);
         private readonly List<IF1ImageTransitionListener> _Listeners = new List<IF1ImageTransitionListener>();
 
+        private int _Generation;
+
         public HF11TransitionImage(ParsedPackage package)
             : base(package, true)
         {
@@ -49,6 +51,7 @@ namespace HF11.Stage1.Objects
 
         public void Start()
         {
+            int generation = this._Generation;
             this._Black.Alpha = 0f;
             this._Black.Visible = true;
             this._Tweener.Tween(this._Black, new { Alpha = 1 }, this._FadeDuration)
@@ -61,7 +64,16 @@ namespace HF11.Stage1.Objects
                             // show text
                             this.ShowText();
 
-                            new TimedCallback(this._ImageDisplayDuration, () => this.StartFadeOut(), this._Callbacks);
+                            new TimedCallback(
+                                this._ImageDisplayDuration,
+                                () =>
+                                {
+                                    if (generation == this._Generation)
+                                    {
+                                        this.StartFadeOut();
+                                    }
+                                },
+                                this._Callbacks);
                         });
 
                     foreach (IF1ImageTransitionListener listener in this._Listeners)
@@ -73,18 +85,23 @@ namespace HF11.Stage1.Objects
 
         public void Skip()
         {
+            this._Generation++;
             this.StartFadeOut();
         }
 
         private void ShowText()
         {
+            int generation = this._Generation;
             this._TextBox.Visible = true;
             this._TextBox.ChangeText(this._Text, this._TextDisplayTime);
             new TimedCallback(
                 this._TextDuration,
                 () =>
                 {
-                    this._TextBox.ChangeSize(Vector2.Zero, this._TextDisplayTime);
+                    if (generation == this._Generation)
+                    {
+                        this._TextBox.ChangeSize(Vector2.Zero, this._TextDisplayTime);
+                    }
                 },
                 this._Callbacks);
         }
@@ -114,6 +131,7 @@ namespace HF11.Stage1.Objects
 
         public void Reset()
         {
+            this._Generation++;
             this._TextBox.ChangeSize(Vector2.Zero, TimeSpan.Zero);
             this._Tweener.TargetCancel(this._Black);
             this._Black.Alpha = 0.0f;
