@@ -162,6 +162,8 @@ namespace HF11.Stage1.Objects
             _Wheel.Visible = false;
             _Drill.Offset = _DrillTargetOffset + _IntroMoveBy;
             _Drill.Visible = false;
+            CurrentStage = 0;
+            Progress = 0;
         }
 
         /// <summary>
