@@ -146,7 +146,7 @@ namespace HF12.Stage2.Objects
             _WrongSfx.Play();
             Highlight(active: false);
 
-            var previouslyEnabled = _Dial.InputEnabled;
+            var previouslyEnabled = _TouchRotator.InputEnabled;
 
             SetEnabled(false);
 
