@@ -174,7 +174,7 @@ namespace HF12
 
         public long OnRamOccured()
         {
-            var ramLoss = _CopRamLosses[SuccessfulRams];
+            var ramLoss = _CopRamLosses[SuccessfulRams++];
             if (CurrentWin - ramLoss < 0)
             {
                 ramLoss = CurrentWin;
