@@ -37,6 +37,8 @@ namespace HF12.Stage4.Objects
 
         private readonly List<IChaseImageTransitionListener> _Listeners = new List<IChaseImageTransitionListener>();
 
+        private int _ResetCount;
+
         public HF12ImageTransition(ParsedPackage package) 
             : base(package, true, false)
         {
@@ -61,7 +63,8 @@ namespace HF12.Stage4.Objects
                 this._Tweener.Tween(this._Black, new { Alpha = 0 }, this._FadeDuration).OnComplete(() =>
                 {
                     this.ShowText();
-                    new TimedCallback(this._ImageDisplayDuration, this.StartFadeOut, this._Callbacks);
+                    var resetCount = this._ResetCount;
+                    new TimedCallback(this._ImageDisplayDuration, () => { if (resetCount == this._ResetCount) this.StartFadeOut(); }, this._Callbacks);
                 });
 
                 foreach (var listener in this._Listeners)
@@ -80,7 +83,8 @@ namespace HF12.Stage4.Objects
 
             this._TextBox.ChangeText(this._Text, this._TextDisplayTime);
 
-            new TimedCallback(this._TextDuration, () => this._TextBox.ChangeSize(Vector2.Zero, this._TextDisplayTime), this._Callbacks);
+            var resetCount = this._ResetCount;
+            new TimedCallback(this._TextDuration, () => { if (resetCount == this._ResetCount) this._TextBox.ChangeSize(Vector2.Zero, this._TextDisplayTime); }, this._Callbacks);
         }
 
         private void StartFadeOut()
@@ -114,6 +118,7 @@ namespace HF12.Stage4.Objects
 
         public void Reset()
         {
+            this._ResetCount++;
             this._TextBox.ChangeSize(Vector2.Zero, TimeSpan.Zero);
             this._Tweener.TargetCancel(this._Black);
             this._Black.Alpha = 0;
