@@ -31,6 +31,7 @@ namespace HF12.Stage4.States
 
 			_Model = GetModel<HF12Model>();
 			_IntervalDuration = TimeSpan.FromSeconds(_Model.RamWaitTime);
+			_CurrentDuration = TimeSpan.Zero;
 			_Counting = true;
 		}
 
