@@ -323,7 +323,7 @@ namespace Kraken.Core.Assets.PackageData
 
 		public static bool TryGetValue(this List<Tuple<string,object>> data, string name, Type type, out object value){
 			value = data.GetValue(type, name);
-			var exists = data.Any(s => s.Item1.StartsWith(name));
+			var exists = data.Any(s => s.Item1.Equals(name));
 			if (type == typeof(Vector2)){
 				exists = data.Any(v => v.Item1.Equals(name + "-X")) && data.Any(v => v.Item1.Equals(name + "-Y"));
 			} else if (type == typeof(Vector3)){
@@ -372,12 +372,12 @@ namespace Kraken.Core.Assets.PackageData
 
 		public static bool TryGetArray<T>(this List<Tuple<string, object>> data, string name, out T[] value ){
 			value = data.GetArray<T>(name);
-			return data.Any(s => s.Item1.StartsWith(name));
+			return data.Any(s => s.Item1.Equals(name));
 		}
 
 		public static bool TryGetArray<T>(this ParsedPackage package, string name, out T[] value){
 			value = package.GetArray<T>(name);
-			return package.Values.Any(s => s.Item1.StartsWith(name));
+			return package.Values.Any(s => s.Item1.Equals(name));
 		}
 	}
 }
