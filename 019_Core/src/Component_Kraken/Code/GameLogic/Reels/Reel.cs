@@ -389,7 +389,7 @@ namespace Kraken.Core.GameLogic.Reels
             this._ClipRectHeight = (int)this._ReelContainer.Height;
             this._Symbols = new Symbol[this._TotalSymbols];
             this.TopSymbolsOffset = (int)((this._TotalSymbols - this._WindowHeight) * 0.5f);
-            this.ComputedSymbolYOffset = -(this.TopSymbolsOffset * this._SymbolHeight)+ this._TopSymbolPadding;
+            this.ComputedSymbolYOffset = -(this.TopSymbolsOffset * this._SymbolHeight);
             this.CurrentRunTime = TimeSpan.Zero;
             this._StateChangeEvents = new List<Action<SpinState,Reel>>();
             this.UpdateClipperBounds();
@@ -609,6 +609,9 @@ namespace Kraken.Core.GameLogic.Reels
         public void ResetClipperOverride()
         {
             this._OverrideClipper = false;
+            this._ClipRectWidth = (int)this._ReelContainer.Width;
+            this._ClipRectHeight = (int)this._ReelContainer.Height;
+            this.UpdateClipperBounds();
         }
 
         /// <summary>
