@@ -138,7 +138,8 @@ namespace Kraken.Core.SlotTemplate.Controllers.Logging
 
         protected virtual void OnClickablePressed(ClickableObject clickable)
         {
-            clickable.Name.Equals(GameConstants.StartButtonName);
+            if (clickable.Name.Equals(GameConstants.StartButtonName))
+                _StartPressedIndex = 0;
         }
 
         protected virtual void OnIdleExitted() { }
@@ -147,6 +148,7 @@ namespace Kraken.Core.SlotTemplate.Controllers.Logging
         {
             _WaitingGameStart = false;
             CalculateGameRoundStartString();
+            _StartPressedIndex = -1;
             _FirstGameCycle = false;
             _PreviousStake = _CurrentStake;
         }
