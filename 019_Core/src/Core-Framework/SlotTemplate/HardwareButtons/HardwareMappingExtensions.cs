@@ -133,6 +133,9 @@ namespace Kraken.Core.SlotTemplate.HardwareButtons {
         }
 
         public static void RemoveAllHardwareMappings(HardwareButton hardwareButton) {
+            if (!_MappedButtons.ContainsKey(hardwareButton)) {
+                return;
+            }
             foreach (var b in _MappedButtons[hardwareButton].ToArray()) {
                 RemoveHardwareMapping(b, hardwareButton);
             }
