@@ -43,6 +43,7 @@ namespace Kraken.Core.SlotTemplate.Events
             {
                 EventsService.UnDefineEvent(eventHandle);
             }
+            _AllEventHandles.Clear();
         }
 
         private static void RegisterAllEventsFrom(Type eventsType)
