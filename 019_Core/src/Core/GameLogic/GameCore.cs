@@ -289,7 +289,7 @@ namespace Kraken.Core.GameLogic
         /// <returns>All registered game objects of that type</returns>
         public static IEnumerable<GameObject> GetGameObjects(Type type)
         {
-            return _RegisteredGameObjects.Values.Where(a => a.GetType() == type);
+            return _RegisteredGameObjects.Values.Where(a => a.GetType() == type).ToList();
         }
 
         public static IEnumerable<GameObject> GetGameObjects()
@@ -393,6 +393,8 @@ namespace Kraken.Core.GameLogic
         public void Run()
         {
             _ClassLock.EnterWriteLock();
+            try
+            {
             InitaliseSystemIncludes();
             GraphicsManager.PreInit();
             GameCoreThreadID = Thread.CurrentThread.ManagedThreadId;
@@ -462,6 +464,15 @@ namespace Kraken.Core.GameLogic
             Logger.Init(PalGateway.ActivePal.GetLoggingDirectory());
 
             StartupPostLoadContent();
+            }
+            catch
+            {
+                if (_ClassLock.IsWriteLockHeld)
+                    UnLock();
+                if (_Singleton != null)
+                    Dispose();
+                throw;
+            }
 
             _InternalLoopTimer = new Stopwatch();
             _InternalLoopTimer.Start();
