@@ -39,6 +39,7 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
     public Circle(int z, Vector2 center, float radius, Colour col, int segments = DEFAULT_SEGMENTS) : base(z, "System/WhitePixel", 0f, 0f, true)
     {
       _SegmentCount = segments;
+      _Radius = radius;
       Position = center;
       _Points = new Vector2[_SegmentCount];
       for (var i = 0; i < _SegmentCount; i++) {
