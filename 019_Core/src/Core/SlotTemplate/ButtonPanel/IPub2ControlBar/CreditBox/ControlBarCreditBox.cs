@@ -60,7 +60,7 @@ namespace Kraken.Core.SlotTemplate.ButtonPanel.IPub2ControlBar.CreditBox
                 _CreditMessageHidden.Visible &= value;
                 _CreditLabelHide.Visible &= value;
                 _CreditLabelShow.Visible &= value;
-                _CreditToggleButton.Visible &= value;
+                _CreditToggleButton.Visible = value;
                 if (!value)
                     return;
                 SetCreditVisiblity(_CreditVisiblity);
