@@ -51,6 +51,7 @@ namespace Kraken.Core.SlotTemplate.CreditBoxes
 
         public override void Dispose()
         {
+            EventsService.UnHookEvent(Defined.Pal.OnCreditChange, OnCreditChanged);
             base.Dispose();
             if(_DisposeText)
                 _CreditBox.Dispose();
