@@ -129,6 +129,9 @@ namespace Kraken.Core.SlotTemplate.CreditStakeMessage
                 _InsertCreditText = _Theme.InsertCreditText(out _InsertCreditTextContainer);
             }
 
+            if (_ChangeStakeBackground != null) _ChangeStakeBackground.Visible = false;
+            if (_ChangeStakeText != null) _ChangeStakeText.Visible = false;
+
             _InsertCreditBackground.Visible = true;
             if (_Theme.UseTextPrinters)
             {
@@ -145,6 +148,9 @@ namespace Kraken.Core.SlotTemplate.CreditStakeMessage
                 _ChangeStakeBackground = _Theme.ChangeStakeBackground();
                 _ChangeStakeText = _Theme.ChangeStakeText(out _ChangeStakeTextContainer);
             }
+
+            if (_InsertCreditBackground != null) _InsertCreditBackground.Visible = false;
+            if (_InsertCreditText != null) _InsertCreditText.Visible = false;
 
             _ChangeStakeBackground.Visible = true;
             if (_Theme.UseTextPrinters)
