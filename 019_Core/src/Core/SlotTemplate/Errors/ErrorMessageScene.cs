@@ -82,6 +82,8 @@ namespace Kraken.Core.SlotTemplate.Errors
             if (_CurrentMessagePriority > priority)
                 return;
 
+            _CurrentMessagePriority = priority;
+
             _ErrorMessage.Text = errorMessage;
             _ErrorMessage.Visible = true;
             _ErrorBackground.Visible = true;
