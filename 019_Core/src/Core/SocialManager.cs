@@ -213,9 +213,12 @@ namespace Kraken.Core.Social
 			if(!achievement.ConditionalIncrementProgress(CurrentGameRoundInformation) || achievement.Achieved)
 				return;
 			achievement.IncrementProgress(value);
+			_SocialHandler?.UpdateAchievementProgress(achievement, (float)(achievement.CurrentValue / achievement.TargetValue) * 100);
 			if (!achievement.Achieved)
 				return;
+			_SocialHandler?.AwardAchievement(achievement, 100);
 			AwardAchievement(achievement);
+			achievement.MarkAsAchieved();
 			Save();
 		}
 
