@@ -232,6 +232,7 @@ namespace Kraken.Core.GameLogic.Wheel
         public virtual void Reset()
         {
             _CurrentState = RingState.IDLE;
+            _CurrentVelocity = 0;
         }
 
         public virtual void UpdateRotation()
@@ -333,6 +334,7 @@ namespace Kraken.Core.GameLogic.Wheel
         protected virtual void PostDecel()
         {
             _CurrentRotation = _TargetRotation;
+            _CurrentVelocity = 0;
 
             _TargetSegment.StartAnimating();
 
