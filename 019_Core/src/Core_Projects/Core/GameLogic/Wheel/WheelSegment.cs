@@ -127,7 +127,7 @@ namespace Kraken.Core.GameLogic.Wheel
         /// <inheritdoc />
         public override float YOffset
         {
-            get => base.YOffset + _CenterOffset.Y;
+            get => base.YOffset;
             set
             {
                 base.YOffset = value;
