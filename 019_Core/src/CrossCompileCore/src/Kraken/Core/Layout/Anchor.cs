@@ -102,7 +102,7 @@ namespace Kraken.Core.Layout
         public Anchor(string uniqueName, Anchor parentAnchor, float xOffset, float yOffset)
             : base(uniqueName,true,true)
         {
-            _AnchorType = AnchorType.RELATIVE;
+            _AnchorType = parentAnchor == null ? AnchorType.ABSOLUTE : AnchorType.RELATIVE;
             _RootAnchorDependent = false;
             ParentAnchor = parentAnchor;
             _XOffset = xOffset;
@@ -390,8 +390,8 @@ namespace Kraken.Core.Layout
                     {
                         LayoutIo.RootAnchor.AddDependent(this);
                         _RootAnchorDependent = true;
-                        _AnchorType = AnchorType.ABSOLUTE;
                     }
+                    _AnchorType = AnchorType.ABSOLUTE;
                 }
                 else
                 {
@@ -399,8 +399,8 @@ namespace Kraken.Core.Layout
                     {
                         LayoutIo.RootAnchor.RemoveDependent(this);
                         _RootAnchorDependent = false;
-                        _AnchorType = AnchorType.RELATIVE;
                     }
+                    _AnchorType = AnchorType.RELATIVE;
                 }
                 base.ParentAnchor = value;
             }
@@ -441,7 +441,7 @@ namespace Kraken.Core.Layout
             {
                 return;
             }
-            SetPosition(XOffset, YOffset);
+            TriggeredUpdate();
         }
 
         /// <summary>
