@@ -83,6 +83,7 @@ namespace Kraken.Core.GameModel
                 if ( _Disposed )
                     throw new IsDisposedException();
                 _Weights = value;
+                _DistirbutionWidth = value?.Sum() ?? 0;
             }
         }
 
@@ -243,6 +244,7 @@ namespace Kraken.Core.GameModel
             {
                 _Weights[i] = Convert.ToInt32( weights[i] );
             }
+            _DistirbutionWidth = _Weights.Sum();
         }
 
         public virtual void SetNewWeights(string value)
@@ -255,6 +257,7 @@ namespace Kraken.Core.GameModel
             {
                 _Weights[i] = Convert.ToInt32( weights[i] );
             }
+            _DistirbutionWidth = _Weights.Sum();
         }
 
         public virtual void SetNewValues( string[] values )
