@@ -683,6 +683,8 @@ namespace Kraken.Core.Graphics.Sprites
 		{
 			_CurrentFrame = _AnimFps < 0 ? _UpperFrameBound : _LowerFrameBound;
 			_AnimState = AnimState.PLAYING;
+			if (_Frames != null && !IsDisposed())
+				base.Texture = _CurrentFrameTexture = _Frames[(int)_CurrentFrame];
 		}
 
 
@@ -693,7 +695,7 @@ namespace Kraken.Core.Graphics.Sprites
 		public override void Dispose()
 		{
 			//Clear the frame references
-			for (var i = 0; i < _Frames.Length; i++)
+			for (var i = 0; _Frames != null && i < _Frames.Length; i++)
 			{
 				_Frames[i] = null;
 			}
