@@ -132,6 +132,11 @@ namespace Kraken.Core.GameLogic
 						if (kvp.Key.Contains(INIPREFIX)) continue;
 						if (kvp.Key.Contains(PALPREFIX)) continue;
 						object value = kvp.Value;
+						if (!IsSupportedType(value))
+						{
+							Logger.Log(Logger.LogType.WARNING, "The object type for key " + kvp.Key + " is not supported and was not saved");
+							continue;
+						}
 						p.Add(kvp.Key);
 						if (value is string)
 						{
@@ -213,6 +218,14 @@ namespace Kraken.Core.GameLogic
 					Logger.Log(Logger.LogType.ERROR, e);
 				}
 			}
+		}
+
+		static bool IsSupportedType(object value)
+		{
+			return value is string || value is byte || value is bool || value is short || value is int ||
+				value is long || value is ushort || value is uint || value is ulong || value is float ||
+				value is double || value is decimal || value is TimeSpan || value is Packet ||
+				value is DateTime || value is Guid;
 		}
 
 		static object GetValue(string keyName)
