@@ -27,7 +27,7 @@ namespace Kraken.Core.Debugging
         readonly Container _MenuContainer;
         readonly List<GameObject> _GameObjects = new List<GameObject>();
 
-        bool _Visible = false;
+        bool _Visible = true;
 
         public DebugMenu(int z, int windowId, string name)
         {
