@@ -111,18 +111,18 @@ namespace Kraken.Core.GameLogic
                 switch (element.Name.ToString().ToLowerInvariant())
                 {
                     case "position":
-                        if (Math.Abs(float.Parse(element.Attribute("X").Value)) > 1.1754944e-38f)
+                        if (Math.Abs(float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 1.1754944e-38f)
                             vals.Add(new Tuple<string, object>("X",
                                 float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
-                        if (Math.Abs(float.Parse(element.Attribute("Y").Value)) > 1.1754944e-38f)
+                        if (Math.Abs(float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 1.1754944e-38f)
                             vals.Add(new Tuple<string, object>("Y",
                                 float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
                         break;
                     case "offset":
-                        if (Math.Abs(float.Parse(element.Attribute("X").Value)) > 1.1754944e-38f)
+                        if (Math.Abs(float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 1.1754944e-38f)
                             vals.Add(new Tuple<string, object>("XOf",
                                 float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
-                        if (Math.Abs(float.Parse(element.Attribute("Y").Value)) > 1.1754944e-38f)
+                        if (Math.Abs(float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 1.1754944e-38f)
                             vals.Add(new Tuple<string, object>("YOf",
                                 float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
                         break;
@@ -376,6 +376,11 @@ namespace Kraken.Core.GameLogic
         {
             _X = x;
             _Y = y;
+            foreach (var sprite in _ObjectsSprites)
+            {
+                sprite.X = x;
+                sprite.Y = y;
+            }
             PositionHasChanged();
         }
 
