@@ -40,7 +40,7 @@ namespace Kraken.Core.GameLogic.Physics
         public Fixture CreateRectangle(Rect size, float density = 10.0f)
         {
             var body = BodyFactory.CreateRectangle(_World, size.Width, size.Height, density);
-            body.Position = size.TopLeft();
+            body.Position = size.Center();
 
             return body.FixtureList[0];
         }
@@ -80,10 +80,7 @@ namespace Kraken.Core.GameLogic.Physics
                 new Vector2(-sym.X, sym.Y),
             };
 
-            Fixture Body = FixtureFactory.AttachPolygon(
-                vertices,
-                1f,
-                BodyFactory.CreatePolygon(_World, vertices, density));
+            Fixture Body = BodyFactory.CreatePolygon(_World, vertices, density).FixtureList[0];
             Body.Body.Position = position;
             return Body;
         }
