@@ -557,6 +557,7 @@ namespace Kraken.Core.GameLogic.Reels.Controllers
             if (tsds[symbolIndex].BouncingDown)
             {
                 tsds[symbolIndex].Offset = GetProportion(tsds[symbolIndex].TimeTillBounceEnd, true, timeSinceLastUpdate);
+                tsds[symbolIndex].TimeTillBounceEnd += timeSinceLastUpdate;
                 if (tsds[symbolIndex].TimeTillBounceEnd.TotalSeconds >= _BounceDuration)
                 {
                     tsds[symbolIndex].BouncingDown = false;
@@ -566,6 +567,7 @@ namespace Kraken.Core.GameLogic.Reels.Controllers
             else
             {
                 tsds[symbolIndex].Offset = GetProportion(tsds[symbolIndex].TimeTillBounceEnd, false, timeSinceLastUpdate);
+                tsds[symbolIndex].TimeTillBounceEnd -= timeSinceLastUpdate;
                 if ((_BounceStrength < 0 && tsds[symbolIndex].Offset >= 0) || (_BounceStrength > 0 && tsds[symbolIndex].Offset <= 0))
                 {
                     tsds[symbolIndex].Offset = 0;
