@@ -164,7 +164,7 @@ namespace Kraken.Core.GameLogic.Reels
         {
             get
             {
-                return (_Reels.Select(reel => reel.GetZ())).Max();
+                return (_Reels.Select(reel => reel.GetZ())).DefaultIfEmpty().Max();
             }
             set
             {
@@ -279,14 +279,14 @@ namespace Kraken.Core.GameLogic.Reels
 
         public virtual void HighlightPips(List<int> pipsToHighlight)
         {
-            _LeftPipBar.HighlightPips(pipsToHighlight);
-            _RightPipBar.HighlightPips(pipsToHighlight);
+            _LeftPipBar?.HighlightPips(pipsToHighlight);
+            _RightPipBar?.HighlightPips(pipsToHighlight);
         }
 
         public virtual void ResetPipHighlights()
         {
-            _LeftPipBar.ResetPipHighlights();
-            _RightPipBar.ResetPipHighlights();
+            _LeftPipBar?.ResetPipHighlights();
+            _RightPipBar?.ResetPipHighlights();
         }
 
         public override bool Visible
