@@ -478,6 +478,10 @@ namespace Kraken.Core.GameLogic.Reels
             lock (this)
             {
                 _GraphicColour = colour;
+                if (!_Dimmed)
+                {
+                    _CurrentSprite.Colour = _GraphicColour;
+                }
             }
         }
 
