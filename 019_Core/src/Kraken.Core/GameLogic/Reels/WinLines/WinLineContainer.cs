@@ -79,7 +79,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
                 }
 
                 var rightPip = GetPipFromCollection(GetPipOrder(i), _RightPipBars);
-                if (rightPip != null)
+                if (rightPip != null && !_WinlinePipAssociations.ContainsKey(_Winlines[i]))
                 {
                     _WinlinePipAssociations.Add(_Winlines[i], rightPip);
                 }
@@ -111,7 +111,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 
             lock (this)
             {
-                foreach (var line in _Winlines.Where(line => _WinlinePipAssociations[line] == p))
+                foreach (var line in _Winlines.Where(line => _WinlinePipAssociations.ContainsKey(line) && _WinlinePipAssociations[line] == p))
                 {
                     StartHighlightWinLine(line.ID, true);
                 }
@@ -127,7 +127,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 
             lock (this)
             {
-                foreach (var line in _Winlines.Where(line => _WinlinePipAssociations[line] == p))
+                foreach (var line in _Winlines.Where(line => _WinlinePipAssociations.ContainsKey(line) && _WinlinePipAssociations[line] == p))
                 {
                     StopHighlightWinLine(line.ID, true);
                 }
