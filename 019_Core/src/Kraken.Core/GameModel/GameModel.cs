@@ -89,7 +89,7 @@ namespace Kraken.Core.GameModel
                     case "symbols":
 
                         foreach (string[] splitStr in
-                            currentNode.Descendants().Cast<XElement>().Select(node => node.Descendants().First().Value.Split(',')))
+                            currentNode.Elements().Cast<XElement>().Select(node => node.Value.Split(',')))
                             _Symbols.Add(new Tuple<char, string>(splitStr[0].ToCharArray()[0], (splitStr.Length > 1) ? splitStr[1] : ""));
 
                         break;
