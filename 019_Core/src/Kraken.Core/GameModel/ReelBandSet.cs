@@ -54,7 +54,7 @@ namespace Kraken.Core.GameModel
 
             _Bands.Add(band);
 
-            return band.Length - 1;
+            return _Bands.Count - 1;
         }
 
         public int AddFakeReelBand(ReelBand band)
@@ -64,7 +64,7 @@ namespace Kraken.Core.GameModel
 
             _FakeBands.Add(band);
 
-            return band.Length - 1;
+            return _FakeBands.Count - 1;
         }
 
         public List<ReelBand> GetBands()
