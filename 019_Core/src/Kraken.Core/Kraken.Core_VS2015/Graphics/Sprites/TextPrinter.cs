@@ -1654,7 +1654,7 @@ namespace Kraken.Core.Graphics.Sprites
 
         /// <summary>
         /// Takes each string and breaks it up into multiple lines of text so that the sprite fits into the escaping rect given at the provided width
-        /// (Currently bugged if first character of the string is out of bounds)
+        /// (A first character that is out of bounds on its own is kept on the line)
         /// </summary>
         /// <param name="splitString"> the list of strings</param>
         /// <param name="width"> the maximum that each string can be until it gets split</param>
@@ -1675,7 +1675,7 @@ namespace Kraken.Core.Graphics.Sprites
                         && splitString[i][x] >= 'A'
                         && splitString[i][x] <= 'Z')
                     {
-                        currentWidth += this._CharacterTextureMap[splitString[i][x] + TextPrinter.UPPER_TO_LOWER_OFFSET].Width * this._Scale.X;
+                        currentWidth += (this._CharacterTextureMap[splitString[i][x] + TextPrinter.UPPER_TO_LOWER_OFFSET]?.Width ?? 0) * this._Scale.X;
                     }
                     else if (this._CharacterTextureMap[splitString[i][x]] != null)
                     {
@@ -1694,10 +1694,16 @@ namespace Kraken.Core.Graphics.Sprites
                             break;
                         }
 
-                        string tempKeep = splitString[i].Remove(x - 1);
+                        int splitAt = Math.Max(x - 1, 1);
+                        if (splitAt >= splitString[i].Length)
+                        {
+                            break;
+                        }
+
+                        string tempKeep = splitString[i].Remove(splitAt);
                         tempKeep += "-";
 
-                        string tempNew = splitString[i].Remove(0, x - 1);
+                        string tempNew = splitString[i].Remove(0, splitAt);
 
                         splitString[i] = tempKeep;
                         splitString.Insert(i + 1, tempNew);
