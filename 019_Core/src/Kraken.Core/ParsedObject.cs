@@ -43,7 +43,7 @@ namespace Kraken.Core
                 }
 
                 //check to see if has sub elements and parse when needed
-                foreach (var element in node.Descendants())
+                foreach (var element in node.Elements())
                 {
                     switch (element.Name.ToString().ToLowerInvariant())
                     {
@@ -166,8 +166,8 @@ namespace Kraken.Core
         {
             if (!node.Name.ToString().Equals("additionaldata", StringComparison.CurrentCultureIgnoreCase))
                 return;
-            foreach (var element in node.Descendants())
-                _AdditionalData.Add(element.Name.ToString(), element.Descendants().FirstOrDefault()?.Value);
+            foreach (var element in node.Elements())
+                _AdditionalData.Add(element.Name.ToString(), element.Value);
         }
 
         private XElement AdditionalDataToXml()
