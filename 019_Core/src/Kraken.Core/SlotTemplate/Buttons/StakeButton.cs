@@ -52,7 +52,8 @@ namespace Kraken.Core.SlotTemplate.Buttons
             : base(LayoutOrders.GetZValue(z), new Sprite(TextureManager.GetTexture(pathToStakeGraphics + "/" + changeStakeLit + ".png")){ Z = LayoutOrders.GetZValue(z)}, new Sprite(TextureManager.GetTexture(pathToStakeGraphics + "/" + changeStakeLit + ".png")){ Z = LayoutOrders.GetZValue(z)}, new Sprite(TextureManager.GetTexture(pathToStakeGraphics + "/" + changeStakeOff + ".png")){ Z = LayoutOrders.GetZValue(z) }, new Sprite(TextureManager.GetTexture(pathToStakeGraphics + "/" + changeStakeOff + ".png")){ Z = LayoutOrders.GetZValue(z)}, new Sprite(TextureManager.GetTexture(pathToStakeGraphics + "/" + changeStakeInactive + ".png")){ Z = LayoutOrders.GetZValue(z)}, null, uniqueName)
         {
             _PathToStakeValue = pathToStakeGraphics;
-            ShowStakeSprite = new Sprite(TextureManager.GetTexture(string.Format("{0}/Stake_{1}.png", pathToStakeGraphics, defaultStake))){ Z = LayoutOrders.GetZValue(showStakeZ), ParentAnchor = showStakeContainer.CenterAnchor, VerticalAlign = Sprite.VerticalAlignment.CENTER, HorizontalAlign = Sprite.HorizontalAlignment.CENTER};
+            ShowStakeSprite = new Sprite(TextureManager.GetTexture(string.Format("{0}/Stake_{1}.png", pathToStakeGraphics, defaultStake))){ Z = LayoutOrders.GetZValue(showStakeZ), VerticalAlign = Sprite.VerticalAlignment.CENTER, HorizontalAlign = Sprite.HorizontalAlignment.CENTER};
+            if (showStakeContainer != null) ShowStakeSprite.ParentAnchor = showStakeContainer.CenterAnchor;
             AddSprite(ShowStakeSprite);
         }
 
