@@ -247,7 +247,7 @@ namespace Kraken.Core.Assets
             if (name == null)
                 throw new ArgumentNullException(nameof(name));
             List<Texture> toReturn = new List<Texture>();
-            string loadLocation = name.Substring(0, name.LastIndexOf("/",StringComparison.Ordinal));
+            string loadLocation = name.Contains("/") ? name.Substring(0, name.LastIndexOf("/",StringComparison.Ordinal)) : "";
             byte[] bitmapData = TextureManager.ProcessPackDatTexture(deserializedPack.GetInternalBitmap());
             Texture packTexture = TextureManager.LoadTexture(name + ".png", bitmapData, deserializedPack.Width, deserializedPack.Height, false);
             toReturn.Add(packTexture);
@@ -255,7 +255,7 @@ namespace Kraken.Core.Assets
                 deserializedPack.PackEntries.Select(
                     pe =>
                         TextureManager.CreateSubTexture(packTexture, pe.X, pe.X + pe.Width, pe.Y, pe.Y + pe.Height,
-                            loadLocation + "/" + pe.Name)));
+                            loadLocation.Length == 0 ? pe.Name : loadLocation + "/" + pe.Name)));
             return toReturn;
         }
 
