@@ -411,7 +411,7 @@ namespace Kraken.Core.Graphics.Sprites
 
 		public override void SetTexture(string texture)
 		{
-			_OriginalTexture = TextureManager.GetTexture(texture, true);
+			Texture = TextureManager.GetTexture(texture, true);
 		}
 
 		public override bool VisibleWithinBounds(int x, int y, int right, int bottom)
@@ -591,17 +591,17 @@ namespace Kraken.Core.Graphics.Sprites
 
 		public override Vector2 TopRight
 		{
-			get { return _DrawnPolys[2].Tr.Xy; }
+			get { if (_BufferedTranslateMatrixInvalid || _BufferedScaleMatrixInvalid) UpdateSprite(); return _DrawnPolys[2].Tr.Xy; }
 		}
 
 		public override Vector2 BottomLeft
 		{
-			get { return _DrawnPolys[6].Bl.Xy; }
+			get { if (_BufferedTranslateMatrixInvalid || _BufferedScaleMatrixInvalid) UpdateSprite(); return _DrawnPolys[6].Bl.Xy; }
 		}
 
 		public override Vector2 BottomRight
 		{
-			get { return _DrawnPolys[8].Br.Xy; }
+			get { if (_BufferedTranslateMatrixInvalid || _BufferedScaleMatrixInvalid) UpdateSprite(); return _DrawnPolys[8].Br.Xy; }
 		}
 
 		public override void Rotate(float rotation)
