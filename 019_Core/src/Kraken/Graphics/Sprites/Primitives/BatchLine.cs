@@ -858,10 +858,11 @@ namespace Kraken.Core.Graphics.Sprites.Primitives {
 		/// <param name="scaled">Get the size to be scaled to the current scale factor, optional.</param>
 		/// <returns>The Sprites Height and Width.</returns>
 		public override Vector2 GetSize(bool scaled = false) {
+			UpdatePositions();
 			if (!scaled) {
-				return new Vector2(_LineWidth, _LineHeight);
+				return new Vector2(_LineWidth / _Scale.X, _LineHeight / _Scale.Y);
 			}
-			return new Vector2(_LineWidth * _Scale.X, _LineHeight * _Scale.Y);
+			return new Vector2(_LineWidth, _LineHeight);
 		}
 	}
 }
