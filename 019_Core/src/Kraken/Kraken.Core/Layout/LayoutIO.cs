@@ -48,15 +48,21 @@ namespace Kraken.Core.Layout
                 
                 var task = new Task(() =>
                 {
-                    using(var stream = SystemTypes.IOInstance.Open(filename))
+                    try
                     {
-                        if(stream == null) 
-                            throw new FileNotFoundException("XML File Not Found!! (" + filename + ")");
-                    
-                        LoadXML(stream);
+                        using(var stream = SystemTypes.IOInstance.Open(filename))
+                        {
+                            if(stream == null) 
+                                throw new FileNotFoundException("XML File Not Found!! (" + filename + ")");
+                        
+                            LoadXML(stream);
+                        }
                     }
-                    lock(_XMLInLoading)
-                        _XMLInLoading.Remove(filename);
+                    finally
+                    {
+                        lock(_XMLInLoading)
+                            _XMLInLoading.Remove(filename);
+                    }
                 });
                 task.Start();
             }
@@ -83,21 +89,26 @@ namespace Kraken.Core.Layout
                 
                 var task = new Task(() =>
                 {
-                    foreach(var file in filename)
-                    {
-                        using(var stream = SystemTypes.IOInstance.Open(file))
-                        {
-                            if(stream == null) 
-                                throw new FileNotFoundException("XML File Not Found!! (" + file + ")");
-                    
-                            LoadXML(stream);
-                        }
-                    }
-                    
-                    lock(_XMLInLoading)
+                    try
                     {
                         foreach(var file in filename)
-                            _XMLInLoading.Remove(file);
+                        {
+                            using(var stream = SystemTypes.IOInstance.Open(file))
+                            {
+                                if(stream == null) 
+                                    throw new FileNotFoundException("XML File Not Found!! (" + file + ")");
+                        
+                                LoadXML(stream);
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        lock(_XMLInLoading)
+                        {
+                            foreach(var file in filename)
+                                _XMLInLoading.Remove(file);
+                        }
                     }
                 });
                 task.Start();
