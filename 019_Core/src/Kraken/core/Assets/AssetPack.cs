@@ -158,10 +158,16 @@ public class AssetPack : Object
             }
             var t = new Task( () =>
             {
-                InternalLoadAssetPack( filename, referenceName );
-                lock (_StaticLock)
+                try
                 {
-                    _PreloadingPacks.Remove( referenceName );
+                    InternalLoadAssetPack( filename, referenceName );
+                }
+                finally
+                {
+                    lock (_StaticLock)
+                    {
+                        _PreloadingPacks.Remove( referenceName );
+                    }
                 }
             } );
             t.Start();
