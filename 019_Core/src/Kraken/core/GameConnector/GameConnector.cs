@@ -157,8 +157,8 @@ namespace Kraken.Core.SlotTemplate.Connector
                 var gameMode = GameCore.CurrentGameMode;
                 if (GameCore.CurrentGameMode == GameCore.GameMode.DESKTOP)
                     gameMode = BasePlatformMonitor.DesktopMask;
-                PlatformMonitor = CreatePlatformMonitor(gameMode);
                 _StakeIndex = ChangeStakeIndexForPlatformMonitor(_StakeIndex);
+                PlatformMonitor = CreatePlatformMonitor(gameMode);
             }
 
             // Check stake index is within range
@@ -202,7 +202,7 @@ namespace Kraken.Core.SlotTemplate.Connector
         private void CreditCheck(object obj = null)
         {
             Currency credit = PalGateway.ActivePal.GetCreditBank(GameCore.CurrentGameMode != GameCore.GameMode.DESKTOP);
-            bool enoughCredit = credit >= NativeGame.Connector.GetMaxStake(); //Max stake for credit check va Stake change requirement
+            bool enoughCredit = credit >= NativeGame.Connector.GetMinStake(); //Min stake for credit check va Stake change requirement
             if (credit >= NativeGame.Connector.CurrentStakeValue)
                 EventsService.TriggerEvent(DefinedTemplateEvents.CreditEvents.OnCreditGameReady, null);
             else if (enoughCredit)
