@@ -582,7 +582,8 @@ namespace Kraken.Core.Graphics.Sprites.Effects
                 }
             }
 
-            SetTexturePage(tex, texSheight, texSwidth, texNumColumns, texNumRows, texNumSprites);
+            if (tex != null)
+                SetTexturePage(tex, texSheight, texSwidth, texNumColumns, texNumRows, texNumSprites);
             SetVelocityRange(velocityRangeLower.X, velocityRangeUpper.X, velocityRangeLower.Y, velocityRangeUpper.Y);
             LinearDrag = linearDrag;
             if (spawnRangeRectGiven)
@@ -658,7 +659,7 @@ namespace Kraken.Core.Graphics.Sprites.Effects
                     continue;
                 }
                 UpdateParticle(ref _Particles[i], timeSinceLastUpdate);
-                if (Math.Abs(_Particles[i].Rotation) > 0.001f || (Math.Abs(_Particles[i].Scale.X - 1) > 0.001f && Math.Abs(_Particles[i].Scale.Y - 1) > 0.001f))
+                if (Math.Abs(_Particles[i].Rotation) > 0.001f || (Math.Abs(_Particles[i].Scale.X - 1) > 0.001f || Math.Abs(_Particles[i].Scale.Y - 1) > 0.001f))
                     PolyStore[_BakedQuadCount] = Poly.FromComplex(new Vector3(_Particles[i].X, _Particles[i].Y, 0), BaseQuad.Tex.Width / _TextureNumColumns, BaseQuad.Tex.Height / _TextureNumRows,
                         _Particles[i].Rotation, _RotationOrigin, _Particles[i].Scale, _Particles[i].ScaleOrigin);
                 else
