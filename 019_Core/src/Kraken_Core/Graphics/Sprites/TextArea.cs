@@ -332,7 +332,7 @@ namespace Kraken.Core.Graphics.Sprites
                         if (_CharacterTextureMap.Any(t => t != null))
                             currentPos += _CharacterTextureMap.First(t => t != null).Height;
                     if (_PrinterWidth < currentLineWidth) _PrinterWidth = currentLineWidth;
-                    if (_PrinterHeight < currentPos) _PrinterHeight = currentPos * partialScale.Y;
+                    if (_PrinterHeight < currentPos * partialScale.Y) _PrinterHeight = currentPos * partialScale.Y;
                     currentLineWidth = 0;
                     greatestLineHeight = 0;
                     OriginalPolyStore.Add(textLine);
