@@ -72,7 +72,9 @@ namespace Kraken.Core.SlotTemplate.Controllers.Idle
 			SetIdleState(IdleStates.AWAITING_IDLE_GAME_STATE);
 
 			if (lastState == IdleStates.IDLE)
-				EventsService.TriggerEvent(DefinedTemplateEvents.IdleEvents.IdleHardExit);
+				ExitIdleState(true);
+			else if (lastState == IdleStates.COUNTING_DOWN)
+				ResetCountDown();
 
 			EventsService.TriggerEvent(DefinedTemplateEvents.IdleEvents.IdleStateExitted);
 
