@@ -76,6 +76,8 @@ namespace Kraken.Core.SlotTemplate.Music
         /// <param name="volume"></param>
         public static void PlayMusic(string soundPath, float volume)
         {
+            _TransitionCallback?.CancelTimer();
+            _TransitionCallback = null;
             _ActiveMusic?.Stop();
             _NextMusic?.Stop();
             _ActiveMusic = null;
