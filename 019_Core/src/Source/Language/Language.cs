@@ -160,7 +160,7 @@ namespace Kraken.Core.Language
         {
             if (_Language.ContainsKey(DEFAULT_LANGUAGE))
             {
-                return _Language[DEFAULT_LANGUAGE].Text.Where(pair => keyPredicate?.Invoke(pair.Key) ?? false)
+                return _Language[DEFAULT_LANGUAGE].Text.Where(pair => keyPredicate?.Invoke(pair.Key) ?? true)
                     .Select(keyValuePair => GetString(keyValuePair.Key)).ToArray();
             }
 
