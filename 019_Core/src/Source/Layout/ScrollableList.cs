@@ -227,7 +227,7 @@ namespace Kraken.Core.Layout
         {
             get
             {
-                return this._CurrentWidth;
+                return this._TotalListWidth;
             }
         }
 
@@ -395,9 +395,9 @@ namespace Kraken.Core.Layout
                 this._MoveRange.Y = this._BottomOfList;
             }
             
-            if (this._CurrentWidth > this._TotalListWidth)
+            if (holder > this._TotalListWidth)
             {
-                this._TotalListWidth = this._CurrentWidth;
+                this._TotalListWidth = holder;
                 this._MoveRange.X = this._TotalListWidth;
             }
 
