@@ -35,6 +35,7 @@ namespace LobbyCore.States.Slot
         private ISlotInstance              _SlotInstance;
         private ISlotToTownTransition      _SlotToTownTransition;
         private readonly string            _TownId;
+        private string                     _DestinationTownId;
         private IPlayerJourneyRecord       _PlayerJourneyRecord;
         private ICreditWheelScene          _CreditWheelScene;
 
@@ -104,21 +105,22 @@ namespace LobbyCore.States.Slot
                 case TravelDestination.TOWN:
                     _SlotToTownTransition = _Mediator.Create<ISlotToTownTransition>();
                     _SlotToTownTransition.RegisterListener(this);
-                    var townId = string.IsNullOrEmpty(id) ? _TownId : id;
-                    _SlotToTownTransition.Start(_Mediator, townId, _SlotId);
+                    _DestinationTownId = string.IsNullOrEmpty(id) ? _TownId : id;
+                    _SlotToTownTransition.Start(_Mediator, _DestinationTownId, _SlotId);
                     break;
             }
         }
 
         public void OnSlotToTownTransitionFailed(ISlotToTownTransition transition)
         {
+            _DestinationTownId = _TownId;
             _SlotToTownTransition.Start(_Mediator, _TownId, _SlotId);
         }
 
         public void OnSlotToTownTransitionComplete(ISlotToTownTransition transition)
         {
             _SlotToTownTransition.DeregisterListener(this);
-            SetNextGameState(new CoreTownState(_Mediator, _TownId));
+            SetNextGameState(new CoreTownState(_Mediator, _DestinationTownId ?? _TownId));
             EndState = true;
         }
 
