@@ -79,6 +79,7 @@ namespace LobbyCore.States.Startup
 		public void OnStartupToWorldMapTransitionFailed(IStartupToWorldMapTransition transition)
 		{
 			_WorldMapTransition = _Mediator.Create<IStartupToWorldMapTransition>();
+			_WorldMapTransition.RegisterListener(this);
 			_WorldMapTransition.Start(_Mediator);
 		}
 
