@@ -221,6 +221,8 @@ namespace LobbyCore.States.Town
 		public void OnTownToWorldMapTransitionFailed(ITownToWorldMapTransition transition)
 		{
 			_WorldMapTransition.DeregisterListener(this);
+
+			_TownInstance.Start();
 		}
 
 		public void OnTownToWorldMapTransitionComplete(ITownToWorldMapTransition transition)
