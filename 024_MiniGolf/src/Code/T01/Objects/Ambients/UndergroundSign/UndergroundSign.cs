@@ -51,7 +51,7 @@ namespace T01.Objects.Ambients
             this._TurnCount = 0;
 
             this._Animation.Restart();
-            this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END;
+            this._Animation.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate) { }
