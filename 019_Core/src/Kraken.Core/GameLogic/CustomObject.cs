@@ -138,7 +138,7 @@ namespace Kraken.Core.GameLogic
         protected void Add(GameObject gameObject)
         {
             if (_Disposed) throw new IsDisposedException();
-            _GameObjects.Add(gameObject);
+            if (gameObject != null) _GameObjects.Add(gameObject);
         }
 
         #endregion

@@ -119,22 +119,29 @@ namespace T01.Objects.Ambients
 
         public IAmbient Clone()
         {
-            var buttonSize = _Button.GetSprite(Button.ButtonSprites.LIT).Size;
+            Button button = null;
+            if (_Button != null)
+            {
+                var buttonSize = _Button.GetSprite(Button.ButtonSprites.LIT).Size;
 
-            var buttonSprite = _Button.GetSprite(Button.ButtonSprites.LIT).Copy() as Sprite;
-            buttonSprite.Size = buttonSize;
+                var buttonSprite = _Button.GetSprite(Button.ButtonSprites.LIT).Copy() as Sprite;
+                buttonSprite.Size = buttonSize;
 
-            _Button.GetSprite(Button.ButtonSprites.LIT).Size = buttonSize;
-            var button = new Button(_Button.Z, buttonSprite, null, null) {ParentAnchor = _Button.ParentAnchor};
+                _Button.GetSprite(Button.ButtonSprites.LIT).Size = buttonSize;
+                button = new Button(_Button.Z, buttonSprite, null, null) {ParentAnchor = _Button.ParentAnchor};
+            }
 
-            return new Crow(_Sprite.Copy() as AnimSprite, button, _Explosion.Copy() as AnimSprite, _RightLimit);
+            return new Crow(_Sprite.Copy() as AnimSprite, button, _Explosion?.Copy() as AnimSprite, _RightLimit);
         }
 
         public void SetInitialOffset(Vector2 offset)
         {
             Offset = offset;
             _Sprite.Offset = offset;
-            _Button.Offset = offset;
+            if (_Button != null)
+            {
+                _Button.Offset = offset;
+            }
         }
 
         public void SetScale(Vector2 scale)
@@ -142,8 +149,11 @@ namespace T01.Objects.Ambients
             _Sprite.ScaleX = scale.X;
             _Sprite.ScaleY = scale.Y;
 
-            _Button.ScaleX = scale.X;
-            _Button.ScaleY = scale.Y;
+            if (_Button != null)
+            {
+                _Button.ScaleX = scale.X;
+                _Button.ScaleY = scale.Y;
+            }
         }
 
         public void SetSpeed(float speed)
