@@ -286,7 +286,7 @@ namespace TownCore.Objects.Characters
             {
                 float offsetY = _Rng.Next(2) == 1 ? _LeftOffscreenLimit : _RightOffscreenLimit;
                 _TargetRange = new Vector2(offsetY - _Range, offsetY + _Range);
-                _Direction = offsetY > XOffset ? 1 : -1;
+                _Direction = offsetY > _Character.Offset.X ? 1 : -1;
                 _Offscreen = true;
             }
 
