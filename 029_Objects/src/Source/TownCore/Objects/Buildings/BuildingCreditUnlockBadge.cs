@@ -61,9 +61,9 @@ namespace TownCore.Objects.Buildings
             int maxTime = GetValue<int>("ShimmerMaxTime");
 
             _FrameShimmerShader = new ShimmerShader(_Frame, frameShimmerPath, shimmerThickness, shimmerFrameSpeed, minTime, maxTime);
-            _Coin01ShimmerShader = new ShimmerShader(_Frame, coin01ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
-            _Coin02ShimmerShader = new ShimmerShader(_Frame, coin02ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
-            _Coin03ShimmerShader = new ShimmerShader(_Frame, coin03ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
+            _Coin01ShimmerShader = new ShimmerShader(_Coin01, coin01ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
+            _Coin02ShimmerShader = new ShimmerShader(_Coin02, coin02ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
+            _Coin03ShimmerShader = new ShimmerShader(_Coin03, coin03ShimmerPath, shimmerThickness, shimmerCoinSpeed, minTime, maxTime);
 
             _Frame.SetCustomShader(_FrameShimmerShader);
             _Coin01.SetCustomShader(_Coin01ShimmerShader);
