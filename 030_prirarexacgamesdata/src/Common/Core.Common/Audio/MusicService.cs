@@ -179,6 +179,11 @@ namespace Core.Common.Audio
         public void Play(IAudioPlayer music)
         {
             CancelAndCompleteCallback(_FadeCompleteCallback);
+            if (!ReferenceEquals(_CurrentMusic, music))
+            {
+                CleanupTrack(_CurrentMusic);
+            }
+            _CurrentAudioPath = string.Empty;
             _CurrentMusic = music;
             _CurrentMusic.Category = _MusicServiceCategory;
             _CurrentMusic.Pitch = Pitch;
@@ -315,8 +320,9 @@ namespace Core.Common.Audio
                 }
 
                 // Fade out the music by tweening the volume down to zero in the tween-update function.
-                _Tweener.Tween(_CurrentMusic, new {Volume = 0}, fadeTime)
-                    .OnComplete(() => { onStopped?.Invoke(this); });
+                IAudioPlayer fadingMusic = _CurrentMusic;
+                _Tweener.Tween(fadingMusic, new {Volume = 0}, fadeTime)
+                    .OnComplete(() => { CleanupTrack(fadingMusic); onStopped?.Invoke(this); });
             }
             else
             {
@@ -325,6 +331,11 @@ namespace Core.Common.Audio
 
             _CurrentMusic     = null;
             _CurrentAudioPath = string.Empty;
+
+            if (!fadeOut)
+            {
+                onStopped?.Invoke(this);
+            }
         }
 
         /// <summary>
