@@ -16,7 +16,7 @@ namespace Core.Common.Assets
         /// <returns>Integer representation of the version.</returns>
         public static int SerialiseVersion(this Version version)
         {
-            return (version.Major * 1000000) + (version.Minor * 1000) + version.Build;
+            return (version.Major * 1000000) + (version.Minor * 1000) + Math.Max(version.Build, 0);
         }
 
         /// <summary>
