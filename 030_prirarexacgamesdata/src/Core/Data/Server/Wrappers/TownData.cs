@@ -25,7 +25,10 @@ namespace Core.Data.Server.Wrappers{
 
             HeistData = new List<TownHeistData>();
             for (int i = 0; i < staticData.HeistIds.Count; i++){
-                HeistData.Add(new TownHeistData(staticData.HeistIds[i], staticData.HeistNames[i], progressionData.HeistsPlayCount[i], progressionData.StarRatings[i], staticData.HeistUnlockCosts[i]));
+                HeistData.Add(new TownHeistData(staticData.HeistIds[i], staticData.HeistNames[i],
+                    i < progressionData.HeistsPlayCount.Count ? progressionData.HeistsPlayCount[i] : default,
+                    i < progressionData.StarRatings.Count ? progressionData.StarRatings[i] : default,
+                    staticData.HeistUnlockCosts[i]));
             }
         }
     }
