@@ -107,7 +107,7 @@ namespace Core.Common.Objects.Data {
         }
 
         public override bool CanUpdate() {
-            return _Running || !_Complete;
+            return _Running && !_Complete;
         }
 
         /// <summary>
