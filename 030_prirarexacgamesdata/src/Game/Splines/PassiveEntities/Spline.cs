@@ -48,24 +48,24 @@ namespace Core.Common.Objects.Splines
         public Vector2 GetSplinePoint(float t)
         {
             t = Math.Max(t, 0.0f);
-            t = Math.Min(t, MaxT);
+            t = Math.Min(t, Looped ? Nodes.Length : MaxT);
             int p0, p1, p2, p3;
             if (!Looped)
             {
-                p1 = (int) Math.Floor(t) + 1;
+                p1 = Math.Min((int) Math.Floor(t), ActiveNodes - 2) + 1;
                 p2 = p1 + 1;
                 p3 = p2 + 1;
                 p0 = p1 - 1;
             }
             else
             {
-                p1 = (int) Math.Floor(t);
+                p1 = (int) Math.Floor(t) % Nodes.Length;
                 p2 = (p1 + 1) % Nodes.Length;
                 p3 = (p2 + 1) % Nodes.Length;
                 p0 = p1 >= 1 ? p1 - 1 : Nodes.Length - 1;
             }
 
-            t = t - (int) t;
+            t = t - (Looped ? (int) t : p1 - 1);
 
             float tt = t * t;
             float ttt = tt * t;
@@ -147,7 +147,7 @@ namespace Core.Common.Objects.Splines
             int end = Looped ? 0 : 2;
             for (int i = from; i < Nodes.Length - end; i++)
             {
-                TotalSplineLength += Nodes[i].Length = CalculateSegementLength(i-1);
+                TotalSplineLength += Nodes[i].Length = CalculateSegementLength(Looped ? i : i-1);
             }
 
             return TotalSplineLength;
@@ -158,13 +158,13 @@ namespace Core.Common.Objects.Splines
             int i = 0;
 
             //if not looped then we do not check the first and last spline node (for its length)
-            while (!Looped && (i < Nodes.Length - 3 && p > Nodes[i].Length))
+            while (i < Nodes.Length - (Looped ? 1 : 3) && p > Nodes[i].Length)
             {
                 p -= Nodes[i].Length;
                 i++;
             }
 
-            nodeIndex = i > 0 ? i - 1 : 0;
+            nodeIndex = Looped ? i : (i > 0 ? i - 1 : 0);
             
             if (Math.Abs(p) < 0.001f)
             {
