@@ -40,7 +40,7 @@ namespace Core.Common.Objects.Splines
                     offset *= _SwingDirection;
                 }
 
-                Vector2 direction = new Vector2(point.Y, length.X < 0 ? point.X : -point.X);
+                Vector2 direction = new Vector2(length.X < 0 ? -stepDirection.Y : stepDirection.Y, length.X < 0 ? stepDirection.X : -stepDirection.X);
                 direction = direction.Normalized();
                 direction *= offset;
                 point += direction;
