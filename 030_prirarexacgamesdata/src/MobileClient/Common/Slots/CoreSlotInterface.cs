@@ -113,7 +113,7 @@ namespace Core.Common.Slots {
             
             var dataSplit = value.Split(':');
             var dataKey   = dataSplit[0];
-            var dataResult = dataSplit[1];
+            var dataResult = dataSplit.Length > 1 ? dataSplit[1] : string.Empty;
             
             if (dataKey.Equals("BET"))
             {
