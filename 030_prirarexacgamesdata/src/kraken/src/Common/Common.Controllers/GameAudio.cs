@@ -102,6 +102,7 @@ namespace Core.Common.Controllers
 
         public static void StopMusic(TimeSpan fadeTime = default)
         {
+            _TransitionCallback?.CallFunction();
             _TransitionCallback = null;
             _ActiveMusic?.SetFade(0f, fadeTime);
         }
