@@ -209,7 +209,7 @@ namespace Core.Common.Transitions
 
         public void Dispose()
         {
-            _LoadingTransition.DeregisterListener(this);
+            _LoadingTransition?.DeregisterListener(this);
             _LoadingTransition?.Dispose();
             _LoadingTransition = null;
 
