@@ -33,6 +33,7 @@ namespace Server
 
 		private readonly CoreServer _Server;
 		private DateTime _LastUpdated;
+		private string _StakeSlotId;
 		private bool OutOfDate => (ConversionMethods.AdjustedFromServer(DateTime.UtcNow) - _LastUpdated) > ExpiryTime;
 
 		internal SlotStaticData SlotData { get; set; }
@@ -100,7 +101,7 @@ namespace Server
 				_StaticCallbacks.Add( onComplete );
 			}
 
-			if( !String.IsNullOrEmpty( SlotData.Id ) && !OutOfDate && !forced )
+			if( !String.IsNullOrEmpty( SlotData.Id ) && SlotData.Id == id && !OutOfDate && !forced )
 			{
 				lock( _StaticCallbacks )
 				{
@@ -186,7 +187,7 @@ namespace Server
 
 			StakeData data = StakeData;
 
-			if( data != null && !OutOfDate && !forced )
+			if( data != null && _StakeSlotId == slotId && !OutOfDate && !forced )
 			{
 				lock( _StakeCallbacks )
 				{
@@ -199,6 +200,7 @@ namespace Server
 			_Server.RemoteMethod( () => _Server.ServerService.Midavik.Games.GetStakesTable( _Server.ClientGuid, slotId ), response =>
 			{
 				StakeData = response.ToData();
+				_StakeSlotId = slotId;
 				_LastUpdated = ConversionMethods.AdjustedFromServer( DateTime.UtcNow );
 				_Notifier.Invoke<IServerSlotStakeListener>( s => s.OnSlotStakeDataUpdated( response.ToData(), slotId ) );
 
