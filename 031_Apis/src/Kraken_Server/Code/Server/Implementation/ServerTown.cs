@@ -37,6 +37,9 @@ namespace Server
         private readonly Notifier<Action<TownStaticData>> _StaticCallbacks = new Notifier<Action<TownStaticData>>();
         private readonly Notifier<Action<List<TownStaticData>>> _AllStaticCallbacks = new Notifier<Action<List<TownStaticData>>>();
         private readonly Notifier<Action<TownProgressionData>> _ProgressionCallbacks = new Notifier<Action<TownProgressionData>>();
+        private string _FullCallbacksTownID;
+        private string _StaticCallbacksTownID;
+        private string _ProgressionCallbacksTownID;
         private readonly Dictionary<string, Notifier<Action<string, List<StakeData>>>> _TownStakeDataCallbacks = new Dictionary<string, Notifier<Action<string, List<StakeData>>>>();
         private readonly DirtyFlags<string> _DirtyFlags = new DirtyFlags<string>();
 
@@ -127,10 +130,14 @@ namespace Server
             {
                 if (_FullCallbacks.Any())
                 {
-                    _FullCallbacks.Add(onComplete);
+                    if (_FullCallbacksTownID == townID)
+                        _FullCallbacks.Add(onComplete);
+                    else
+                        _FullCallbacks.Add(new Action<TownData>(d => GetFullTownData(townID, onComplete, forced)));
                     return;
                 }
 
+                _FullCallbacksTownID = townID;
                 _FullCallbacks.Add(onComplete);
             }
 
@@ -170,11 +177,16 @@ namespace Server
                         s.OnTownFullDataUpdated(townData1);
                     });
 
-                    lock (_FullCallbacks) _FullCallbacks.Invoke<Action<TownData>>(s =>
+                    var fullCallbacks = new List<Action<TownData>>();
+                    lock (_FullCallbacks)
+                    {
+                        _FullCallbacks.Invoke<Action<TownData>>(s => fullCallbacks.Add(s));
+                        _FullCallbacks.Clear();
+                    }
+                    fullCallbacks.ForEach(s =>
                     {
                         s?.Invoke(new TownData(townID1, TownStaticDatas[townID1].Item1, TownProgressionDatas[townID1].Item1));
                     });
-                    lock (_FullCallbacks) _FullCallbacks.Clear();
                 }
             };
             GetTownData(id, onData, forced);
@@ -190,10 +202,14 @@ namespace Server
             {
                 if (_StaticCallbacks.Any())
                 {
-                    _StaticCallbacks.Add(onComplete);
+                    if (_StaticCallbacksTownID == townID)
+                        _StaticCallbacks.Add(onComplete);
+                    else
+                        _StaticCallbacks.Add(new Action<TownStaticData>(d => GetTownData(townID, onComplete, forced)));
                     return;
                 }
 
+                _StaticCallbacksTownID = townID;
                 _StaticCallbacks.Add(onComplete);
             }
 
@@ -222,11 +238,16 @@ namespace Server
                     s.OnTownDataUpdated(townResponse.ToData());
                 });
 
-                lock (_StaticCallbacks) _StaticCallbacks.Invoke<Action<TownStaticData>>(s =>
+                var staticCallbacks = new List<Action<TownStaticData>>();
+                lock (_StaticCallbacks)
+                {
+                    _StaticCallbacks.Invoke<Action<TownStaticData>>(s => staticCallbacks.Add(s));
+                    _StaticCallbacks.Clear();
+                }
+                staticCallbacks.ForEach(s =>
                 {
                     s?.Invoke(townResponse.ToData());
                 });
-                lock (_StaticCallbacks) _StaticCallbacks.Clear();
 
             });
         }
@@ -260,7 +281,7 @@ namespace Server
 
             _Server.RemoteMethod(() => _Server.ServerService.Midavik.Users.AllTownData(), response =>
             {
-                var now = DateTime.Now;
+                var now = ConversionMethods.AdjustedFromServer(DateTime.UtcNow);
                 var data = response.ToData();
                 AllTownData = new Tuple<List<TownStaticData>, DateTime>(data, now);
 
@@ -311,12 +332,19 @@ namespace Server
 
             _Server.RemoteMethod(() => _Server.ServerService.Midavik.Games.GetTownStakesTable(_Server.ClientGuid, townId), response => 
             {
+                if (response == null)
+                {
+                    lock (_TownStakeDataCallbacks) _TownStakeDataCallbacks[townId].Invoke<Action<string, List<StakeData>>>(s => s.Invoke(townId, new List<StakeData>()));
+                    lock (_TownStakeDataCallbacks) _TownStakeDataCallbacks[townId].Clear();
+                    return;
+                }
+
                 var datas = response.Stakes.Select(stakes => ServerConversion.ToData(stakes)).ToList();
 
                 if (_TownStakeDatas.ContainsKey(townId))
-                    _TownStakeDatas[townId] = new Tuple<List<StakeData>, DateTime>(datas, DateTime.Now);
+                    _TownStakeDatas[townId] = new Tuple<List<StakeData>, DateTime>(datas, ConversionMethods.AdjustedFromServer(DateTime.UtcNow));
                 else
-                    _TownStakeDatas.Add(townId, new Tuple<List<StakeData>, DateTime>(datas, DateTime.Now));
+                    _TownStakeDatas.Add(townId, new Tuple<List<StakeData>, DateTime>(datas, ConversionMethods.AdjustedFromServer(DateTime.UtcNow)));
 
                 lock (_TownStakeDataCallbacks) _TownStakeDataCallbacks[townId].Invoke<Action<string, List<StakeData>>>(s =>
                 {
@@ -335,10 +363,14 @@ namespace Server
             {
                 if (_ProgressionCallbacks.Any())
                 {
-                    _ProgressionCallbacks.Add(onComplete);
+                    if (_ProgressionCallbacksTownID == townID)
+                        _ProgressionCallbacks.Add(onComplete);
+                    else
+                        _ProgressionCallbacks.Add(new Action<TownProgressionData>(d => GetTownProgressionData(townID, onComplete, forced)));
                     return;
                 }
 
+                _ProgressionCallbacksTownID = townID;
                 _ProgressionCallbacks.Add(onComplete);
             }
             
@@ -367,11 +399,16 @@ namespace Server
                     s.OnTownProgressUpdated(townProgression.ToData());
                 });
 
-                lock (_ProgressionCallbacks) _ProgressionCallbacks.Invoke<Action<TownProgressionData>>(s =>
+                var progressionCallbacks = new List<Action<TownProgressionData>>();
+                lock (_ProgressionCallbacks)
+                {
+                    _ProgressionCallbacks.Invoke<Action<TownProgressionData>>(s => progressionCallbacks.Add(s));
+                    _ProgressionCallbacks.Clear();
+                }
+                progressionCallbacks.ForEach(s =>
                 {
                     s?.Invoke(townProgression.ToData());
                 });
-                lock (_ProgressionCallbacks) _ProgressionCallbacks.Clear();
             });
         }
         #endregion
