@@ -134,10 +134,9 @@ namespace Server {
                 });
 
                 lock(_LevelUpCallbacks) {
-                    _LevelUpCallbacks.Invoke<Action<LevelUpData>>(action => {
+                    _LevelUpCallbacks.InvokeAndClear<Action<LevelUpData>>(action => {
                         action(responseDidSucceed ? response.ToData() : new LevelUpData(false, -1, -1, default(UserCreditData), -1, default(UserCreditData), -1, default(List<UnlockedSlotData>), default(StakeData), default(StakeChangesData),0));
                     });
-                    _LevelUpCallbacks.Clear();
                 }
             });
         }
@@ -173,10 +172,9 @@ namespace Server {
 
                 UserCreditData = response.ToData();
                 lock(_UserCreditCallbacks) {
-                    _UserCreditCallbacks.Invoke<Action<UserCreditData>>(s => {
+                    _UserCreditCallbacks.InvokeAndClear<Action<UserCreditData>>(s => {
                         s?.Invoke(response.ToData());
                     });
-                    _UserCreditCallbacks.Clear();
                 }
             });
         }
