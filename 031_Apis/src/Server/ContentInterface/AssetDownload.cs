@@ -66,13 +66,16 @@ namespace Server.ContentInterface
 		}
 		private void OnDownloadComplete(object sender, DownloadDataCompletedEventArgs e)
 		{
-			_Data = e.Result;
-			ContentExtensions.SaveRemotePack(_TargetFile, _SerialisedVersion, e.Result);
-			if (_LoadOnComplete)
+			if (e.Error == null && !e.Cancelled)
 			{
-				AssetPack.LoadAssetPack(e.Result, _ReferenceName);
+				_Data = e.Result;
+				ContentExtensions.SaveRemotePack(_TargetFile, _SerialisedVersion, e.Result);
+				if (_LoadOnComplete)
+				{
+					AssetPack.LoadAssetPack(e.Result, _ReferenceName);
+				}
+				Complete = true;
 			}
-            Complete = true;
             for (int i = _Listeners.Count - 1; i >= 0; i--)
 			{
 				_Listeners[i].OnDownloadComplete(this);
