@@ -12,8 +12,10 @@ namespace Server.ContentInterface
 		public static void SaveRemotePack(string file, int version, byte[] data)
 		{
 			string storageName = GetStorageName(file, version);
-			SystemTypes.IOInstance.SaveToUserStorage(storageName, BitConverter.GetBytes(data.Length), 0);
-			SystemTypes.IOInstance.SaveToUserStorage(storageName, data, 4);
+			byte[] entry = new byte[data.Length + 4];
+			BitConverter.GetBytes(data.Length).CopyTo(entry, 0);
+			data.CopyTo(entry, 4);
+			SystemTypes.IOInstance.SaveToUserStorage(storageName, entry, 0);
 		}
 
 		public static bool HasRemotePack(string file, int version)
