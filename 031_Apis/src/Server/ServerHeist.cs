@@ -31,6 +31,7 @@ namespace Server
     private readonly DirtyFlags<string> _DirtyFlags = new DirtyFlags<string>();
 
     private HeistStaticData HeistStaticData { get; set; }
+    private string _PendingHeistId;
     internal Action<UserCreditData> OnUserCreditUpdated { get; set; }
     internal Action<UserProgressionData> OnUserProgressionUpdated { get; set; }
     internal Action<TownProgressionData> OnTownProgressionUpdated { get; set; }
@@ -106,12 +107,19 @@ namespace Server
       {
         if (_StaticCallbacks.Any())
         {
+          if (_PendingHeistId != id)
+          {
+            _Server.RemoteMethod<HeistInfo>(() =>
+            _Server.ServerService.Midavik.Games.Getheistinfo(id), heistInfo => onComplete?.Invoke(heistInfo.ToData()));
+            return;
+          }
           _StaticCallbacks.Add(onComplete);
           return;
         }
         else
         {
           _StaticCallbacks.Add(onComplete);
+          _PendingHeistId = id;
         }
       }
 
