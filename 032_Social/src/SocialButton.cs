@@ -103,7 +103,7 @@ namespace Social.Objects
         public SocialButton(ParsedPackage package) : base(package, true, true)
         {
             _Button = Get<Button>();
-            _Button.OnRelease += OnButtonPressed;
+            _Button.OnPress += OnButtonPressed;
             _Button.OnRelease += OnButtonReleased;
 
             _Container = Container.GetContainerByName(GetValue<string>("ContainerName"));
