@@ -92,9 +92,11 @@ namespace CALLANIX.Modules.Store.States.Store {
                     }
                 }
 
-                StoreElementData offerData = _StoreInstance.StoreData.ElementData.First(s => s.Sale);
-                ProductData saleData = data.First(s => s.ProductId == offerData.ProductId);
-                _StoreInstance.StorePopup.LimitedProductPanel.SetProduct(offerData, saleData);
+                StoreElementData offerData = _StoreInstance.StoreData.ElementData.FirstOrDefault(s => s.Sale);
+                ProductData saleData = offerData.Sale ? data.FirstOrDefault(s => s.ProductId == offerData.ProductId) : null;
+                if (saleData != null) {
+                    _StoreInstance.StorePopup.LimitedProductPanel.SetProduct(offerData, saleData);
+                }
 
                 this.SetNextGameState(new GSStoreIdle(_Mediator));
                 EndState = true;
