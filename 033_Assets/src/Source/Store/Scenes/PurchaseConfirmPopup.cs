@@ -91,7 +91,7 @@ namespace CALLANIX.Modules.Store.Scenes
 		{
 			_OnAnimationComplete = null;
 			_DismissAnimator.DeregisterListener(this);
-			foreach (IPopupDismissedListener listener in _Listeners)
+			foreach (IPopupDismissedListener listener in _Listeners.ToArray())
 			{
 				listener.OnPopupDismissed(this);
 			}
