@@ -161,7 +161,7 @@ namespace CALLANIX.Modules.Store.Scenes
 		{
 			_OnAnimationComplete = null;
 			_DismissAnimator.DeregisterListener(this);
-			foreach (IPopupDismissedListener s in _Listeners)
+			foreach (IPopupDismissedListener s in _Listeners.ToArray())
 			{
 				s.OnPopupDismissed(this);
 			}
