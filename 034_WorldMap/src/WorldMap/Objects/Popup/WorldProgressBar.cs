@@ -216,7 +216,7 @@ namespace WorldMap.Objects.Popup
             if (_Progress <= 0f) return;
             var containerSizeScaled = new Vector2(_BarContainer.Width * _Scale.X * _Progress, _BarContainer.Height * _Scale.Y);
             var offset = new Vector2((_ScaleOrigin.X - _BarContainer.X) * (1f - _Scale.X), (_ScaleOrigin.Y - _BarContainer.Y) * (1f - _Scale.Y)) + _BarContainer.Position;
-            foreach (var sprite in _ScalableSprites)
+            foreach (var sprite in _ScalableSprites.Where(s => s == _FillSprite || s == _Bubbles))
             {
                 sprite.ClipperBounds = new Vector4(offset.X, offset.Y, containerSizeScaled.X, containerSizeScaled.Y);
             }
