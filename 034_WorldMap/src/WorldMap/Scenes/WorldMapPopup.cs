@@ -264,6 +264,7 @@ namespace WorldMap.Scenes {
 			}
 
 			UpdateEnterButton();
+			_Unlockables.SetInputEnabled(_CanEnter && !_Animating && _Spawned);
 		}
 
 		/// <summary>
