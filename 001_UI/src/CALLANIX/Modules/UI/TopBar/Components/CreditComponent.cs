@@ -23,6 +23,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components {
 		private bool _CreditInGame;
 
 		private long _Credit = 0;
+		private long _TargetCredit = 0;
 		public long Credit { 
 			get => _Credit; 
 			private set {
@@ -72,7 +73,8 @@ namespace CALLANIX.Modules.UI.TopBar.Components {
 		}
 
 		public void AddCredit(long increment, TimeSpan duration, bool playAudio = false) {
-			long newCredit = Credit + increment;
+			long newCredit = _TargetCredit + increment;
+			_TargetCredit = newCredit;
 			_CreditTweener.Tween(this, new {Credit = newCredit}, (float)duration.TotalSeconds).OnComplete(() => {
 				Credit = newCredit;
 				foreach (ICreditCountupListener listener in _Listeners) {
@@ -82,6 +84,7 @@ namespace CALLANIX.Modules.UI.TopBar.Components {
 		}
 
 		public void SetCredit(long newCredit, TimeSpan duration, bool playAudio = false) {
+			_TargetCredit = newCredit;
 			_CreditTweener.Tween(this, new {Credit = newCredit}, (float)duration.TotalSeconds).OnComplete(() => {
 				Credit = newCredit;
 				foreach (ICreditCountupListener listener in _Listeners) {
