@@ -29,5 +29,19 @@ namespace CopsWorldTour.Tests.Android
 			Assert.All(tracked.Skip(1), e => Assert.Equal(tracked[1].EventToken, e.EventToken));
 			Assert.NotEqual(tracked[0].EventToken, tracked[1].EventToken);
 		}
+
+		[Fact]
+		public void APriceWithThousandsOrInAnotherCulturesFormatReachesAdjustAsItsAmount()
+		{
+			var adjust = new AdjustServiceAndroid();
+
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			adjust.Process(new PlayerEvent(PlayerEvent.Type.PURCHASE_SUCCESS, new PurchaseCompletionData { LocalisedPrice = "$1.99", CurrencyCode = "USD" }));
+			Assert.Equal(1.99, Adjust.TrackedEvents.Last().Revenue);
+
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+			adjust.Process(new PlayerEvent(PlayerEvent.Type.PURCHASE_SUCCESS, new PurchaseCompletionData { LocalisedPrice = "£1,299.99", CurrencyCode = "GBP" }));
+			Assert.Equal(1299.99, Adjust.TrackedEvents.Last().Revenue);
+		}
 	}
 }
