@@ -1,5 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using CALLANIX.Modules.UI.TopBar.Components;
 using Core.Common.Slots;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
@@ -7,7 +11,11 @@ using Core.Interfaces;
 using Core.Interfaces.Slots;
 using Core.Interfaces.Slots.Web;
 using Kraken.Core;
+using Kraken.Core.Assets;
+using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Glide;
+using Kraken.Core.Layout;
 using Slots.Instance;
 using Xunit;
 
@@ -68,6 +76,30 @@ namespace CopsWorldTour.Tests.Lobby
 
 			Assert.Equal(new object[] { 500L, TimeSpan.FromSeconds(0.5), true }, LastCall("ICreditComponent.AddCredit"));
 			Assert.Equal(10300, slot.CreditData.Coins);
+		}
+
+		[Fact]
+		public void AWinThatComesWhileTheStakeIsStillCountingDownLeavesTheTopBarOnStakeAndWinBoth()
+		{
+			HeadlessEngine.Start();
+			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/TopBar" })
+				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", pack + ".pack")), Path.GetFileName(pack));
+			CustomObjectStorage.Register(new[] { typeof(CreditComponent).Assembly });
+			var credit = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(XElement.Parse(
+				"<Scene><CustomObject Type='CreditComponent' ReferenceName='Credit'><CreditInGameColour R='0.5' G='0.5' B='0.5' A='1'/>" +
+				"<ShimmerTexture>TopBar/Shimmer</ShimmerTexture><ShimmerThickness>0.2</ShimmerThickness><ShimmerSpeed>0.2</ShimmerSpeed><ShimmerMinTime>3500</ShimmerMinTime><ShimmerMaxTime>7000</ShimmerMaxTime>" +
+				"<Sprite ReferenceName='Credit-CreditCoin'><Texture>TopBar/Coin</Texture></Sprite><TextPrinter ReferenceName='Credit-CreditText'><FontName>Fonts/Plain</FontName></TextPrinter>" +
+				"</CustomObject></Scene>")) }.GetAllObjects().OfType<CreditComponent>().Single();
+			var tweener = (Tweener)typeof(CreditComponent).GetField("_CreditTweener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(credit);
+
+			credit.SetCredit(10000, TimeSpan.Zero);
+			tweener.Update(TimeSpan.FromSeconds(0.1));
+			credit.AddCredit(-200, TimeSpan.FromSeconds(0.5));
+			tweener.Update(TimeSpan.FromSeconds(0.25));
+			credit.AddCredit(500, TimeSpan.FromSeconds(0.5), true);
+			tweener.Update(TimeSpan.FromSeconds(1));
+
+			Assert.Equal(10300, credit.Credit);
 		}
 
 		[Fact]
