@@ -41,5 +41,18 @@ namespace CopsWorldTour.Tests.Heists
 			Assert.Equal(750, model.CurrentWin);
 			Assert.Equal(2, model.GetStarsWon());
 		}
+
+		[Fact]
+		public void EachCopRamTakesItsOwnShareSoAVanRammedEveryTimeKeepsOneShare()
+		{
+			var model = new HF12Model();
+			model.ParseData("<Heist><DeskTaps>3</DeskTaps><DeskCash>100,100,102</DeskCash><SafeSteps>1</SafeSteps><SafeTolerances>0.4</SafeTolerances><SafeTaps>1</SafeTaps><SafeCash>698</SafeCash><CopRamAttempts>3</CopRamAttempts><CopRamDurations>1.5,1.2,1</CopRamDurations><AccelerateAmounts>0.2,0.2,0.25</AccelerateAmounts><RamSuccessThreshold>0.25</RamSuccessThreshold><RamInterval>2.5</RamInterval><TwoStarThreshold>0.6</TwoStarThreshold></Heist>", 1000);
+			for (var i = 0; i < 3; i++)
+				model.Stage1ItemCollected();
+
+			model.OnStage4Begin();
+			Assert.Equal(new long[] { 76, 76, 75 }, new[] { model.OnRamOccured(), model.OnRamOccured(), model.OnRamOccured() });
+			Assert.Equal(75, model.CurrentWin);
+		}
 	}
 }
