@@ -207,6 +207,7 @@ namespace CreditWheel.Objects
         {
             TargetSet = false;
             TargetSegment = null;
+            Velocity = 0.0f;
             _Animator.Stop();
             _SpinLoop.Stop();
             TimedCallbackManager.CancelGroup(WHEEL_CALLBACK, false);
