@@ -86,5 +86,19 @@ namespace CopsWorldTour.Tests.Engine
 			Assert.Equal(1f, target.Alpha);
 			Assert.True(done);
 		}
+
+		[Fact]
+		public void AnAsynchronousLayoutLoadOfAMissingFileEndsTheLoading()
+		{
+			var io = SystemTypes.IOInstance;
+			SystemTypes.IOInstance = new MemoryIo();
+			LayoutIo.LoadXML("Missing.xml");
+			var waited = System.Diagnostics.Stopwatch.StartNew();
+			while (LayoutIo.IsLoadingXML() && waited.Elapsed < TimeSpan.FromSeconds(5))
+				System.Threading.Thread.Sleep(10);
+			SystemTypes.IOInstance = io;
+
+			Assert.False(LayoutIo.IsLoadingXML());
+		}
 	}
 }
