@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Kraken.Core;
+using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
+using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using Xunit;
 
@@ -99,6 +101,22 @@ namespace CopsWorldTour.Tests.Engine
 			SystemTypes.IOInstance = io;
 
 			Assert.False(LayoutIo.IsLoadingXML());
+		}
+
+		private class WrappingPrinter : TextPrinter
+		{
+			public WrappingPrinter(Texture[] font) : base(0) { _CharacterTextureMap = font; }
+			public List<string> Wrap(string text, float width) { var lines = new List<string> { text }; WrapText(lines, width); return lines; }
+		}
+
+		[Fact]
+		public void TextPrinterWrapsAWordWhoseLettersAreEachWiderThanTheBox()
+		{
+			HeadlessEngine.Start();
+			var font = new Texture[char.MaxValue];
+			font['w'] = new Texture { Width = 20, Height = 20 };
+
+			Assert.Equal(new[] { "w-", "w" }, new WrappingPrinter(font).Wrap("ww", 10));
 		}
 	}
 }
