@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using CALLANIX.Modules.UI.TopBar.Components;
 using Core.Common.Slots;
+using Core.Data.Slots;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
 using Core.Interfaces;
@@ -142,6 +143,16 @@ namespace CopsWorldTour.Tests.Lobby
 
 			Assert.Equal(400, again.StakeData.CurrentBet);
 			Assert.Equal(new object[] { 400L }, LastCall("ISlotMessenger.SetStake"));
+		}
+
+		[Fact]
+		public void TheFreeGamesStartMessageOfThePageStartsTheFreeSpins()
+		{
+			var web = new CoreSlotInterface();
+
+			web.DataReceived("FREE_GAMES_START");
+
+			Assert.Equal(SlotState.FREE_SPINS_START, web.CurrentState);
 		}
 	}
 }
