@@ -8,15 +8,19 @@ using Core.Common.Slots;
 using Core.Data.Slots;
 using Core.Data.Server.Town;
 using Core.Data.Server.User;
+using Core.Data.Town;
 using Core.Interfaces;
 using Core.Interfaces.Slots;
 using Core.Interfaces.Slots.Web;
+using Core.Interfaces.Transitions;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Layout;
+using LobbyCore.States.Slot;
+using LobbyCore.States.Town;
 using Slots.Instance;
 using Xunit;
 
@@ -153,6 +157,19 @@ namespace CopsWorldTour.Tests.Lobby
 			web.DataReceived("FREE_GAMES_START");
 
 			Assert.Equal(SlotState.FREE_SPINS_START, web.CurrentState);
+		}
+
+		[Fact]
+		public void ASlotLeftForAnotherTownGoesOnToThatTownsState()
+		{
+			var state = new CoreSlotState(_World.Get<IMediator>(), "G01", "T01");
+
+			state.OnSlotComplete(TravelDestination.TOWN, "T05");
+			state.OnSlotToTownTransitionComplete(_World.Get<ISlotToTownTransition>());
+
+			Assert.Equal("T05", LastCall("ISlotToTownTransition.Start")[1]);
+			var town = Assert.IsType<CoreTownState>(state.GetNextGameState());
+			Assert.Equal("T05", typeof(CoreTownState).GetField("_TownId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(town));
 		}
 	}
 }
