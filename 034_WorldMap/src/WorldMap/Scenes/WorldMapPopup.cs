@@ -386,7 +386,7 @@ namespace WorldMap.Scenes {
 
 			_DismissAnimator.DeregisterListener(this);
 
-			foreach (IPopupDismissedListener listener in _DismissListeners) {
+			foreach (IPopupDismissedListener listener in _DismissListeners.ToArray()) {
 				listener.OnPopupDismissed(this);
 			}
 		}
