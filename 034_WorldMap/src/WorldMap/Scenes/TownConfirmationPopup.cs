@@ -139,7 +139,7 @@ namespace WorldMap.Scenes
         private void OnDismissed()
         {
             _DismissAnimator.DeregisterListener(this);
-            foreach (IPopupDismissedListener listener in _DismissListeners)
+            foreach (IPopupDismissedListener listener in _DismissListeners.ToArray())
             {
                 listener.OnPopupDismissed(this);
             }
