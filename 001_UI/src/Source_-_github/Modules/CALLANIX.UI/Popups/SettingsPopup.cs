@@ -187,7 +187,7 @@ namespace CALLANIX.Modules.UI.Popups
             _OnAnimationComplete = null;
             _DismissAnimator.DeregisterListener(this);
 
-            foreach (IPopupDismissedListener listener in _Listeners)
+            foreach (IPopupDismissedListener listener in _Listeners.ToArray())
                 listener.OnPopupDismissed(this);
         }
 
