@@ -142,7 +142,7 @@ namespace LobbyCore.Startup
         {
             _DismissAnimator.DeregisterListener(this);
 
-            foreach (var listener in _Listeners)
+            foreach (var listener in _Listeners.ToArray())
             {
                 listener.OnPopupDismissed(this);
             }
