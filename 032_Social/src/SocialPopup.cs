@@ -148,7 +148,7 @@ namespace Social.Scenes
 
             _DismissAnimator.DeregisterListener(this);
 
-            foreach (var listener in _Listeners)
+            foreach (var listener in _Listeners.ToArray())
                 listener.OnPopupDismissed(this);
         }
 
