@@ -90,7 +90,7 @@ namespace CALLANIX.Modules.UI.Popups
 			_OnAnimationComplete = null;
 			_DismissAnimator.DeregisterListener(this);
 
-			foreach (var listener in _Listeners)
+			foreach (var listener in _Listeners.ToArray())
 			{
 				listener.OnPopupDismissed(this);
 			}
