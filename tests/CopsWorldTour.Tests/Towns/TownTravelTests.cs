@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using Core.Data.Server.HighRoller;
 using Core.Data.Server.Responses;
+using Core.Data.Server.Town;
 using Core.Interfaces.Server;
 using CopsWorldTour.Tests.Server;
 using MidavikServer;
@@ -36,6 +38,21 @@ namespace CopsWorldTour.Tests.Towns
 
 			Assert.False(InProcessServer.Answer<ConfirmHighRollerData>(a => poor.User.ConfirmHighRoller(a)).HighRoller);
 			Assert.False(InProcessServer.Answer<TownTravelResponseData>(a => poor.Town.RequestTownTravel(a, "T05")).Success);
+		}
+
+		/// <summary>
+		/// Two towns' data asked for at once (ServerTown, as the full data the start and the high roller service ask for):
+		/// each caller gets its own town's, the second once the first's request is answered
+		/// </summary>
+		[Fact]
+		public void TwoTownsDataAskedForAtOnceEachGetTheirOwnTown()
+		{
+			var server = InProcessServer.Connect(new MidavikApi(GameData.Load(Path.Combine(AppContext.BaseDirectory, "MidavikData.json"))));
+			var first = new TaskCompletionSource<TownStaticData>();
+
+			server.Town.GetTownData("T01", first.SetResult, false);
+			Assert.Equal("T02", InProcessServer.Answer<TownStaticData>(a => server.Town.GetTownData("T02", a, false)).ID);
+			Assert.Equal("T01", first.Task.Result.ID);
 		}
 	}
 }
