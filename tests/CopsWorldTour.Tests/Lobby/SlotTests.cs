@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using CALLANIX.Modules.UI.TopBar.Components;
+using CopsWorldTour.Tests.Server;
 using Core.Common.Slots;
 using Core.Data.Slots;
 using Core.Data.Server.Town;
@@ -21,6 +22,7 @@ using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Layout;
 using LobbyCore.States.Slot;
 using LobbyCore.States.Town;
+using MidavikServer;
 using Slots.Instance;
 using Xunit;
 
@@ -170,6 +172,19 @@ namespace CopsWorldTour.Tests.Lobby
 			Assert.Equal("T05", LastCall("ISlotToTownTransition.Start")[1]);
 			var town = Assert.IsType<CoreTownState>(state.GetNextGameState());
 			Assert.Equal("T05", typeof(CoreTownState).GetField("_TownId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(town));
+		}
+
+		/// <summary>
+		/// The stakes of two slots in a row (ServerSlot, as the town asks for the slot entered): the second slot's are its own,
+		/// not the first's still in the cache
+		/// </summary>
+		[Fact]
+		public void TheSecondSlotEnteredGetsItsOwnStakes()
+		{
+			var server = InProcessServer.Connect(new MidavikApi(GameData.Load(Path.Combine(AppContext.BaseDirectory, "MidavikData.json"))));
+
+			Assert.Equal(10000, InProcessServer.Answer<StakeData>(a => server.Slot.GetSlotStakes(a, "G13", false)).MinBet);
+			Assert.Equal(20000, InProcessServer.Answer<StakeData>(a => server.Slot.GetSlotStakes(a, "G14", false)).MinBet);
 		}
 	}
 }
