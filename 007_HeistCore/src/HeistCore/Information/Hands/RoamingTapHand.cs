@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HeistCore.Interfaces.Tutorial.DragHand;
+using Core.Data;
+using HeistCore.Interfaces.Tutorial.TapHand;
 using Kraken.Core;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
-using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Layout;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Input;
 using OpenTK;
@@ -16,64 +15,131 @@ using Logger = Kraken.Core.ErrorManagement.Logger;
 
 namespace HeistCore.Information.Hands
 {
-    [ObjectTag("DragHand")]
-    public sealed class DragHand : CustomObject, IDragHand
+    [ObjectTag("RoamingTapHand")]
+    public class RoamingTapHand : CustomObject, IRoamingTapHand
     {
-        private Anchor _StartAnchor;
-        private Anchor _EndAnchor;
+        private const string CALLBACKS = "RoamingHand_Callbacks";
+
+        private readonly float _TapDuration;
+        private readonly float _TravelTime;
         private readonly Tweener _Tweener = new Tweener();
-        private readonly AnimSprite _Hand;
-        private readonly AnimSprite _SmokeEffect;
-        private readonly Vector2 _SmokeOffset;
+        private readonly Random _Rnd = new Random(Environment.TickCount);
 
-        public Anchor _Anchor { get; private set; }
-        public Vector2 StartPosition { get; set; }
-        public Vector2 EndPosition { get; set; }
+        private Rect _HitBox;
+        private int _XZones;
+        private int _YZones;
+        private Vector2 _ZoneSize;
+        private List<Rect> _Zones;
+        private List<int> _TapIndexes;
+        private int _ZoneIndex;
+        private ITapHand _TapHand;
 
-        public TimeSpan TravelTime { get; set; }
-        private TimeSpan _TouchDelay { get; set; }
-
-        public List<IDragHandListener> Listeners { get; } = new List<IDragHandListener>();
-
-        public DragHand(ParsedPackage package) : base(package, true, false)
+        public override Vector2 Position
         {
-            _Anchor = Anchor.GetAnchorByName(GetValue<string>("AnchorName"));
+            get { return _TapHand.Position; }
+            set { _TapHand.Position = value; }
+        }
 
-            StartPosition = GetValue<Vector2>("Start");
-            if (package.TryGetValue("Start-Anchor", out string anchorName))
+        public override Vector2 Offset
+        {
+            get { return base.Offset; }
+            set { base.Offset = value; }
+        }
+
+        public RoamingTapHand(ParsedPackage package) : base(package, true, false)
+        {
+            _XZones = GetValue<int>("ZoneCountX");
+            if (_XZones <= 0)
             {
-                _StartAnchor = Anchor.GetAnchorByName(anchorName);
+                _XZones = 1;
+            }
+            _YZones = GetValue<int>("ZoneCountY");
+            if (_YZones <= 0)
+            {
+                _YZones = 1;
+            }
+            _TravelTime = GetValue<float>("TravelTime");
+            _TapDuration = GetValue<float>("TapDuration");
+            _TapHand = GetAll<GameObject>().OfType<ITapHand>().First();
+            Hitbox hitbox = Get<Hitbox>(Name + "-TapArea");
+            SetRect(hitbox?.GetGlobalRect() ?? new Rect(0, 0, 0, 0));
+        }
+
+        public void SetRect(Rect area)
+        {
+            _HitBox = area;
+            _ZoneSize = GetZoneSize();
+            _Zones = CreateTapZones();
+        }
+
+        private Vector2 GetZoneSize()
+        {
+            return new Vector2(_HitBox.Width / _XZones, _HitBox.Height / _YZones);
+        }
+
+        private List<Rect> CreateTapZones()
+        {
+            List<Rect> zones = new List<Rect>();
+            for (int y = 0; y < _YZones; y++)
+            {
+                float offsetY = _HitBox.Y + _ZoneSize.Y * y;
+                for (int x = 0; x < _XZones; x++)
+                {
+                    float offsetX = _HitBox.X + _ZoneSize.X * x;
+                    zones.Add(new Rect(offsetX, offsetY, _ZoneSize.X, _ZoneSize.Y));
+                }
+            }
+            return zones;
+        }
+
+        public void Start()
+        {
+            if (!_HitBox.Contains(_TapHand.Position))
+            {
+                _TapHand.Position = GetTapPosition();
+            }
+            _TapHand.Visible = true;
+            _TapHand.Start();
+            Wait();
+        }
+
+        private void Wait()
+        {
+            new TimedCallback(TimeSpan.FromSeconds(_TapDuration), () => 
+            {
+                MoveToNext(GetTapPosition());
+            }, CALLBACKS);
+        }
+
+        public Vector2 GetTapPosition()
+        {
+            _TapIndexes = GetIndices();
+            int index = _TapIndexes[_Rnd.Next(0,_TapIndexes.Count)];
+            _TapIndexes.Remove(index);
+            if (_TapIndexes.Count == 0)
+            {
+                _TapIndexes = GetIndices();
+                _TapIndexes.Remove(index);
             }
 
-            EndPosition = GetValue<Vector2>("End");
-            if (package.TryGetValue("End-Anchor", out anchorName))
-            {
-                _EndAnchor = Anchor.GetAnchorByName(anchorName);
-            }
+            var x = _Rnd.Next((int)_Zones[index].X, (int)(_Zones[index].X + _Zones[index].Width));
+            var y = _Rnd.Next((int)_Zones[index].Y, (int)(_Zones[index].Y + _Zones[index].Height));
+            return new Vector2(x, y);
+        }
 
-            TravelTime = TimeSpan.FromSeconds(GetValue<float>("TravelTime"));
-            _TouchDelay = TimeSpan.FromSeconds(GetValue<float>("TouchDelay"));
-            foreach (Sprite sprite in GetSprites())
+        private List<int> GetIndices()
+        {
+            List<int> indices = new List<int>();
+            for (int i = 0; i < _Zones.Count; i++)
             {
-                sprite.ParentAnchor = _Anchor;
+                indices.Add(i);
             }
-            _Hand = Get<AnimSprite>(Name + "-DragHand");
-            _SmokeEffect = Get<AnimSprite>(Name + "-SmokeEffect");
-            if (_SmokeEffect != null)
-            {
-                _SmokeEffect.ParentAnchor = null;
-                _SmokeOffset = _SmokeEffect.Offset;
-            }
-            else
-            {
-                Logger.Log(Logger.LogType.WARNING, "No SmokeEffect supplied for " + GetType().Name + " < " + Name + " >");
-            }
+            return indices;
+        }
 
-            if (TravelTime <= TimeSpan.Zero)
-            {
-                TravelTime = TimeSpan.FromSeconds(1);
-            }
-            _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
+        private void MoveToNext(Vector2 position)
+        {
+            _Tweener.Tween(_TapHand, new { Position = position }, _TravelTime).OnComplete(Wait);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)
@@ -81,118 +147,25 @@ namespace HeistCore.Information.Hands
 
         }
 
-        private void Animate()
-        {
-            _Hand.Fps = Math.Abs(_Hand.Fps);
-            _Hand.Visible = true;
-            _Hand.AddEndAction(s =>
-            {
-                _Tweener.Timer((float)_TouchDelay.TotalSeconds)
-                        .OnComplete(() =>
-                        {
-                            Vector2 worldStart = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
-                            Vector2 worldEnd = (_EndAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + EndPosition;
-                            float dist = (worldStart - worldEnd).Length;
-                            float currentDist = (_Anchor.Position - worldEnd).Length;
-                            float frac = currentDist / dist;
-                            _Tweener.Tween(_Anchor, new { Position = worldEnd }, frac * (float)TravelTime.TotalSeconds)
-                                    .OnUpdate(() =>
-                                    {
-                                        foreach (IDragHandListener l in Listeners.ToList())
-                                        {
-                                            l.HandMoved(_Anchor.GetAbsolutePosition());
-                                        }
-                                    })
-                                    .OnComplete(ReachedEnd);
-                        });
-            }, true);
-            _Hand.Restart();
-        }
-
-        private void ReachedEnd()
-        {
-            _Hand.Fps = -Math.Abs(_Hand.Fps);
-            _Hand.AddEndAction(s =>
-            {
-                _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
-                Animate();
-            }, true);
-            _Hand.Restart();
-            foreach (IDragHandListener l in Listeners.ToList())
-            {
-                l.HandEndReached();
-            }
-        }
-
-        public void Start()
-        {
-            _Tweener.Cancel();
-            _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
-            if (_SmokeEffect != null)
-            {
-                _SmokeEffect.Position = _Anchor.GetAbsolutePosition() + _SmokeOffset;
-                _SmokeEffect.Visible = true;
-                _SmokeEffect.Restart();
-            }
-            Animate();
-            foreach (IDragHandListener l in Listeners.ToList())
-            {
-                l.HandStarted();
-            }
-        }
-
         public void Stop()
         {
-            _Hand.Visible = false;
-            _Hand.RemoveEndActions();
+            _TapHand.Stop();
             _Tweener.Cancel();
-            if (_SmokeEffect != null)
-            {
-                _SmokeEffect.Position =  _Anchor.GetAbsolutePosition() + _SmokeOffset;
-                _SmokeEffect.Visible = true;
-                _SmokeEffect.Restart();
-            }
-            foreach (IDragHandListener l in Listeners.ToList())
-            {
-                l.HandStopped();
-            }
+            TimedCallbackManager.CancelGroup(CALLBACKS, false);
         }
 
         public void Reset()
         {
-            _Anchor.Position = (_StartAnchor?.GetAbsolutePosition() ?? Vector2.Zero) + StartPosition;
-            _Hand.Visible = false;
-            _Hand.RemoveEndActions();
+            Visible = false;
+            _TapHand.Stop();
             _Tweener.Cancel();
-            if (_SmokeEffect != null)
-            {
-                _SmokeEffect.Visible = false;
-                _SmokeEffect.Restart();
-            }
-        }
-
-        public void RegisterListener(IDragHandListener listener)
-        {
-            if (Listeners.Contains(listener))
-            {
-                return;
-            }
-            Listeners.Add(listener);
-        }
-
-        public void DeregisterListener(IDragHandListener listener)
-        {
-            if (!Listeners.Contains(listener))
-            {
-                return;
-            }
-            Listeners.Remove(listener);
+            TimedCallbackManager.CancelGroup(CALLBACKS, false);
         }
 
         public override void Dispose()
         {
             base.Dispose();
-            _Anchor.Dispose();
+            TimedCallbackManager.CancelGroup(CALLBACKS, false);
         }
     }
 }
