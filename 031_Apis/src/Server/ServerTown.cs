@@ -177,13 +177,7 @@ namespace Server
                         s.OnTownFullDataUpdated(townData1);
                     });
 
-                    var fullCallbacks = new List<Action<TownData>>();
-                    lock (_FullCallbacks)
-                    {
-                        _FullCallbacks.Invoke<Action<TownData>>(s => fullCallbacks.Add(s));
-                        _FullCallbacks.Clear();
-                    }
-                    fullCallbacks.ForEach(s =>
+                    lock (_FullCallbacks) _FullCallbacks.InvokeAndClear<Action<TownData>>(s =>
                     {
                         s?.Invoke(new TownData(townID1, TownStaticDatas[townID1].Item1, TownProgressionDatas[townID1].Item1));
                     });
@@ -238,13 +232,7 @@ namespace Server
                     s.OnTownDataUpdated(townResponse.ToData());
                 });
 
-                var staticCallbacks = new List<Action<TownStaticData>>();
-                lock (_StaticCallbacks)
-                {
-                    _StaticCallbacks.Invoke<Action<TownStaticData>>(s => staticCallbacks.Add(s));
-                    _StaticCallbacks.Clear();
-                }
-                staticCallbacks.ForEach(s =>
+                lock (_StaticCallbacks) _StaticCallbacks.InvokeAndClear<Action<TownStaticData>>(s =>
                 {
                     s?.Invoke(townResponse.ToData());
                 });
@@ -399,13 +387,7 @@ namespace Server
                     s.OnTownProgressUpdated(townProgression.ToData());
                 });
 
-                var progressionCallbacks = new List<Action<TownProgressionData>>();
-                lock (_ProgressionCallbacks)
-                {
-                    _ProgressionCallbacks.Invoke<Action<TownProgressionData>>(s => progressionCallbacks.Add(s));
-                    _ProgressionCallbacks.Clear();
-                }
-                progressionCallbacks.ForEach(s =>
+                lock (_ProgressionCallbacks) _ProgressionCallbacks.InvokeAndClear<Action<TownProgressionData>>(s =>
                 {
                     s?.Invoke(townProgression.ToData());
                 });
