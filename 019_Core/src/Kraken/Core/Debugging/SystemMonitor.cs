@@ -189,7 +189,7 @@ namespace Kraken.Core.Debugging
 
 			lock (_LockingObject)
 			{
-				_ScreenFrameTimeMs[screenID] = (double)(_RenderTimers[screenID].ElapsedMilliseconds - _RenderFrameStart);
+				_ScreenFrameTimeMs[screenID] = _RenderTimers[screenID].ElapsedMilliseconds - _RenderFrameStart;
 
 				_ScreenAverageFrameTimeMs[screenID] = _ScreenAverageFrameTimeMs[screenID] * 0.8f +
 															  _ScreenFrameTimeMs[screenID] * 0.2f;
