@@ -1,13 +1,26 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
+using CALLANIX.Modules.UI.Popups.HighRoller;
 using Core.Data.Server.HighRoller;
 using Core.Data.Server.Responses;
 using Core.Data.Server.Town;
 using Core.Interfaces.Server;
+using Core.Interfaces.UI.Popups;
 using CopsWorldTour.Tests.Server;
+using Kraken.Core;
+using Kraken.Core.Assets;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.Graphics.Glide;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Layout;
 using MidavikServer;
+using OpenTK;
 using QuateTro.Apis.Midavik.v1.Data;
 using Server;
 using Xunit;
@@ -38,6 +51,51 @@ namespace CopsWorldTour.Tests.Towns
 
 			Assert.False(InProcessServer.Answer<ConfirmHighRollerData>(a => poor.User.ConfirmHighRoller(a)).HighRoller);
 			Assert.False(InProcessServer.Answer<TownTravelResponseData>(a => poor.Town.RequestTownTravel(a, "T05")).Success);
+		}
+
+		private sealed class PopupListener : IHighRollerPopupListener
+		{
+			public (bool Travel, string Town)? Dismissed;
+			public void OnHighRollerPopupDismissed(IHighRollerPopup popup, bool travelConfirmed, string destination) => Dismissed = (travelConfirmed, destination);
+		}
+
+		/// <summary>
+		/// The high roller invitation (HighRollerPopup) from a layout without its spotlights: it opens, scales its art in, and a
+		/// tap outside its Enter button dismisses it without travelling
+		/// </summary>
+		[Fact]
+		public void AHighRollerInvitationWithoutSpotlightsOpensAndATapElsewhereDismissesIt()
+		{
+			HeadlessEngine.Start();
+			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
+			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/HighRollerPopup" })
+				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", pack + ".pack")), Path.GetFileName(pack));
+			CustomObjectStorage.Register(new[] { typeof(HighRollerPopupImpl).Assembly });
+			var anchor = new Anchor("PlainInvite-Anchor", 0, 0);
+			string Art(string name, string texture) => $"<Sprite ReferenceName='PlainInvite-{name}'><Visible>true</Visible><Texture>HighRollerPopup/{texture}</Texture><ParentAnchor>PlainInvite-Anchor</ParentAnchor></Sprite>";
+			var popup = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(XElement.Parse(
+				"<Scene><CustomObject Type='HighRollerPopup' ReferenceName='PlainInvite'><TownId>T05</TownId><ScaleAnimationDuration>0.3</ScaleAnimationDuration><TopBarOffsetY>48</TopBarOffsetY>" +
+				"<ButtonLightShimmer>HighRollerPopup/Shimmer</ButtonLightShimmer><TitleTextLightShimmer>HighRollerPopup/Shimmer</TitleTextLightShimmer>" +
+				"<ShimmerThickness>0.2</ShimmerThickness><ShimmerSpeedButton>0.2</ShimmerSpeedButton><ShimmerSpeedTitle>0.2</ShimmerSpeedTitle><ShimmerMinTime>3500</ShimmerMinTime><ShimmerMaxTime>7000</ShimmerMaxTime>" +
+				Art("FadeBackground", "Fade") + Art("HighRollerPopupBase", "Base") + Art("Banner", "Banner") + Art("MonteCarlo", "Title") + Art("HighRollerButton", "Button") + Art("HighRollerButtonPressed", "Button") +
+				"<Button ReferenceName='PlainInvite-EnterButton'><Visible>true</Visible><ParentAnchor>PlainInvite-Anchor</ParentAnchor><Offset X='330' Y='440'/><ButtonSprite Type='LIT'><SpriteName>HighRollerPopup/Button</SpriteName></ButtonSprite></Button>" +
+				"<TextPrinter ReferenceName='PlainInvite-HighRollerPopup_0-EnterButton-Text'><Visible>true</Visible><FontName>Fonts/Plain</FontName><Text>Enter</Text><ParentAnchor>PlainInvite-Anchor</ParentAnchor></TextPrinter>" +
+				"<AnimSprite ReferenceName='PlainInvite-ParticleExplosion'><FrameList><Frame>HighRollerPopup/Particles</Frame></FrameList></AnimSprite>" +
+				"</CustomObject></Scene>")) }.GetAllObjects().OfType<HighRollerPopupImpl>().Single();
+			var tweener = (Tweener)typeof(HighRollerPopupImpl).GetField("_Tweener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+			var listener = new PopupListener();
+			popup.RegisterListener(listener);
+
+			popup.Display();
+			tweener.Update(TimeSpan.FromSeconds(1));
+			Assert.Equal(1f, popup.Get<Sprite>("PlainInvite-Banner").ScaleX);
+			popup.OnMousePress(1, new Vector2(100, 100), out _);
+			tweener.Update(TimeSpan.FromSeconds(1));
+			popup.Dispose();
+			anchor.Dispose();
+			screen?.Dispose();
+
+			Assert.Equal((false, "T05"), listener.Dismissed);
 		}
 
 		/// <summary>

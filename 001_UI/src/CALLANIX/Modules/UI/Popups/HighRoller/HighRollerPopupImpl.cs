@@ -125,7 +125,7 @@ namespace CALLANIX.Modules.UI.Popups.HighRoller
             {
                 this._Spotlights.ScaleX = this._Spotlights.ScaleY = 0;
             }
-            this._Spotlights.SetWorldScaleOrigin(this._CenterScreen);
+            this._Spotlights?.SetWorldScaleOrigin(this._CenterScreen);
 
             TouchPriority = this._FadeBackground.Z;
 
@@ -150,7 +150,10 @@ namespace CALLANIX.Modules.UI.Popups.HighRoller
             this._Animating = true;
             InputEnabled = true;
             this._Tweener.TweenCollection(this._AllSprites, new {ScaleX = 1, ScaleY = 1}, this._ScaleDuration, 0, true, Ease.BackOut);
-            this._Tweener.Tween(this._Spotlights, new {ScaleX = 1, ScaleY = 1}, this._ScaleDuration, 0f).Ease(Ease.BackOut);
+            if (this._Spotlights != null)
+            {
+                this._Tweener.Tween(this._Spotlights, new {ScaleX = 1, ScaleY = 1}, this._ScaleDuration, 0f).Ease(Ease.BackOut);
+            }
             this._Tweener.Tween(this._EnterButton, new {ScaleX = 1, ScaleY = 1}, this._ScaleDuration, 0f).Ease(Ease.BackOut).OnComplete(() =>
             {
                 this._Animating = false;
@@ -168,7 +171,10 @@ namespace CALLANIX.Modules.UI.Popups.HighRoller
             this._Animating = true;
             this._EnterButton.InputEnabled = false;
             this._Tweener.TweenCollection(this._AllSprites, new {ScaleX = 0, ScaleY = 0}, this._ScaleDuration, 0, true, Ease.BackIn);
-            this._Tweener.Tween(this._Spotlights, new {ScaleX = 0, ScaleY = 0}, this._ScaleDuration, 0f).Ease(Ease.BackIn);
+            if (this._Spotlights != null)
+            {
+                this._Tweener.Tween(this._Spotlights, new {ScaleX = 0, ScaleY = 0}, this._ScaleDuration, 0f).Ease(Ease.BackIn);
+            }
             this._Tweener.Tween(this._EnterButton, new {ScaleX = 0, ScaleY = 0}, this._ScaleDuration, 0f).Ease(Ease.BackIn).OnComplete(() =>
             {
                 this._Animating = false;
