@@ -216,7 +216,7 @@ namespace CreditWheel.Objects
         public void SetTarget(int segmentIndex)
         {
             TargetSet = true;
-            TargetRotation = (segmentIndex * -_RotationStep) + MathHelper.TwoPi * 2.0f;
+            TargetRotation = (segmentIndex * -_RotationStep * SpinDirection) + MathHelper.TwoPi * 2.0f;
             TargetSegment = _Segments[segmentIndex];
         }
 

@@ -99,7 +99,7 @@ namespace CreditWheel.Objects.AnimationStates
         {
             _Active = false;
             _Ring.Velocity = 0.0f;
-            _Ring.Rotation = _Ring.TargetRotation;
+            _Ring.Rotation = _Ring.TargetRotation * _Ring.SpinDirection;
         }
 
         #endregion /IRingAnimationState Members
