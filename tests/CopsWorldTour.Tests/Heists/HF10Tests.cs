@@ -1,4 +1,15 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using HF10;
+using HF10.Stage1.Objects.ShopKeeperAnimations;
+using Kraken.Core.Assets;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.Events;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Layout;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Heists
@@ -30,6 +41,48 @@ namespace CopsWorldTour.Tests.Heists
 			Assert.True(model.ClothesCollected);
 			Assert.Equal(1000, model.CurrentWin);
 			Assert.Equal(3, model.GetStarsWon());
+		}
+
+		/// <summary>
+		/// The shopkeeper's look idle from a layout: its head turns (three frames), holds for the look, and turns back. It is
+		/// stopped while it turns back (as the shopkeeper's Reset stops it), then played once more in full
+		/// </summary>
+		[Fact]
+		public void ALookIdleStoppedWhileItsHeadTurnsBackPlaysItsNextLookForwardThenBackAndCompletesOnce()
+		{
+			HeadlessEngine.Start();
+			for (int i = 0; i < 3; i++) TextureManager.LoadTexture($"HF10TestHead/{i}.png", null, 64, 64);
+			CustomObjectStorage.Register(new[] { typeof(HF10Scenario).Assembly });
+			var xml = XElement.Parse(
+				"<Scene><Anchor ReferenceName='HF10TestShopKeeperAnchor'/>" +
+				"<CustomObject Type='HF10SKLookIdle' ReferenceName='HF10ShopKeeper-TESTLOOK'><AnchorName>HF10TestShopKeeperAnchor</AnchorName><LookPosition X='10' Y='20'/><LookDuration>0.5</LookDuration><DurationInSeconds>1</DurationInSeconds>" +
+				"<Sprite ReferenceName='HF10ShopKeeper-TESTLOOK-BodySprite'><Texture>HF10TestHead/0.png</Texture></Sprite>" +
+				"<AnimSprite ReferenceName='HF10ShopKeeper-TESTLOOK-HeadAnim'><TexturePack PackName='HF10TestHead' NumFrames='3'/><EndBehaviour>STOP_AT_END</EndBehaviour><FPS>24</FPS></AnimSprite>" +
+				"</CustomObject></Scene>");
+			var look = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(xml) }.GetAllObjects().OfType<HF10SKLookIdle>().Single();
+			var head = look.Get<AnimSprite>("HF10ShopKeeper-TESTLOOK-HeadAnim");
+			int completed = 0;
+			look.CompleteAction = () => completed++;
+			MethodInfo events = typeof(EventsService).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Static);
+			void Turn()
+			{
+				for (int i = 0; i < 20; i++) head.Update(TimeSpan.FromSeconds(0.05));
+			}
+
+			look.Play();
+			Turn();
+			events.Invoke(null, new object[] { TimeSpan.FromSeconds(2), false });
+			head.Update(TimeSpan.FromSeconds(0.05));
+			Assert.True(head.Fps < 0);
+			look.Stop();
+
+			look.Play();
+			Turn();
+			Assert.Equal((0, 24d), (completed, head.Fps));
+			events.Invoke(null, new object[] { TimeSpan.FromSeconds(2), false });
+			Assert.Equal(-24d, head.Fps);
+			Turn();
+			Assert.Equal((1, 24d), (completed, head.Fps));
 		}
 	}
 }

@@ -68,6 +68,7 @@ namespace HF10.Stage1.Objects.ShopKeeperAnimations
             _HeadAnim.Playing = false;
             if (_HeadAnim.Fps < 0) _HeadAnim.Fps *= -1;
             _HeadAnim.RemoveAllFrameActions();
+            _HeadAnim.RemoveEndActions();
             TimedCallbackManager.CancelGroup(CALLBACKS);
         }
 
