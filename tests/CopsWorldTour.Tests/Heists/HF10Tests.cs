@@ -43,6 +43,22 @@ namespace CopsWorldTour.Tests.Heists
 			Assert.Equal(3, model.GetStarsWon());
 		}
 
+		private static bool _HeadFramesLoaded;
+
+		/// <summary>
+		/// Starts the engine headless with three frames for a shopkeeper's head and HF10's objects registered
+		/// </summary>
+		private static void StartWithHeadFrames()
+		{
+			HeadlessEngine.Start();
+			if (!_HeadFramesLoaded)
+			{
+				_HeadFramesLoaded = true;
+				for (int i = 0; i < 3; i++) TextureManager.LoadTexture($"HF10TestHead/{i}.png", null, 64, 64);
+			}
+			CustomObjectStorage.Register(new[] { typeof(HF10Scenario).Assembly });
+		}
+
 		/// <summary>
 		/// The shopkeeper's look idle from a layout: its head turns (three frames), holds for the look, and turns back. It is
 		/// stopped while it turns back (as the shopkeeper's Reset stops it), then played once more in full
@@ -50,9 +66,7 @@ namespace CopsWorldTour.Tests.Heists
 		[Fact]
 		public void ALookIdleStoppedWhileItsHeadTurnsBackPlaysItsNextLookForwardThenBackAndCompletesOnce()
 		{
-			HeadlessEngine.Start();
-			for (int i = 0; i < 3; i++) TextureManager.LoadTexture($"HF10TestHead/{i}.png", null, 64, 64);
-			CustomObjectStorage.Register(new[] { typeof(HF10Scenario).Assembly });
+			StartWithHeadFrames();
 			var xml = XElement.Parse(
 				"<Scene><Anchor ReferenceName='HF10TestShopKeeperAnchor'/>" +
 				"<CustomObject Type='HF10SKLookIdle' ReferenceName='HF10ShopKeeper-TESTLOOK'><AnchorName>HF10TestShopKeeperAnchor</AnchorName><LookPosition X='10' Y='20'/><LookDuration>0.5</LookDuration><DurationInSeconds>1</DurationInSeconds>" +
@@ -83,6 +97,34 @@ namespace CopsWorldTour.Tests.Heists
 			Assert.Equal(-24d, head.Fps);
 			Turn();
 			Assert.Equal((1, 24d), (completed, head.Fps));
+		}
+
+		/// <summary>
+		/// The shopkeeper's blink idle from a layout, stopped while its head blinks (as the shopkeeper's Reset stops it), then
+		/// played once more in full
+		/// </summary>
+		[Fact]
+		public void ABlinkIdleStoppedWhileItsHeadBlinksCompletesItsNextBlinkOnce()
+		{
+			StartWithHeadFrames();
+			var xml = XElement.Parse(
+				"<Scene><Anchor ReferenceName='HF10TestBlinkAnchor'/>" +
+				"<CustomObject Type='HF10SKBlinkIdle' ReferenceName='HF10ShopKeeper-TESTBLINK'><AnchorName>HF10TestBlinkAnchor</AnchorName><BlinkPosition X='10' Y='20'/><DurationInSeconds>1</DurationInSeconds>" +
+				"<Sprite ReferenceName='HF10ShopKeeper-TESTBLINK-BodySprite'><Texture>HF10TestHead/0.png</Texture></Sprite>" +
+				"<AnimSprite ReferenceName='HF10ShopKeeper-TESTBLINK-HeadAnim'><TexturePack PackName='HF10TestHead' NumFrames='3'/><EndBehaviour>STOP_AT_END</EndBehaviour><FPS>24</FPS></AnimSprite>" +
+				"</CustomObject></Scene>");
+			var blink = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(xml) }.GetAllObjects().OfType<HF10SKBlinkIdle>().Single();
+			var head = blink.Get<AnimSprite>("HF10ShopKeeper-TESTBLINK-HeadAnim");
+			int completed = 0;
+			blink.CompleteAction = () => completed++;
+
+			blink.Play();
+			head.Update(TimeSpan.FromSeconds(0.05));
+			blink.Stop();
+
+			blink.Play();
+			for (int i = 0; i < 20; i++) head.Update(TimeSpan.FromSeconds(0.05));
+			Assert.Equal(1, completed);
 		}
 	}
 }

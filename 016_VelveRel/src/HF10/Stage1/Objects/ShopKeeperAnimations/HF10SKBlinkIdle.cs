@@ -53,6 +53,7 @@ namespace HF10.Stage1.Objects.ShopKeeperAnimations
 		{
 			_HeadAnim.Playing = false;
 			_HeadAnim.RemoveAllFrameActions();
+			_HeadAnim.RemoveEndActions();
 		}
 
 		public override void Update(TimeSpan timeSinceLastUpdate)
