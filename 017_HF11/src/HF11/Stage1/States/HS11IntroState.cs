@@ -16,6 +16,7 @@ namespace HF11.Stage1.States
         protected override void OnEnter()
         {
             base.OnEnter();
+            GetScene<HF11Scene1>().Get<HF11Shutter>().RegisterListener(this);
             GetScene<HF11Scene1>().Get<HF11Shutter>().Open();
         }
 
