@@ -55,6 +55,7 @@ namespace HF04.Stage1.Objects
 
         public void Activate()
         {
+            _HitsToBreakScreen = TillDoor.MaxStage / 2;
             TillDoor.SetEnabled(true);
         }
 
