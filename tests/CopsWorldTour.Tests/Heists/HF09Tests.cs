@@ -1,4 +1,12 @@
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using HF09;
+using HF09.Stage2.Objects;
+using Kraken.Core.Assets.PackageData;
+using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Layout;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Heists
@@ -32,6 +40,19 @@ namespace CopsWorldTour.Tests.Heists
 			model.FailStage2();
 			Assert.True(model.IsStage2Failed);
 			Assert.Equal(0, model.GetStarsWon());
+		}
+
+		[Fact]
+		public void Stage2StatueHangsItsSpritesFromItsAnchorSoThatTheRopeLiftsThem()
+		{
+			CustomObjectStorage.Register(new[] { typeof(HF09Stage2Statue).Assembly });
+			var statue = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(XElement.Parse(
+				"<Scene><Anchor ReferenceName='TestStatue-Anchor'/><CustomObject Type='HF09Stage2Statue' ReferenceName='TestStatue'>" +
+				"<Sprite ReferenceName='TestStatue-Main'/><Sprite ReferenceName='TestStatue-Glow'/>" +
+				"</CustomObject></Scene>")) }.GetAllObjects().OfType<HF09Stage2Statue>().Single();
+
+			foreach (string sprite in new[] { "_Main", "_Glow" })
+				Assert.Same(statue.Anchor, ((Sprite)typeof(HF09Stage2Statue).GetField(sprite, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(statue)).ParentAnchor);
 		}
 	}
 }

@@ -42,9 +42,9 @@ namespace HF09.Stage2.Objects
 
         public HF09Stage2Statue(ParsedPackage package) : base(package)
         {
-            Anchor = Anchor.GetAnchorByName($"{Name}-Anchor", true);
             _Main = Get<Sprite>($"{Name}-Main");
             _Glow = Get<Sprite>($"{Name}-Glow");
+            Anchor = Anchor.GetAnchorByName($"{Name}-Anchor", true);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)
