@@ -1,6 +1,10 @@
+using System;
+using System.IO;
 using System.Runtime.CompilerServices;
+using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Graphics;
+using Kraken.Core.Layout;
 
 namespace CopsWorldTour.Tests
 {
@@ -18,6 +22,27 @@ namespace CopsWorldTour.Tests
 			TextureManager.StaticInit();
 			GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
 			GraphicsManager.StaticInit();
+		}
+
+		/// <summary>
+		/// Loads packs the build made (Assets/Content), each named as its path there without the extension ("Graphics/Fonts",
+		/// "XML/XHF04"), under its file's name
+		/// </summary>
+		public static void LoadPacks(params string[] packs)
+		{
+			foreach (string pack in packs)
+				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", pack + ".pack")), Path.GetFileName(pack));
+		}
+
+		/// <summary>
+		/// The build's layout orders (Z_Orders), read once for the test run whichever test comes first (a second read throws)
+		/// </summary>
+		public static void LoadLayoutOrders()
+		{
+			if (LayoutIo.IsXMLNodeRegistered("Z_Orders"))
+				return;
+			((MemoryIo)(SystemTypes.IOInstance ??= new MemoryIo())).Files["Z_Orders.xml"] = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", "XML", "Z_Orders.xml"));
+			LayoutOrders.Init("", "Z_Orders");
 		}
 	}
 }

@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using HF04;
 using HF04.Scenes;
-using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Interfaces;
@@ -47,9 +44,7 @@ namespace CopsWorldTour.Tests.Heists
 			HeadlessEngine.Start();
 			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
 			Anchor offset = Anchor.GetAnchorByName("LobbyScreenOffsetAnchor", false) == null ? new Anchor("LobbyScreenOffsetAnchor", 0, 0) : null;
-			string content = Path.Combine(AppContext.BaseDirectory, "Assets", "Content");
-			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/HeistWide", "Graphics/HF04", "XML/XHF04" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(content, pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/HeistWide", "Graphics/HF04", "XML/XHF04");
 			CustomObjectStorage.Register(new[] { typeof(HF04Scenario).Assembly, typeof(HeistCore.UI.HFUICore).Assembly, typeof(global::Core.Data.Constants).Assembly });
 
 			var scene = new HF04Scene();

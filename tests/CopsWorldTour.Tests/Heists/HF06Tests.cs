@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core;
@@ -15,7 +14,6 @@ using HF06.Stage1.Interfaces.Crate;
 using HF06.Stage1.Interfaces.Shelf;
 using HF06.Stage1.States;
 using Kraken.Core;
-using Kraken.Core.Assets;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
@@ -59,11 +57,8 @@ namespace CopsWorldTour.Tests.Heists
 		{
 			HeadlessEngine.Start();
 			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
-			string content = Path.Combine(AppContext.BaseDirectory, "Assets", "Content");
-			((MemoryIo)(SystemTypes.IOInstance ??= new MemoryIo())).Files["Z_Orders.xml"] = File.ReadAllBytes(Path.Combine(content, "XML", "Z_Orders.xml"));
-			LayoutOrders.Init("", "Z_Orders");
-			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/HeistWide", "Graphics/HFUICore", "Graphics/HF06", "XML/XHF06UI", "XML/XHF06" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(content, pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadLayoutOrders();
+			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/HeistWide", "Graphics/HFUICore", "Graphics/HF06", "XML/XHF06UI", "XML/XHF06");
 			CustomObjectStorage.Register(new[] { typeof(HF06Scenario).Assembly, typeof(HFUICore).Assembly, typeof(global::Core.Data.Constants).Assembly });
 			if (!EventsService.IsEventRegistered(Defined.Input.MouseMoved))
 				foreach (var input in new[] { Defined.Input.MouseMoved, Defined.Input.MouseReleased }) EventsService.DefineEvent(input);

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using Core;
 using Core.Common.Helper;
 using HF11;
 using HF11.Scenes;
 using HF11.Stage1.Objects;
 using HF11.Stage1.States;
-using Kraken.Core;
-using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics.Glide;
@@ -52,13 +48,8 @@ namespace CopsWorldTour.Tests.Heists
 		{
 			HeadlessEngine.Start();
 			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
-			string content = Path.Combine(AppContext.BaseDirectory, "Assets", "Content");
-			((MemoryIo)(SystemTypes.IOInstance ??= new MemoryIo())).Files["Z_Orders.xml"] = File.ReadAllBytes(Path.Combine(content, "XML", "Z_Orders.xml"));
-			bool orders = !LayoutIo.IsXMLNodeRegistered("Z_Orders");
-			if (orders)
-				LayoutOrders.Init("", "Z_Orders");
-			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/HeistWide", "Graphics/HF11", "Audio/AHF11", "XML/XHF11" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(content, pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadLayoutOrders();
+			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/HeistWide", "Graphics/HF11", "Audio/AHF11", "XML/XHF11");
 			CustomObjectStorage.Register(new[] { typeof(HF11Scenario).Assembly, typeof(global::Core.Data.Constants).Assembly });
 
 			var scenario = new HF11Scenario();
@@ -71,8 +62,6 @@ namespace CopsWorldTour.Tests.Heists
 			var shutterMove = (Tweener)typeof(HF11Shutter).GetField("_Tweener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene.Get<HF11Shutter>());
 			shutterMove.Update(TimeSpan.FromSeconds(1));
 			screen?.Dispose();
-			if (orders)
-				typeof(LayoutIo).GetMethod("UnRegisterLoadedNode", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "Z_Orders" });
 
 			Assert.True(state.IsComplete());
 		}

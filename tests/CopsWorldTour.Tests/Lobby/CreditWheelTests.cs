@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core.Data.Server.FreeCredit;
@@ -9,7 +8,6 @@ using Core.Interfaces.UI.Listeners;
 using CreditWheel.Data;
 using CreditWheel.Objects;
 using CreditWheel.Objects.Animators;
-using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
@@ -55,9 +53,7 @@ namespace CopsWorldTour.Tests.Lobby
 		public void TheRingThatSpinsBackwardsTurnsOnWithoutAJumpAndStopsWithTheWonSegmentAtTheTop()
 		{
 			HeadlessEngine.Start();
-			string content = Path.Combine(AppContext.BaseDirectory, "Assets", "Content");
-			foreach (string pack in new[] { "Graphics/Wheel", "XML/XWheel" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(content, pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadPacks("Graphics/Wheel", "XML/XWheel");
 			CustomObjectStorage.Register(new[] { typeof(CreditRing).Assembly, typeof(global::Core.Data.Constants).Assembly });
 			if (Anchor.GetAnchorByName("CreditWheelAnchor", false) == null) new Anchor("CreditWheelAnchor", 1760, 920);
 			IEnumerable<ParsedPackage> Children(ParsedPackage package) =>

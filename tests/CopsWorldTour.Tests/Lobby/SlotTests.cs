@@ -15,7 +15,6 @@ using Core.Interfaces.Slots;
 using Core.Interfaces.Slots.Web;
 using Core.Interfaces.Transitions;
 using Kraken.Core;
-using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
@@ -89,8 +88,7 @@ namespace CopsWorldTour.Tests.Lobby
 		public void AWinThatComesWhileTheStakeIsStillCountingDownLeavesTheTopBarOnStakeAndWinBoth()
 		{
 			HeadlessEngine.Start();
-			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/TopBar" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/TopBar");
 			CustomObjectStorage.Register(new[] { typeof(CreditComponent).Assembly });
 			var credit = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(XElement.Parse(
 				"<Scene><CustomObject Type='CreditComponent' ReferenceName='Credit'><CreditInGameColour R='0.5' G='0.5' B='0.5' A='1'/>" +

@@ -13,7 +13,6 @@ using Core.Interfaces.Server;
 using Core.Interfaces.UI.Popups;
 using CopsWorldTour.Tests.Server;
 using Kraken.Core;
-using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
@@ -68,8 +67,7 @@ namespace CopsWorldTour.Tests.Towns
 		{
 			HeadlessEngine.Start();
 			Container screen = Container.GetContainerByName("ScreenContainer") == null ? new Container("ScreenContainer", 0, 0, 1920, 1080) : null;
-			foreach (string pack in new[] { "Graphics/Fonts", "Graphics/HighRollerPopup" })
-				AssetPack.LoadAssetPack(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "Content", pack + ".pack")), Path.GetFileName(pack));
+			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/HighRollerPopup");
 			CustomObjectStorage.Register(new[] { typeof(HighRollerPopupImpl).Assembly });
 			var anchor = new Anchor("PlainInvite-Anchor", 0, 0);
 			string Art(string name, string texture) => $"<Sprite ReferenceName='PlainInvite-{name}'><Visible>true</Visible><Texture>HighRollerPopup/{texture}</Texture><ParentAnchor>PlainInvite-Anchor</ParentAnchor></Sprite>";
