@@ -31,7 +31,7 @@ namespace Kraken.Core.SlotTemplate.Reels.Teaser
         {
             ((TeaseReelController)reel.ReelControllerRef).Teasing = true;
             Playing = true;
-            _ReelTeaseAnim.Alpha = 0;
+            _ReelTeaseAnim.Alpha = 1;
                 
             _ReelTeaseAnim.Offset = new Vector2(500, 35);
             _ReelTeaseAnim.Playing = true;
@@ -41,7 +41,9 @@ namespace Kraken.Core.SlotTemplate.Reels.Teaser
         public override void StopAnimation(ReelSet reelset)
         {
             Playing = false;
-            _ReelTeaseAnim.Alpha = 1;
+            _ReelTeaseAnim.Alpha = 0;
+            _ReelTeaseAnim.Playing = false;
+            _ReelTeaseAnim.Visible = false;
         }
         public override void UpdateReel(Reel reel)
         {
