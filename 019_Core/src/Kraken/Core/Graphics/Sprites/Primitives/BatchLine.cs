@@ -806,7 +806,7 @@ namespace Kraken.Core.Graphics.Sprites.Primitives {
 		/// </summary>
 		/// <returns>True if any part of the sprite would be visible within the boundary.</returns>
 		public override bool VisibleWithinBounds(int x, int y, int right, int bottom) {
-			return _TopLeft.X > x && _TopLeft.Y > y && _BottomRight.X < x + right && _BottomRight.Y < y + bottom;
+			return _BottomRight.X >= x && _BottomRight.Y >= y && _TopLeft.X <= x + right && _TopLeft.Y <= y + bottom;
 		}
 
 		/// <summary>

@@ -200,8 +200,8 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
 
     public override bool VisibleWithinBounds(int x, int y, int right, int bottom)
     {
-      if (GetCenterPosition().X - _Radius > x && GetCenterPosition().Y - _Radius > y &&
-          GetCenterPosition().X + _Radius < x + right && GetCenterPosition().Y + _Radius < y + bottom) {
+      if (GetCenterPosition().X + _Radius >= x && GetCenterPosition().Y + _Radius >= y &&
+          GetCenterPosition().X - _Radius <= x + right && GetCenterPosition().Y - _Radius <= y + bottom) {
         return true;
       }
 

@@ -213,10 +213,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
     }
     #endregion
     #region Internal Check
-    public override bool VisibleWithinBounds(int x, int y, int right, int bottom) => GetCenterPosition().X - Radius > x &&
-                                                                                    GetCenterPosition().Y - Radius > y &&
-                                                                                    GetCenterPosition().X + Radius < x + right &&
-                                                                                    GetCenterPosition().Y + Radius < y + bottom;
+    public override bool VisibleWithinBounds(int x, int y, int right, int bottom) => GetCenterPosition().X + Radius >= x &&
+                                                                                    GetCenterPosition().Y + Radius >= y &&
+                                                                                    GetCenterPosition().X - Radius <= x + right &&
+                                                                                    GetCenterPosition().Y - Radius <= y + bottom;
 
     internal override bool InternalShouldDraw(int x, int y, int right, int bottom)
     {
