@@ -5,10 +5,12 @@ using System.Xml.Linq;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
+using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
+using OpenTK;
 using Xunit;
 
 namespace CopsWorldTour.Tests.Engine
@@ -101,6 +103,26 @@ namespace CopsWorldTour.Tests.Engine
 			SystemTypes.IOInstance = io;
 
 			Assert.False(LayoutIo.IsLoadingXML());
+		}
+
+		[Fact]
+		public void ClearingAScrollableListsClipperClipsItsSpritesToTheListAgain()
+		{
+			HeadlessEngine.Start();
+			foreach (var input in new[] { Defined.Input.MousePressed, Defined.Input.MouseMoved, Defined.Input.MouseReleased })
+				if (!EventsService.IsEventRegistered(input)) EventsService.DefineEvent(input);
+			var anchor = new Anchor("ClipList-Parent", 100, 200);
+			var list = new ScrollableList(anchor, 300, 400, "ClipList");
+			var sprite = new Sprite(0, new Texture { Width = 50, Height = 50 });
+			list.CreateContainer(new[] { sprite });
+
+			list.ClipperBounds = new Vector4(10, 20, 30, 40);
+			list.ClipperBounds = default(Vector4);
+			var clip = sprite.ClipperBounds;
+			list.Dispose();
+			anchor.Dispose();
+
+			Assert.Equal(new Vector4(100, 200, 300, 400), clip);
 		}
 
 		private class WrappingPrinter : TextPrinter

@@ -599,7 +599,7 @@ namespace Kraken.Core.Layout
             foreach (Container c in this._Containers)
             {
                 foreach (Sprite s in c.GetAllDependents<Sprite>())
-                    s.ClipperBounds = this.ClipperBounds;
+                    s.ClipperBounds = this.GetClipperBounds();
             }
         }
 
