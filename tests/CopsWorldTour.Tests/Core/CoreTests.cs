@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Core;
 using Core.Common.Controllers;
+using Core.Common.Objects.Splines;
 using Core.Data.Notifications;
 using Core.Data.PlayerJourney;
 using Core.Interfaces;
@@ -9,6 +10,8 @@ using Core.Interfaces.GameStructure;
 using Core.Mediator;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Glide;
+using OpenTK;
 using PlayerJourney.Data;
 using Xunit;
 
@@ -81,6 +84,19 @@ namespace CopsWorldTour.Tests.Core
 			var restarted = new PlayerJourneyRecord();
 			restarted.Load();
 			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(restarted));
+		}
+
+		[Fact]
+		public void TravelAlongASplineStartsFromThePointClosestToTheTraveller()
+		{
+			HeadlessEngine.Start();
+			//A straight spline from (0,0) to (1000,0), its ends' control nodes beyond; the traveller stands at x 555
+			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
+			var traveller = new SplineNode(new Vector2(555, 0));
+
+			new Tweener(false).TravelNormalised(traveller, spline, spline.MaxT, 1);
+
+			Assert.InRange(traveller.Position.X, 505, 605);
 		}
 	}
 }

@@ -11,10 +11,11 @@ namespace Core.Common.Objects.Splines
     {
         private static void SetClosestPosition(Spline spline,SplineTween st, ITranslatable trans)
         {
+            Vector2 position = trans.Position;
             st.Value = 0;
             for (float i = 0; i < spline.MaxT; i += 0.1f)
             {
-                if ((spline.GetSplinePoint(i) - trans.Position).Length >= 50)
+                if ((spline.GetSplinePoint(i) - position).Length >= 50)
                 {
                     continue;
                 }
