@@ -98,5 +98,18 @@ namespace CopsWorldTour.Tests.Core
 
 			Assert.InRange(traveller.Position.X, 505, 605);
 		}
+
+		[Fact]
+		public void TravelAlongASplineByLengthStartsFromTheDistanceOfThePointClosestToTheTraveller()
+		{
+			HeadlessEngine.Start();
+			//The same straight spline, travelled by distance: the closest point, x 510, is 510 along it
+			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
+			var traveller = new SplineNode(new Vector2(555, 0));
+
+			new Tweener(false).Travel(traveller, spline, 900, 1);
+
+			Assert.InRange(traveller.Position.X, 505, 605);
+		}
 	}
 }

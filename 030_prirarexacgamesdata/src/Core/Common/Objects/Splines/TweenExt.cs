@@ -3,6 +3,7 @@ using Kraken.Core.Interfaces;
 using OpenTK;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Linq;
 using System.Reflection;
 
 namespace Core.Common.Objects.Splines
@@ -18,6 +19,12 @@ namespace Core.Common.Objects.Splines
                 if ((spline.GetSplinePoint(i) - position).Length >= 50)
                 {
                     continue;
+                }
+                if (st.SplineBehaviour == SplineTween.Behaviour.LENGTH)
+                {
+                    //a length tween's value is a distance along the spline: the whole segments before i, then i's part of its own
+                    int first = spline.Looped ? 0 : 1;
+                    i = spline.Nodes.Skip(first).Take((int) i).Sum(n => n.Length) + (i - (int) i) * spline.Nodes[first + (int) i].Length;
                 }
                 st.Value = i;
                 return;
