@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Core;
 using Core.Common.Controllers;
 using Core.Common.Objects.Splines;
@@ -9,6 +10,7 @@ using Core.Interfaces;
 using Core.Interfaces.GameStructure;
 using Core.Mediator;
 using Kraken.Core;
+using Kraken.Core.Audio.Interfaces;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
 using OpenTK;
@@ -110,6 +112,25 @@ namespace CopsWorldTour.Tests.Core
 			new Tweener(false).Travel(traveller, spline, 900, 1);
 
 			Assert.InRange(traveller.Position.X, 505, 605);
+		}
+
+		[Fact]
+		public void SettingTheMusicVolumeDuringAFadeFinishesTheFadeToTheNewTrack()
+		{
+			HeadlessEngine.Start();
+			FieldInfo active = typeof(GameAudio).GetField("_ActiveMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			FieldInfo next = typeof(GameAudio).GetField("_NextMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			GameAudio.ReserveMusicChannel();
+			GameAudio.PlayMusic("Audio/T01", fade: false);
+			var first = (IAudioPlayer)active.GetValue(null);
+			GameAudio.PlayMusic("Audio/T02");
+			var second = (IAudioPlayer)next.GetValue(null);
+
+			//The volume changes before the two seconds' fade is over: the fade ends at once, the new track playing
+			GameAudio.SetVolume(0.3f, 1);
+
+			Assert.True(first.IsDisposed());
+			Assert.Same(second, active.GetValue(null));
 		}
 	}
 }

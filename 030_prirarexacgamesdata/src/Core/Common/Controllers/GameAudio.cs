@@ -33,8 +33,8 @@ namespace Core.Common.Controllers
 
         public static void SetVolume(float volumeTarget = 0, float secondsToChangeVolume = 0.0f)
         {
-            _TransitionCallback?.CancelTimer();
             _TransitionCallback?.CallFunction();
+            _TransitionCallback?.CancelTimer();
             _TransitionCallback = null;
             _ActiveMusic?.SetFade(volumeTarget, TimeSpan.FromSeconds(secondsToChangeVolume));
         }
