@@ -1,14 +1,19 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Core;
 using Core.Common.Controllers;
+using Core.Common.Objects.Splines;
 using Core.Data.Notifications;
 using Core.Data.PlayerJourney;
 using Core.Interfaces;
 using Core.Interfaces.GameStructure;
 using Core.Mediator;
 using Kraken.Core;
+using Kraken.Core.Audio.Interfaces;
 using Kraken.Core.GameLogic;
+using Kraken.Core.Graphics.Glide;
+using OpenTK;
 using PlayerJourney.Data;
 using Xunit;
 
@@ -81,6 +86,51 @@ namespace CopsWorldTour.Tests.Core
 			var restarted = new PlayerJourneyRecord();
 			restarted.Load();
 			Assert.Equal(new[] { PlayerJourneyStep.HIGHROLLER_TRAVEL }, Completed(restarted));
+		}
+
+		[Fact]
+		public void TravelAlongASplineStartsFromThePointClosestToTheTraveller()
+		{
+			HeadlessEngine.Start();
+			//A straight spline from (0,0) to (1000,0), its ends' control nodes beyond; the traveller stands at x 555
+			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
+			var traveller = new SplineNode(new Vector2(555, 0));
+
+			new Tweener(false).TravelNormalised(traveller, spline, spline.MaxT, 1);
+
+			Assert.InRange(traveller.Position.X, 505, 605);
+		}
+
+		[Fact]
+		public void TravelAlongASplineByLengthStartsFromTheDistanceOfThePointClosestToTheTraveller()
+		{
+			HeadlessEngine.Start();
+			//The same straight spline, travelled by distance: the closest point, x 510, is 510 along it
+			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
+			var traveller = new SplineNode(new Vector2(555, 0));
+
+			new Tweener(false).Travel(traveller, spline, 900, 1);
+
+			Assert.InRange(traveller.Position.X, 505, 605);
+		}
+
+		[Fact]
+		public void SettingTheMusicVolumeDuringAFadeFinishesTheFadeToTheNewTrack()
+		{
+			HeadlessEngine.Start();
+			FieldInfo active = typeof(GameAudio).GetField("_ActiveMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			FieldInfo next = typeof(GameAudio).GetField("_NextMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			GameAudio.ReserveMusicChannel();
+			GameAudio.PlayMusic("Audio/T01", fade: false);
+			var first = (IAudioPlayer)active.GetValue(null);
+			GameAudio.PlayMusic("Audio/T02");
+			var second = (IAudioPlayer)next.GetValue(null);
+
+			//The volume changes before the two seconds' fade is over: the fade ends at once, the new track playing
+			GameAudio.SetVolume(0.3f, 1);
+
+			Assert.True(first.IsDisposed());
+			Assert.Same(second, active.GetValue(null));
 		}
 	}
 }
