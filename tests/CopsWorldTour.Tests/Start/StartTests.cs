@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using MidavikServer;
+using Newtonsoft.Json.Linq;
 using Sbatman.Serialize;
 using Xunit;
 
@@ -34,8 +35,8 @@ namespace CopsWorldTour.Tests.Start
 		}
 
 		/// <summary>
-		/// The host on the app's assets as it installs them, with the server setting pointed at a server of its own, and a
-		/// files folder of its own
+		/// The host on the app's assets as it installs them, with the server setting pointed at a server of its own (on the
+		/// default data file, or on what data changes there), and a files folder of its own
 		/// </summary>
 		private sealed class Host : IDisposable
 		{
@@ -45,7 +46,7 @@ namespace CopsWorldTour.Tests.Start
 			private readonly Process _Process;
 			private readonly BlockingCollection<string> _Lines = new BlockingCollection<string>();
 
-			public Host(Action<string> saved = null)
+			public Host(Action<string> saved = null, string data = null)
 			{
 				string assets = Path.Combine(_Root, "Assets");
 				CopyFolder(Path.Combine(AppContext.BaseDirectory, "Assets"), assets);
@@ -56,7 +57,15 @@ namespace CopsWorldTour.Tests.Start
 				Directory.CreateDirectory(Files);
 				saved?.Invoke(Files);
 
-				_Server = new GameServer(assets);
+				string dataFile = null;
+				if (data != null)
+				{
+					JObject changes = JObject.Parse(data);
+					changes["Base"] = Path.Combine(AppContext.BaseDirectory, "MidavikData.json");
+					File.WriteAllText(dataFile = Path.Combine(_Root, "Data.json"), changes.ToString());
+				}
+
+				_Server = new GameServer(assets, dataFile);
 				_Server.Start(address);
 				_Process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll")}\" \"{assets}\" \"{Files}\"")
 				{
@@ -131,6 +140,43 @@ namespace CopsWorldTour.Tests.Start
 			// the host's screen lists the town's buildings with the point a tap reaches them at, under the journey page once it opens
 			string g01 = host.Until(() => host.Screen("G01Button"), line => line.Contains("PlayerJourneyPopup"));
 			Assert.Matches(@"^  tap \d+ \d+  G01Button \(Button\) area 400,496 to 600,800 under .*PlayerJourneyPopup \(PlayerJourneyPopupImpl\)", g01);
+		}
+
+		/// <summary>
+		/// The store opened from the town's top bar when the server's store data holds no sale: the limited offer, which has no
+		/// product, stays hidden with its claim button off, so a tap where that button stands leaves the store open, and the
+		/// store's close button then takes the player back to the town
+		/// </summary>
+		[Fact]
+		public void WithNoSaleInTheStoreDataATapWhereTheLimitedOffersClaimStandsLeavesTheStoreOpen()
+		{
+			using var host = new Host(data: "{ \"Store\": { \"LimitedTimeOffer\": -1 } }");
+			host.WaitFor("Startup: GDPR popup shown");
+			for (int tries = 0; ; tries++)
+			{
+				host.Type("tap 960 800");
+				try { host.WaitFor("Startup: GDPR accepted", 2); break; }
+				catch (TimeoutException) when (tries < 20) { }
+			}
+			host.WaitFor("CoreTownState: town");
+			host.Until(() => host.Screen("G01Button"), line => line.Contains("PlayerJourneyPopup"));
+			host.Until(() => { host.Type("tap 1508 188"); return host.Screen("G01Button"); }, line => !line.Contains("PlayerJourneyPopup"));
+			host.Type("tap 1356 44");
+			string close = host.Until(() =>
+			{
+				host.Type("screen");
+				try { return host.WaitFor("StoreExitBtn-Button", 2); }
+				catch (TimeoutException) { return null; }
+			}, line => line != null);
+			Assert.NotNull(close);
+			// the time a limited offer takes to run in where there is one
+			Thread.Sleep(4000);
+
+			// the tap goes to the store, which stays open until its close button takes the player back to the town
+			host.Type("tap 1436 828");
+			host.Type(close.Substring(2, close.IndexOf("  ", 2) - 2));
+			string g01 = host.Until(() => host.Screen("G01Button"), line => line.Contains("tap 500 644"));
+			Assert.Equal("  tap 500 644  G01Button (Button) area 400,496 to 600,800", g01);
 		}
 
 		[Fact]

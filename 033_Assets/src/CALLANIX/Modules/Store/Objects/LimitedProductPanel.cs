@@ -99,6 +99,8 @@ namespace CALLANIX.Modules.Store.Objects
 
         public void Display()
         {
+            if (_ProductId == null)
+                return;
             _Bonzo.Visible = true;
             _Bonzo.AnimateIn();
             _ClaimButton.SetEnabled(false);
@@ -257,7 +259,7 @@ namespace CALLANIX.Modules.Store.Objects
 
         public void SetEnabled(bool toEnable)
         {
-            _ClaimButton.SetEnabled(toEnable);
+            _ClaimButton.SetEnabled(toEnable && _ProductId != null);
         }
 
         public void RegisterListener(IProductSelectListener listener)
