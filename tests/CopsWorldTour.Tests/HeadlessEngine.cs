@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using Kraken.Core;
 using Kraken.Core.Assets;
+using Kraken.Core.Events;
 using Kraken.Core.Graphics;
 using Kraken.Core.Layout;
 
@@ -22,6 +23,15 @@ namespace CopsWorldTour.Tests
 			TextureManager.StaticInit();
 			GraphicsManager.RequestWindow(new GraphicsManager.WindowRequest(null, 1920, 1080, 1920, 1080));
 			GraphicsManager.StaticInit();
+		}
+
+		/// <summary>
+		/// The mouse's input events, which the engine's input manager defines as it starts, for the tests whose objects listen to them
+		/// </summary>
+		public static void DefineInputEvents()
+		{
+			foreach (var input in new[] { Defined.Input.MousePressed, Defined.Input.MouseMoved, Defined.Input.MouseReleased })
+				if (!EventsService.IsEventRegistered(input)) EventsService.DefineEvent(input);
 		}
 
 		/// <summary>

@@ -89,29 +89,20 @@ namespace CopsWorldTour.Tests.Core
 		}
 
 		[Fact]
-		public void TravelAlongASplineStartsFromThePointClosestToTheTraveller()
+		public void TravelAlongASplineNormalisedOrByLengthStartsFromThePointClosestToTheTraveller()
 		{
 			HeadlessEngine.Start();
-			//A straight spline from (0,0) to (1000,0), its ends' control nodes beyond; the traveller stands at x 555
+			//A straight spline from (0,0) to (1000,0), its ends' control nodes beyond; each traveller stands at x 555
 			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
-			var traveller = new SplineNode(new Vector2(555, 0));
+			var normalised = new SplineNode(new Vector2(555, 0));
+			var byLength = new SplineNode(new Vector2(555, 0));
 
-			new Tweener(false).TravelNormalised(traveller, spline, spline.MaxT, 1);
+			new Tweener(false).TravelNormalised(normalised, spline, spline.MaxT, 1);
+			//travelled by distance: the closest point, x 510, is 510 along it
+			new Tweener(false).Travel(byLength, spline, 900, 1);
 
-			Assert.InRange(traveller.Position.X, 505, 605);
-		}
-
-		[Fact]
-		public void TravelAlongASplineByLengthStartsFromTheDistanceOfThePointClosestToTheTraveller()
-		{
-			HeadlessEngine.Start();
-			//The same straight spline, travelled by distance: the closest point, x 510, is 510 along it
-			var spline = new Spline(false, Enumerable.Range(-1, 13).Select(n => new SplineNode(new Vector2(n * 100, 0))).ToList());
-			var traveller = new SplineNode(new Vector2(555, 0));
-
-			new Tweener(false).Travel(traveller, spline, 900, 1);
-
-			Assert.InRange(traveller.Position.X, 505, 605);
+			Assert.InRange(normalised.Position.X, 505, 605);
+			Assert.InRange(byLength.Position.X, 505, 605);
 		}
 
 		[Fact]

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.PackageData;
-using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Glide;
 using Kraken.Core.Graphics.Sprites;
@@ -109,8 +108,7 @@ namespace CopsWorldTour.Tests.Engine
 		public void ClearingAScrollableListsClipperClipsItsSpritesToTheListAgain()
 		{
 			HeadlessEngine.Start();
-			foreach (var input in new[] { Defined.Input.MousePressed, Defined.Input.MouseMoved, Defined.Input.MouseReleased })
-				if (!EventsService.IsEventRegistered(input)) EventsService.DefineEvent(input);
+			HeadlessEngine.DefineInputEvents();
 			var anchor = new Anchor("ClipList-Parent", 100, 200);
 			var list = new ScrollableList(anchor, 300, 400, "ClipList");
 			var sprite = new Sprite(0, new Texture { Width = 50, Height = 50 });

@@ -60,8 +60,7 @@ namespace CopsWorldTour.Tests.Heists
 			HeadlessEngine.LoadLayoutOrders();
 			HeadlessEngine.LoadPacks("Graphics/Fonts", "Graphics/HeistWide", "Graphics/HFUICore", "Graphics/HF06", "XML/XHF06UI", "XML/XHF06");
 			CustomObjectStorage.Register(new[] { typeof(HF06Scenario).Assembly, typeof(HFUICore).Assembly, typeof(global::Core.Data.Constants).Assembly });
-			if (!EventsService.IsEventRegistered(Defined.Input.MouseMoved))
-				foreach (var input in new[] { Defined.Input.MouseMoved, Defined.Input.MouseReleased }) EventsService.DefineEvent(input);
+			HeadlessEngine.DefineInputEvents();
 
 			var mappings = new ObjectMappings();
 			mappings.Register<IHeistUI, HFUICore>(true);

@@ -80,6 +80,19 @@ namespace CopsWorldTour.Tests.Start
 			public void Type(string line) => _Process.StandardInput.WriteLine(line);
 
 			/// <summary>
+			/// As a player would, taps the GDPR popup's accept button until the popup, once it has animated in, takes it
+			/// </summary>
+			public void AcceptGdpr()
+			{
+				for (int tries = 0; ; tries++)
+				{
+					Type("tap 960 800");
+					try { WaitFor("Startup: GDPR accepted", 2); break; }
+					catch (TimeoutException) when (tries < 20) { }
+				}
+			}
+
+			/// <summary>
 			/// The line of the next screen that names an object
 			/// </summary>
 			public string Screen(string name)
@@ -125,13 +138,7 @@ namespace CopsWorldTour.Tests.Start
 			host.WaitFor("Startup: local packs loaded");
 			host.WaitFor("Startup: version check");
 			host.WaitFor("Startup: GDPR popup shown");
-			// as a player would, tap the accept button until the popup, once it has animated in, takes it
-			for (int tries = 0; ; tries++)
-			{
-				host.Type("tap 960 800");
-				try { host.WaitFor("Startup: GDPR accepted", 2); break; }
-				catch (TimeoutException) when (tries < 20) { }
-			}
+			host.AcceptGdpr();
 			host.WaitFor("Startup: initial settings applied");
 			string town = host.WaitFor("CoreTownState: town");
 
@@ -152,12 +159,7 @@ namespace CopsWorldTour.Tests.Start
 		{
 			using var host = new Host(data: "{ \"Store\": { \"LimitedTimeOffer\": -1 } }");
 			host.WaitFor("Startup: GDPR popup shown");
-			for (int tries = 0; ; tries++)
-			{
-				host.Type("tap 960 800");
-				try { host.WaitFor("Startup: GDPR accepted", 2); break; }
-				catch (TimeoutException) when (tries < 20) { }
-			}
+			host.AcceptGdpr();
 			host.WaitFor("CoreTownState: town");
 			host.Until(() => host.Screen("G01Button"), line => line.Contains("PlayerJourneyPopup"));
 			host.Until(() => { host.Type("tap 1508 188"); return host.Screen("G01Button"); }, line => !line.Contains("PlayerJourneyPopup"));
