@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using CALLANIX.Modules.UI.TopBar.Components;
+using CALLANIX.Modules.UI.TopBar.Components.XP;
 using CopsWorldTour.Tests.Server;
 using Core.Common.Slots;
 using Core.Data.Slots;
@@ -134,6 +135,30 @@ namespace CopsWorldTour.Tests.Lobby
 			Assert.Equal(new object[] { 14800L, TimeSpan.Zero, false }, LastCall("ICreditComponent.SetCredit"));
 			Assert.Equal(new object[] { 7L, TimeSpan.Zero, false }, LastCall("IKeysComponent.SetKeys"));
 			Assert.Equal(new object[] { 100L, 2000L }, LastCall("ISlotMessenger.SetStakeLimits"));
+		}
+
+		[Fact]
+		public void ALevelUpThatReachesPrestigeSlidesTheTopBarsLevelOutAndBackInAsPrestige()
+		{
+			CustomObjectStorage.Register(new[] { typeof(XpComponent).Assembly });
+			var xp = new ParsedPackage("Scene") { Values = Scene.GetObjectsFromXML(XElement.Parse(
+				"<Scene><Anchor ReferenceName='TopBarXpAnchor'/><CustomObject Type='XPComponent' ReferenceName='TopBarXp'>" +
+				"<AnchorName>TopBarXpAnchor</AnchorName><HideOffset X='0' Y='-97'/><ShowOffset X='0' Y='0'/><TravelTime>0.3</TravelTime>" +
+				"</CustomObject></Scene>")) }.GetAllObjects().OfType<XpComponent>().Single();
+			var tweener = (Tweener)typeof(XpComponent).GetField("_Tweener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(xp);
+			var anchor = Anchor.GetAnchorByName("TopBarXpAnchor");
+			var done = false;
+
+			xp.AnimatePrestige(true, _ => done = true);
+			tweener.Update(TimeSpan.FromSeconds(0.3));
+
+			Assert.Equal(new OpenTK.Vector2(0, -97), anchor.Offset);
+			Assert.True(xp.IsPrestiged);
+
+			tweener.Update(TimeSpan.FromSeconds(0.3));
+
+			Assert.Equal(new OpenTK.Vector2(0, 0), anchor.Offset);
+			Assert.True(done);
 		}
 
 		[Fact]

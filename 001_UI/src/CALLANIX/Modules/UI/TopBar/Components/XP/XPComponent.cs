@@ -75,11 +75,11 @@ namespace CALLANIX.Modules.UI.TopBar.Components.XP
             }
             else
             {
-                _Tweener.Tween(_XpAnchor, new {_HideOffset}, _TravelTime).OnComplete(() =>
+                _Tweener.Tween(_XpAnchor, new {Offset = _HideOffset}, _TravelTime).OnComplete(() =>
                 {
                     SetPrestige(active);
 
-                    _Tweener.Tween(_XpAnchor, new {_ShowOffset}, _TravelTime).OnComplete(() =>
+                    _Tweener.Tween(_XpAnchor, new {Offset = _ShowOffset}, _TravelTime).OnComplete(() =>
                     {
                         onComplete?.Invoke(this);
                     });
