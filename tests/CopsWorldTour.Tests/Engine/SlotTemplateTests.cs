@@ -1,9 +1,13 @@
 using System.Linq;
+using System.Reflection;
 using Kraken.Core;
+using Kraken.Core.Audio;
+using Kraken.Core.Audio.Interfaces;
 using Kraken.Core.GameLogic.Reels;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
+using Kraken.Core.SlotTemplate.Music;
 using Kraken.Core.SlotTemplate.Reels.Teaser;
 using Xunit;
 
@@ -35,6 +39,25 @@ namespace CopsWorldTour.Tests.Engine
 
 			Assert.False(tease.Playing);
 			Assert.False(overlay.Visible || overlay.Playing);
+		}
+
+		[Fact]
+		public void SettingTheSlotMusicsVolumeDuringAFadeFinishesTheFadeToTheNewTrack()
+		{
+			HeadlessEngine.Start();
+			FieldInfo active = typeof(GameMusic).GetField("_ActiveMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			FieldInfo next = typeof(GameMusic).GetField("_NextMusic", BindingFlags.NonPublic | BindingFlags.Static);
+			typeof(GameMusic).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 0.6f, 0.3f, AudioService.Channels.CHANNEL_16, AudioService.Channels.CHANNEL_15 });
+			GameMusic.PlayMusic("Audio/T01", fade: false);
+			var first = (IAudioPlayer)active.GetValue(null);
+			GameMusic.PlayMusic("Audio/T02");
+			var second = (IAudioPlayer)next.GetValue(null);
+
+			//The slot's theme is turned down before the two seconds' fade is over: the fade ends at once, the new track playing
+			GameMusic.SetVolume(true);
+
+			Assert.True(first.IsDisposed());
+			Assert.Same(second, active.GetValue(null));
 		}
 	}
 }

@@ -52,8 +52,8 @@ namespace Kraken.Core.SlotTemplate.Music
         /// <param name="timeTaken"></param>
         public static void SetVolume(bool reduced, TimeSpan? timeTaken = null)
         {
-            _TransitionCallback?.CancelTimer();
             _TransitionCallback?.CallFunction();
+            _TransitionCallback?.CancelTimer();
             _ActiveMusic?.SetFade(reduced ? _DefaultLowThemeVolume : _DefaultThemeVolume, timeTaken ?? TimeSpan.Zero);
         }
 
@@ -64,8 +64,8 @@ namespace Kraken.Core.SlotTemplate.Music
         /// <param name="timeTaken"></param>
         public static void SetVolume(float volumeExact, TimeSpan timeTaken)
         {
-            _TransitionCallback?.CancelTimer();
             _TransitionCallback?.CallFunction();
+            _TransitionCallback?.CancelTimer();
             _ActiveMusic?.SetFade(volumeExact, timeTaken);
         }
 
