@@ -123,6 +123,28 @@ namespace CopsWorldTour.Tests.Engine
 			Assert.Equal(new Vector4(100, 200, 300, 400), clip);
 		}
 
+		[Fact]
+		public void AScrollableListsProportionRunsFromTopToTheLastViewOfItsContent()
+		{
+			HeadlessEngine.Start();
+			HeadlessEngine.DefineInputEvents();
+			var anchor = new Anchor("TallList-Parent", 100, 200);
+			var list = new ScrollableList(anchor, 300, 400, "TallList") { VerticalLock = false, HorizontalLock = false };
+			var last = new Sprite(0, new Texture { Width = 500, Height = 300 });
+			list.CreateContainer(new[] { new Sprite(0, new Texture { Width = 500, Height = 600 }) });
+			list.CreateContainer(new[] { last });
+
+			list.Proportion = new Vector2(1, 1);
+			var bottom = new Vector2(last.X, last.Y);
+			var proportion = list.Proportion;
+			list.Dispose();
+			anchor.Dispose();
+
+			// 900 high and 500 wide in a 300 by 400 view: the end shows the last sprite at the view's bottom right
+			Assert.Equal(new Vector2(100 - 200, 200 + 400 - 300), bottom);
+			Assert.Equal(new Vector2(1, 1), proportion);
+		}
+
 		private class WrappingPrinter : TextPrinter
 		{
 			public WrappingPrinter(Texture[] font) : base(0) { _CharacterTextureMap = font; }

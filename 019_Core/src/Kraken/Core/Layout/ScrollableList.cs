@@ -392,13 +392,13 @@ namespace Kraken.Core.Layout
             if (this._CurrentHeight > this._BottomOfList)
             {
                 this._BottomOfList = this._CurrentHeight;
-                this._MoveRange.Y = this._BottomOfList;
+                this._MoveRange.Y = this._BottomOfList - this._Height;
             }
             
             if (holder > this._TotalListWidth)
             {
                 this._TotalListWidth = holder;
-                this._MoveRange.X = this._TotalListWidth;
+                this._MoveRange.X = this._TotalListWidth - this._Width;
             }
 
             // STEP 5 - ADD THE CONTAINER TO THE LIST
